@@ -1,0 +1,42 @@
+using System;
+using UnityEngine;
+
+namespace ParkingGame.Statistics
+{
+    /// <summary>
+    /// Unity's serializer stores these public fields by name, so renaming one loses its saved
+    /// value.
+    /// </summary>
+    [System.Serializable]
+    public class GameStatTotals
+    {
+        public int runs3Stars;
+        public int runs2Stars;
+        public int runs1Star;
+        public int levels3Stars;
+        public int levels2Stars;
+        public int levelsMin1Stars;
+        public int levelsGolden;
+        public int totalModeScore;
+        public int starCount;
+        public int rewindUseCount;
+        public bool isWinRace;
+
+        /// <summary>
+        /// Unity's serializer skips auto-properties, so these three totals are not saved with the
+        /// fields above.
+        /// </summary>
+        public int Collisions {
+            get;
+            set;
+        }
+        public int GamesFinished {
+            get;
+            set;
+        }
+        public int CurrencyEarned {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class ShowElementWithGameplayType : MonoBehaviour {
+
+    public GameplayType[] gameplayTypesEnabled;
+
+    /// <summary>
+    /// Subscribed until OnDestroy, not OnDisable, so the hidden object still hears mode changes and
+    /// can show itself again.
+    /// </summary>
+    void Awake() {
+        Settings.GameSettings.Instance.levelSettings.GameplayTypeChanged += HandleGameplayModeChanged;
+
+        // The event reports only later changes; apply the current mode now.
+        HandleGameplayModeChanged(Settings.GameSettings.Instance.levelSettings.GameplayType);
+    }
+
+    void OnDestroy() {
+        Settings.GameSettings.Instance.levelSettings.GameplayTypeChanged -= HandleGameplayModeChanged;
+    }
+
+    void HandleGameplayModeChanged(GameplayType gameplayType) {
+        SetObjectActive(gameplayType);
+    }
+
+    void SetObjectActive(GameplayType gameMode) {
+        bool show = false;
+
+        foreach (GameplayType type in gameplayTypesEnabled) {
+            if (gameMode == type) {
+                show = true;
+                break;
+            }
+        }
+
+        if (show && !gameObject.activeInHierarchy) {
+            gameObject.SetActive(true);
+        }
+        else if (!show && gameObject.activeInHierarchy) {
+            gameObject.SetActive(false);
+        }
+    }
+}
