@@ -1,5 +1,3 @@
-using AMPWF.Legacy;
-using AMPWF.Utils;
 using ParkingGame.Gameplay;
 using System.Collections.Generic;
 using UnityEngine;

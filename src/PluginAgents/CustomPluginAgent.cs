@@ -3,16 +3,12 @@ using AMPWF;
 using AMPWF.LoadingScreen;
 using AMPWF.ResultWindow;
 using ValvitixGhost;
-using CalreriaGames;
-using Facebook.Unity;
 using PluginAgents;
 using ParkingGame.Gameplay;
 using ParkingGame.Levels;
 using ParkingGame.Scoring;
 using Settings;
-using Plugins.SweatShop.Valvitix.DateStorage;
 using UnityEngine;
-using Ex2D.Tools;
 using Plugins.SweatShop.Valvitix.Agents.RemoteParamAliasAgent;
 
 namespace PluginAgents

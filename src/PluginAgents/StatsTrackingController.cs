@@ -1,14 +1,13 @@
 using UnityEngine;
 using IAP;
 using System.Collections.Generic;
-using ex2D;
 using PluginAgents;
 using ParkingGame.GameConfiguration;
 using ParkingGame.Scoring;
 using ParkingGame.Gameplay;
 using ParkingGame.Levels;
+using Garage;
 using ParkingGame.Waypoints;
-using ParkingGame.AuxTutorial;
 
 namespace PluginAgents
 {

@@ -1,0 +1,37 @@
+using ParkingGame.Levels;
+using ParkingGame.Waypoints;
+using UnityEngine;
+
+namespace Example
+{
+    public static partial class Scenes
+    {
+        /// <summary>
+        /// The touch observer and the unlock-level popup (with the object that offers it).
+        /// </summary>
+        static void AnalyticsMenu(GameObject root)
+        {
+            Child(root, "DragObserver").AddComponent<DragObserver>();
+            Child(root, "UnlockLevel").AddComponent<UnlockLevel>();
+            Menu(root, "UnlockPopup", true);
+        }
+
+        /// <summary>
+        /// As in the menu, plus the level's route (four waypoints 10 m apart ahead of the car) and
+        /// the button that postpones the crash video ad.
+        /// </summary>
+        static void AnalyticsGame(GameObject root)
+        {
+            AnalyticsMenu(root);
+            var route = Child(root, "Waypoints");
+            for (int i = 1; i <= 4; i++)
+            {
+                Child(route, "Waypoint" + i).transform.position = new Vector3(0f, 0f, 10f * i);
+            }
+            route.AddComponent<WaypointManager>();
+            var postpone = Child(root, "PostponeVideoAd");
+            postpone.AddComponent<Button>();
+            postpone.AddComponent<PostponeVideoAdCommand>().variant = VideoAdRequest.VideoAdVariant.CRASH;
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using UnityEngine;
+
+namespace Example
+{
+    public static partial class Scenes
+    {
+        /// <summary>
+        /// Adds a closed MenuWindow named <paramref name="name"/> under the scene's MenuManager.
+        /// </summary>
+        public static GameObject Menu(GameObject root, string name, bool popup = false)
+        {
+            var menu = new GameObject(name);
+            menu.SetActive(false);
+            menu.transform.SetParent(root.transform.Find("MenuManager"));
+            menu.AddComponent<MenuWindow>().isPopup = popup;
+            return menu;
+        }
+
+        /// <summary>
+        /// Adds a Button named <paramref name="name"/> in <paramref name="menu"/> with the command T.
+        /// </summary>
+        static GameObject MenuButton<T>(GameObject menu, string name) where T : ButtonCommand
+        {
+            var button = new GameObject(name);
+            button.transform.SetParent(menu.transform);
+            button.AddComponent<Button>();
+            button.AddComponent<T>();
+            return button;
+        }
+
+        static void Menus(GameObject root, string startMenuName)
+        {
+            var manager = new GameObject("MenuManager");
+            manager.transform.SetParent(root.transform);
+            manager.AddComponent<MenuManager>().startMenuName = startMenuName;
+            new GameObject("BackButtonHandler").AddComponent<BackButtonHandler>().transform.SetParent(root.transform);
+            Menu(root, "Loading", true);
+            MenuButton<MenuBackCommand>(Menu(root, "Settings"), "SettingsBack");
+        }
+
+        static void MenusMenu(GameObject root)
+        {
+            Menus(root, "MainMenu");
+            Menu(root, "MainMenu");
+            Menu(root, "GameMode");
+            Menu(root, "Levels");
+            Menu(root, "LevelsMap");
+            Menu(root, "LevelsMapObscurer", true);
+            Menu(root, "Shop");
+            Menu(root, "CloudInfo", true);
+
+            // The map's help shows each time the map opens until its OK button is pressed.
+            var help = Menu(root, "LevelsMapHelp", true);
+            var ok = MenuButton<SetPrefIntCommand>(help, "LevelsMapHelpOk");
+            ok.GetComponent<SetPrefIntCommand>().pref = PrefNamesInt.WasLevelsMapHelpShown;
+            ok.GetComponent<SetPrefIntCommand>().intValue = 1;
+            ok.AddComponent<MenuBackCommand>();
+            var trigger = new GameObject("LevelsMapHelpTrigger").AddComponent<ShowMenuIfPref>();
+            trigger.transform.SetParent(root.transform);
+            trigger.triggerMenuName = "LevelsMap";
+            trigger.menuToShowName = "LevelsMapHelp";
+            trigger.pref = PrefNamesInt.WasLevelsMapHelpShown;
+        }
+
+        static void MenusGame(GameObject root)
+        {
+            Menus(root, null);
+            MenuButton<MenuBackCommand>(Menu(root, "PauseMenu"), "PauseBack");
+            Menu(root, "BackgroundMenu", true);
+            Menu(root, "EndGameMenuMulti", true);
+            Menu(root, "RatePopup", true);
+        }
+    }
+}

@@ -1,0 +1,27 @@
+namespace AMPWF
+{
+    public class AMPWFManager
+    {
+        public static readonly AMPWFManager Instance = new AMPWFManager();
+
+        public string categoryToShowChallenges;
+
+        public FBHandler fbHandler
+        {
+            get { return Client.Instance.fbHandler; }
+        }
+
+        /// <summary>
+        /// The no-connection popup's "Retry"; its "CloseMP" closes multiplayer.
+        /// </summary>
+        public void LoadingPopupOkButton()
+        {
+            ScreenControl.Instance.battleWindowControl.RefreshBattles();
+        }
+
+        public void LoadingPopupBackButton()
+        {
+            ScreenControl.Instance.HideAllWindows();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace AMPWF
+{
+    public enum ChallengeRankingFilter
+    {
+        Global,
+        Country,
+        Friends,
+    }
+}

@@ -1,0 +1,8 @@
+namespace AMPWF
+{
+    public enum ChallengeRankingType
+    {
+        HighscoreRegular,
+        HighscoreAdditive,
+    }
+}

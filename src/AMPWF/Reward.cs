@@ -1,0 +1,12 @@
+namespace AMPWF
+{
+    /// <summary>
+    /// Coins won with a place in an ended ranking.
+    /// </summary>
+    public class Reward
+    {
+        public string category;
+        public int place;
+        public int amount;
+    }
+}

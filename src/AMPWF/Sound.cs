@@ -1,0 +1,7 @@
+namespace AMPWF
+{
+    public enum Sound
+    {
+        Button,
+    }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+namespace AMPWF
+{
+    /// <summary>
+    /// Base of the window views. A view may decide whether its window takes full control; it can be
+    /// hidden for a while (a menu on top) while its window stays shown.
+    /// </summary>
+    public class WindowView : MonoBehaviour
+    {
+        public enum DoesOverrideWindowControlTakingControl
+        {
+            NoOverride,
+            TakesControl,
+            DoesNotTakeControl,
+        }
+
+        public DoesOverrideWindowControlTakingControl doesOverrideWindowControlTakingControl;
+
+        public void PauseAndHide()
+        {
+            gameObject.SetActive(false);
+        }
+
+        public void ResumeAndShow()
+        {
+            gameObject.SetActive(true);
+        }
+
+        protected void ShowChild(string name, bool active)
+        {
+            transform.Find(name).gameObject.SetActive(active);
+        }
+
+        protected void SetText(string name, string text)
+        {
+            transform.Find(name).GetComponent<UnityEngine.UI.Text>().text = text;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+public enum GameplayType
+{
+	SinglePlayer,
+	Tutorial,
+	SinglePlayerChallenge,
+	AsyncMultiplayer,
+	AsyncMultiplayerTournament,
+	MultiplayerChallenge
+}

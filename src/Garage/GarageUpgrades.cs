@@ -1,0 +1,48 @@
+using System;
+
+namespace Garage
+{
+	public static class GarageUpgrades
+	{
+		public static event Action<VehicleType> VehicleUpgraded;
+		public static event Action<VehicleType> VehicleDowngraded;
+
+		/// <summary>
+		/// Refused (false) at the max level; otherwise raises the level by one and saves.
+		/// </summary>
+		public static bool UpgradeVehicle(VehicleType vehicleType)
+		{
+			GarageVehicleSerializableParameters parameters = GarageConfigDataManager.Instance.Config.GetSerializableParameters(vehicleType);
+			if (parameters.upgradeLevel >= parameters.maxUpgradeLevel)
+			{
+				return false;
+			}
+			parameters.upgradeLevel++;
+			GarageConfigDataManager.Instance.SaveConfig();
+			if (VehicleUpgraded != null)
+			{
+				VehicleUpgraded(vehicleType);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Refused (false) at level 0; otherwise lowers the level by one and saves.
+		/// </summary>
+		public static bool DowngradeVehicle(VehicleType vehicleType)
+		{
+			GarageVehicleSerializableParameters parameters = GarageConfigDataManager.Instance.Config.GetSerializableParameters(vehicleType);
+			if (parameters.upgradeLevel <= 0)
+			{
+				return false;
+			}
+			parameters.upgradeLevel--;
+			GarageConfigDataManager.Instance.SaveConfig();
+			if (VehicleDowngraded != null)
+			{
+				VehicleDowngraded(vehicleType);
+			}
+			return true;
+		}
+	}
+}

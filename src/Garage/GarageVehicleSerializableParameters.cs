@@ -1,0 +1,34 @@
+namespace Garage
+{
+	public class GarageVehicleSerializableParameters
+	{
+		public VehicleType vehicleType;
+		public int upgradeLevel;
+
+		public GarageVehicleSerializableParameters(VehicleType vehicleType)
+		{
+			this.vehicleType = vehicleType;
+		}
+
+		/// <summary>
+		/// One level for each upgrade price in the garage data.
+		/// </summary>
+		public int maxUpgradeLevel
+		{
+			get { return GarageConfigDataManager.Instance.GetVehicleData(vehicleType).upgradePrices.Length; }
+		}
+
+		/// <summary>
+		/// Price of the next upgrade; 0 at the max level.
+		/// </summary>
+		public int NextUpgradePrice
+		{
+			get { return upgradeLevel < maxUpgradeLevel ? GarageConfigDataManager.Instance.GetVehicleData(vehicleType).upgradePrices[upgradeLevel] : 0; }
+		}
+
+		public override string ToString()
+		{
+			return "level " + upgradeLevel + "/" + maxUpgradeLevel;
+		}
+	}
+}

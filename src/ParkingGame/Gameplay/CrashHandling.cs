@@ -1,0 +1,53 @@
+using UnityEngine;
+
+namespace ParkingGame.Gameplay
+{
+	/// <summary>
+	/// After a crash the game waits in CheckingContinue with the continue popup open: a rewind
+	/// (GameStateRecorder.Rewind) plays on, EndGame fails the level.
+	/// </summary>
+	public class CrashHandling : MonoBehaviour
+	{
+		public string continueMenuName = "ContinuePopup";
+
+		public static CrashHandling Instance { get; private set; }
+
+		public bool IsHandlingCrash { get; private set; }
+
+		void Awake()
+		{
+			Instance = this;
+		}
+
+		void Start()
+		{
+			GameStateRecorder.Instance.StateChanged += HandleRecorderStateChanged;
+		}
+
+		public void HandleCrash()
+		{
+			IsHandlingCrash = true;
+			GameManager.Instance.GameState = GameState.CheckingContinue;
+			MenuManager.Instance.OpenMenu(continueMenuName);
+		}
+
+		public void EndGame()
+		{
+			IsHandlingCrash = false;
+			GameManager.Instance.FinishGame(GameResult.Failed);
+		}
+
+		private void HandleRecorderStateChanged(GameStateRecorder.RecorderState state)
+		{
+			if (state == GameStateRecorder.RecorderState.Rewinding && IsHandlingCrash)
+			{
+				MenuManager.Instance.CloseMenu(continueMenuName);
+			}
+			else if (state == GameStateRecorder.RecorderState.Recording && IsHandlingCrash)
+			{
+				IsHandlingCrash = false;
+				GameManager.Instance.GameState = GameState.Playing;
+			}
+		}
+	}
+}

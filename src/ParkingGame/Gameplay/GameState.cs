@@ -1,0 +1,14 @@
+namespace ParkingGame.Gameplay
+{
+	public enum GameState
+	{
+		None,
+		LoadingLevel,
+		Playing,
+		CheckingContinue,
+		EndGameAnimation,
+		EndGameScreen,
+		EndGameStory,
+		RestartingLevel
+	}
+}

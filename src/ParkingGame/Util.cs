@@ -1,0 +1,25 @@
+using System.Collections;
+using UnityEngine;
+
+namespace ParkingGame
+{
+    public static class Util
+    {
+        public static int BoolToInt(bool value)
+        {
+            return value ? 1 : 0;
+        }
+
+        /// <summary>
+        /// Waits the given seconds of real time, whatever Time.timeScale is.
+        /// </summary>
+        public static IEnumerator WaitForSecondsRealTime(float seconds)
+        {
+            float end = Time.realtimeSinceStartup + seconds;
+            while (Time.realtimeSinceStartup < end)
+            {
+                yield return null;
+            }
+        }
+    }
+}

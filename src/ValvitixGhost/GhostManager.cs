@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using System.IO;
+using Garage;
+using ParkingGame.Gameplay;
+using Settings;
+using UnityEngine;
+
+namespace ValvitixGhost
+{
+    /// <summary>
+    /// In the game scene: records the player's run and replays an opponent's ghost beside it. The
+    /// flags are set before the game starts and act when it starts (recording, playing, loading the
+    /// shipped ghost of the level's challenge type) and when it finishes (saving the run).
+    /// </summary>
+    public class GhostManager : MonoBehaviour
+    {
+        public static GhostManager Instance { get; private set; }
+
+        public bool recordOnStart;
+        public bool playOnStart;
+        public bool saveOnGameFinish;
+        public bool loadGhostAssetOnStart;
+
+        public GhostCar ghostCar { get; private set; }
+
+        List<GhostFrame> frames;
+        Transform player;
+        bool playing;
+
+        void Awake()
+        {
+            Instance = this;
+        }
+
+        void Start()
+        {
+            GameManager.Instance.GameStarted += HandleGameStarted;
+            GameManager.Instance.GameFinished += HandleGameFinished;
+        }
+
+        void OnDestroy()
+        {
+            if (Instance == this)
+            {
+                Instance = null;
+            }
+        }
+
+        void Update()
+        {
+            if (GameManager.Instance == null || GameManager.Instance.GameState != GameState.Playing)
+            {
+                return;
+            }
+
+            float time = GameManager.Instance.ElapsedTime;
+            if (frames != null && player != null)
+            {
+                Vector3 p = player.position;
+                frames.Add(new GhostFrame { FrameTime = time, x = p.x, y = p.y, z = p.z });
+            }
+
+            if (playing && ghostCar != null)
+            {
+                ghostCar.MoveTo(time);
+            }
+        }
+
+        /// <summary>
+        /// The run recorded since the game started, or null when none is being recorded.
+        /// </summary>
+        public GhostRecordsTable GetRecordedGhost()
+        {
+            if (frames == null)
+            {
+                return null;
+            }
+
+            return new GhostRecordsTable { Data = frames.ToArray(), Time = GameManager.Instance.ElapsedTime + GameManager.Instance.PenaltyTime };
+        }
+
+        public void LoadGhost(VehicleType vehicle, GhostRecordsTable ghost)
+        {
+            DestroyCurrentGhost();
+            ghostCar = new GameObject("Ghost" + vehicle).AddComponent<GhostCar>();
+            ghostCar.vehicle = vehicle;
+            ghostCar.ghost = ghost;
+            Debug.Log("Ghost loaded: " + vehicle + " " + TextUtils.TimeFormater(ghost.Time));
+        }
+
+        public void DestroyCurrentGhost()
+        {
+            if (ghostCar != null)
+            {
+                Destroy(ghostCar.gameObject);
+            }
+
+            ghostCar = null;
+        }
+
+        /// <summary>
+        /// "ghost_&lt;GameMode&gt;_&lt;Level&gt;_&lt;challenge type&gt;" of the level being played.
+        /// </summary>
+        static string GhostFileName()
+        {
+            LevelSettings settings = GameSettings.Instance.levelSettings;
+            return "ghost_" + settings.GameMode + "_" + settings.LevelName + "_" + settings.SinglePlayerChallengeType;
+        }
+
+        void HandleGameStarted()
+        {
+            if (loadGhostAssetOnStart)
+            {
+                TextAsset asset = Resources.Load<TextAsset>("Ghosts/GhostsFiles/" + GhostFileName());
+                if (asset != null)
+                {
+                    LoadGhost(GameSettings.Instance.levelSettings.VehicleType, Serializer.Deserialize<GhostRecordsTable>(asset.bytes));
+                }
+                else
+                {
+                    DestroyCurrentGhost();
+                }
+            }
+
+            playing = playOnStart;
+            frames = recordOnStart ? new List<GhostFrame>() : null;
+            Vehicle vehicle = FindObjectOfType<Vehicle>();
+            player = vehicle != null ? vehicle.transform : null;
+        }
+
+        /// <summary>
+        /// With saveOnGameFinish the run is written as a ghost file of the level under persistentDataPath/Ghosts.
+        /// </summary>
+        void HandleGameFinished()
+        {
+            playing = false;
+            GhostRecordsTable run = GetRecordedGhost();
+            if (saveOnGameFinish && run != null)
+            {
+                string dir = Path.Combine(Application.persistentDataPath, "Ghosts");
+                Directory.CreateDirectory(dir);
+                File.WriteAllBytes(Path.Combine(dir, GhostFileName() + ".bytes"), Serializer.Serialize(run));
+            }
+        }
+    }
+}

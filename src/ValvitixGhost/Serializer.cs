@@ -1,0 +1,22 @@
+using System.Text.Json;
+
+namespace ValvitixGhost
+{
+    /// <summary>
+    /// Ghosts as UTF-8 JSON bytes (the ghost files in Resources and the data sent with a score).
+    /// </summary>
+    public static class Serializer
+    {
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+
+        public static byte[] Serialize(object obj)
+        {
+            return JsonSerializer.SerializeToUtf8Bytes(obj, obj.GetType(), options);
+        }
+
+        public static T Deserialize<T>(byte[] data)
+        {
+            return JsonSerializer.Deserialize<T>(data, options);
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Starts the program as the example does: in this process (once; the game's singletons are
+    /// static), or as a separate example process fed with host actions.
+    /// </summary>
+    public static class TestGame
+    {
+        static bool started;
+
+        public static void Start()
+        {
+            if (started) return;
+            started = true;
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", NewDataDir());
+            Example.Program.Start();
+            Frames(2);
+        }
+
+        public static string NewDataDir()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "parking-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        public static void Frames(int count)
+        {
+            EngineHost.RunFrames(count);
+        }
+
+        /// <summary>Runs one host action in this process and returns what it printed.</summary>
+        public static string Do(string action)
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                Example.Program.Execute(action);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        /// <summary>Runs the example as its own process on these actions and returns all it printed.</summary>
+        public static string Run(string actions, string dataDir = null)
+        {
+            var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+            };
+            info.Environment["PERSISTENT_DATA_PATH"] = dataDir ?? NewDataDir();
+            using (var process = Process.Start(info))
+            {
+                process.StandardInput.Write(actions);
+                process.StandardInput.Close();
+                var output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
+        }
+    }
+}
