@@ -7,12 +7,7 @@ namespace Example
     {
         static void LevelsMenu(GameObject root)
         {
-            // One button a level of the map: it chooses that level (SetLevelNameCommand).
-            var levels = root.transform.Find("MenuManager").Find("Levels").gameObject;
-            foreach (string level in new[] { "level01", "level02", "level03", "level04" })
-            {
-                MenuButton<SetLevelNameCommand>(levels, "Button_" + level).GetComponent<SetLevelNameCommand>().levelName = level;
-            }
+            var levels = LevelButtons(root, "Levels");
             // Shown only while a single player challenge is chosen.
             var badge = new GameObject("ChallengeBadge");
             badge.transform.SetParent(levels.transform);
@@ -33,6 +28,20 @@ namespace Example
             Child<ShowElementAfterGameStarted>(root, "Hud");
             Child<ShowElementAfterGameStarted>(root, "TapToStart").stateWithGameStarted = false;
             Menu(root, "ContinuePopup", true);
+            LevelButtons(root, "EndGameMenuMulti");
+        }
+
+        /// <summary>
+        /// One button a level of the Classic mode in that menu: it chooses the level (SetLevelNameCommand).
+        /// </summary>
+        static GameObject LevelButtons(GameObject root, string menuName)
+        {
+            var menu = root.transform.Find("MenuManager").Find(menuName).gameObject;
+            foreach (string level in new[] { "level01", "level02", "level03", "level04" })
+            {
+                MenuButton<SetLevelNameCommand>(menu, "Button_" + level).GetComponent<SetLevelNameCommand>().levelName = level;
+            }
+            return menu;
         }
 
     }

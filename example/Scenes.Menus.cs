@@ -21,20 +21,24 @@ namespace Example
         /// </summary>
         static GameObject MenuButton<T>(GameObject menu, string name) where T : ButtonCommand
         {
-            var button = new GameObject(name);
-            button.transform.SetParent(menu.transform);
+            var button = MenuChild(menu, name);
             button.AddComponent<Button>();
             button.AddComponent<T>();
             return button;
         }
 
+        static GameObject MenuChild(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform);
+            return child;
+        }
+
         static void Menus(GameObject root, string startMenuName)
         {
-            var manager = new GameObject("MenuManager");
-            manager.transform.SetParent(root.transform);
-            manager.AddComponent<MenuManager>().startMenuName = startMenuName;
-            new GameObject("BackButtonHandler").AddComponent<BackButtonHandler>().transform.SetParent(root.transform);
-            Menu(root, "Loading", true);
+            MenuChild(root, "MenuManager").AddComponent<MenuManager>().startMenuName = startMenuName;
+            MenuChild(root, "BackButtonHandler").AddComponent<BackButtonHandler>();
+            Menu(root, "Loading");
             MenuButton<MenuBackCommand>(Menu(root, "Settings"), "SettingsBack");
         }
 
@@ -55,8 +59,7 @@ namespace Example
             ok.GetComponent<SetPrefIntCommand>().pref = PrefNamesInt.WasLevelsMapHelpShown;
             ok.GetComponent<SetPrefIntCommand>().intValue = 1;
             ok.AddComponent<MenuBackCommand>();
-            var trigger = new GameObject("LevelsMapHelpTrigger").AddComponent<ShowMenuIfPref>();
-            trigger.transform.SetParent(root.transform);
+            var trigger = MenuChild(root, "LevelsMapHelpTrigger").AddComponent<ShowMenuIfPref>();
             trigger.triggerMenuName = "LevelsMap";
             trigger.menuToShowName = "LevelsMapHelp";
             trigger.pref = PrefNamesInt.WasLevelsMapHelpShown;

@@ -7,27 +7,35 @@ namespace Example
     {
         static void MultiplayerMenu(GameObject root)
         {
-            // The "ranking ended" popups on LevelsMap: one for a reward won, one for none.
-            Menu(root, "RankingEndedReward", true).AddComponent<ShowPopupAfterMultiplayerRankingReset>().stateWithAnyRewardAvailable = true;
-            Menu(root, "RankingEndedNoReward", true).AddComponent<ShowPopupAfterMultiplayerRankingReset>();
-            MultiplayerButtons(root);
+            // The "ranking ended" popups on LevelsMap: one for a reward won, one for none. They are
+            // built active (still Closed) so that their Start, which subscribes, runs.
+            RankingEndedPopup(root, "RankingEndedReward").stateWithAnyRewardAvailable = true;
+            RankingEndedPopup(root, "RankingEndedNoReward");
+
+            // The currency menus opened over the choose-avatar window can bring it back.
+            foreach (string name in new[] { CurrencyMenus.CommonEnoughCurrencyMenuName, CurrencyMenus.CommonNotEnoughCurrencyMenuName })
+            {
+                MenuButton<ReopenAMPWFChooseAvatarScreen>(MenuOf(root, name), name + "Reopen");
+            }
         }
 
         static void MultiplayerGame(GameObject root)
         {
-            new GameObject("GhostManager").AddComponent<GhostManager>().transform.SetParent(root.transform);
-            MultiplayerButtons(root);
+            Child<GhostManager>(root, "GhostManager");
+            // The rate popup opened over the result window can bring it back.
+            MenuButton<ReopenAMPWFResultWindowScreen>(MenuOf(root, "RatePopup"), "RatePopupReopen");
         }
 
-        /// <summary>
-        /// The buttons that leave a menu shown over an AMPWF window and bring that window back.
-        /// </summary>
-        static void MultiplayerButtons(GameObject root)
+        static GameObject MenuOf(GameObject root, string name)
         {
-            var menu = Menu(root, "AMPWFOverlay", true);
-            MenuButton<ReopenAMPWFChooseAvatarScreen>(menu, "ReopenChooseAvatar");
-            MenuButton<ReopenAMPWFResultWindowScreen>(menu, "ReopenResultWindow");
-            MenuButton<MenuBackCommand>(menu, "AMPWFBack");
+            return root.transform.Find("MenuManager").Find(name).gameObject;
+        }
+
+        static ShowPopupAfterMultiplayerRankingReset RankingEndedPopup(GameObject root, string name)
+        {
+            var popup = Menu(root, name, true);
+            popup.SetActive(true);
+            return popup.AddComponent<ShowPopupAfterMultiplayerRankingReset>();
         }
     }
 }

@@ -13,8 +13,8 @@ namespace Example
         static float carSpeed, carDirection;
 
         /// <summary>
-        /// The achievements menu: a slide list of every achievement (each element shows "Done" or
-        /// "Todo") and the title and description of the one in focus.
+        /// The achievements menu: a slide list of every achievement (each element shows
+        /// "NAMEDone" or "NAMETodo") and the title and description of the one in focus.
         /// </summary>
         static void StatsMenu(GameObject root)
         {
@@ -26,8 +26,8 @@ namespace Example
                 var element = new GameObject(name.ToString());
                 element.transform.SetParent(list.transform);
                 element.AddComponent<ListElement>();
-                AchievementState(element, "Done", name, true);
-                AchievementState(element, "Todo", name, false);
+                AchievementState(element, name + "Done", name, true);
+                AchievementState(element, name + "Todo", name, false);
             }
             list.AddComponent<SlideList>();
             var texts = menu.AddComponent<SetAchievementNameAndDescription>();
@@ -76,11 +76,11 @@ namespace Example
             carSpeed = carDirection = 0f;
             Child(root, "Obstacle").AddComponent<Obstacle>();
             Child(root, "PointsManager").AddComponent<PointsManager>();
-            var badge = Child(root, "CleanDriverBadge");
-            badge.SetActive(false);
-            var show = badge.AddComponent<ShowElementWithAchievement>();
-            show.achievementName = AchievementName.AchievementCompleteFullRaceWithoutCrash;
-            show.stateWithAchievement = true;
+            // Set up while its holder is inactive, so it wakes with its fields as a loaded scene does.
+            var hud = Child(root, "StatsHud");
+            hud.SetActive(false);
+            AchievementState(hud, "CleanDriverBadge", AchievementName.AchievementCompleteFullRaceWithoutCrash, true);
+            hud.SetActive(true);
         }
 
         /// <summary>

@@ -84,6 +84,7 @@ public static class AMPWFHandler
         AvatarInfo first = avatars.Find(a => a.purchased);
         currentAvatar = first != null ? first.avatarId : null;
         initialized = true;
+        Debug.Log("AMPWF started, avatars: " + string.Join(", ", avatars.ConvertAll(a => a.avatarId + (a.purchased ? " level " + a.upgradeLevel : " not bought"))));
         if (AMPWFInitializedEvent != null) AMPWFInitializedEvent();
     }
 
@@ -143,6 +144,11 @@ public static class AMPWFHandler
     public static List<AMPWF.Avatar> GetAvatars()
     {
         return JsonSerializer.Deserialize<List<AMPWF.Avatar>>(Resources.Load<TextAsset>("AMPWF/Avatars").text, new JsonSerializerOptions { IncludeFields = true });
+    }
+
+    static AMPWF.Avatar GetAvatar(string avatarId)
+    {
+        return GetAvatars().Find(a => a.avatarId == avatarId);
     }
 
     public static void LoginToFB()
@@ -219,14 +225,14 @@ public static class AMPWFHandler
     public static void OnReward(int amount) { if (RewardEvent != null) RewardEvent(amount); }
     public static void OnChooseAvatarBackButtonPressed() { if (ChooseAvatarBackButtonPressed != null) ChooseAvatarBackButtonPressed(); }
     public static void OnUpgradePopupShown() { if (UpgradePopupShown != null) UpgradePopupShown(); }
-    public static void OnUpgradeButtonPressed(Category category) { if (UpgradeButtonPressed != null) UpgradeButtonPressed(category); }
-    public static void OnChooseAvatarUpgradeForCoinsPressed(AMPWF.Avatar avatar) { if (ChooseAvatarUpgradeForCoinsPressed != null) ChooseAvatarUpgradeForCoinsPressed(avatar); }
-    public static void OnChooseAvatarUpgradeForAdPressed(AMPWF.Avatar avatar) { if (ChooseAvatarUpgradeForAdPressed != null) ChooseAvatarUpgradeForAdPressed(avatar); }
-    public static void OnChooseAvatarBuyForCoinsPressed(AMPWF.Avatar avatar) { if (ChooseAvatarBuyForCoinsPressed != null) ChooseAvatarBuyForCoinsPressed(avatar); }
-    public static void OnChooseAvatarRentForAdPressed(AMPWF.Avatar avatar) { if (ChooseAvatarRentForAdPressed != null) ChooseAvatarRentForAdPressed(avatar); }
-    public static void OnUpgradePopupRentForAdPressed(AMPWF.Avatar avatar) { if (UpgradePopupRentForAdPressed != null) UpgradePopupRentForAdPressed(avatar); }
-    public static void OnUpgradePopupBuyForCoinsPressed(AMPWF.Avatar avatar) { if (UpgradePopupBuyForCoinsPressed != null) UpgradePopupBuyForCoinsPressed(avatar); }
-    public static void OnRentPopupShown(AMPWF.Avatar current, AMPWF.Avatar proposed) { if (RentPopupShown != null) RentPopupShown(current, proposed); }
+    public static void OnUpgradeButtonPressed(string categoryId) { if (UpgradeButtonPressed != null) UpgradeButtonPressed(ConfigurationManager.GetCategory(categoryId)); }
+    public static void OnChooseAvatarUpgradeForCoinsPressed(string avatarId) { if (ChooseAvatarUpgradeForCoinsPressed != null) ChooseAvatarUpgradeForCoinsPressed(GetAvatar(avatarId)); }
+    public static void OnChooseAvatarUpgradeForAdPressed(string avatarId) { if (ChooseAvatarUpgradeForAdPressed != null) ChooseAvatarUpgradeForAdPressed(GetAvatar(avatarId)); }
+    public static void OnChooseAvatarBuyForCoinsPressed(string avatarId) { if (ChooseAvatarBuyForCoinsPressed != null) ChooseAvatarBuyForCoinsPressed(GetAvatar(avatarId)); }
+    public static void OnChooseAvatarRentForAdPressed(string avatarId) { if (ChooseAvatarRentForAdPressed != null) ChooseAvatarRentForAdPressed(GetAvatar(avatarId)); }
+    public static void OnUpgradePopupRentForAdPressed(string avatarId) { if (UpgradePopupRentForAdPressed != null) UpgradePopupRentForAdPressed(GetAvatar(avatarId)); }
+    public static void OnUpgradePopupBuyForCoinsPressed(string avatarId) { if (UpgradePopupBuyForCoinsPressed != null) UpgradePopupBuyForCoinsPressed(GetAvatar(avatarId)); }
+    public static void OnRentPopupShown(string currentId, string proposedId) { if (RentPopupShown != null) RentPopupShown(GetAvatar(currentId), GetAvatar(proposedId)); }
     public static void OnAvatarBuy(string avatarId) { if (AvatarBuyEvent != null) AvatarBuyEvent(avatarId); }
     public static void OnAvatarUpgrade(string avatarId) { if (AvatarUpgradeEvent != null) AvatarUpgradeEvent(avatarId); }
 }

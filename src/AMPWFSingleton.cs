@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of the AMPWF objects that one scene holds once. Instance is the live object of the loaded
-/// scene; after a scene load destroyed it, the next access finds the new scene's one.
+/// Instance is the live object of the loaded scene (found again after a scene load).
 /// </summary>
 public class AMPWFSingleton<T> : MonoBehaviour where T : MonoBehaviour
 {

@@ -190,7 +190,7 @@ public class MenuManager : MonoBehaviour
         }
     }
 
-    public void OnMenuOpened(MenuWindow menu)
+    internal void OnMenuOpened(MenuWindow menu)
     {
         if (menuOpened != null)
         {
@@ -198,7 +198,7 @@ public class MenuManager : MonoBehaviour
         }
     }
 
-    public void OnMenuClosed(MenuWindow menu)
+    internal void OnMenuClosed(MenuWindow menu)
     {
         if (menuClosed != null)
         {

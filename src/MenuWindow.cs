@@ -25,14 +25,14 @@ public class MenuWindow : MonoBehaviour
 
     public MenuState CurrentMenuState { get; private set; }
 
-    public void Open(bool animate)
+    internal void Open(bool animate)
     {
         gameObject.SetActive(true);
         CurrentMenuState = MenuState.Opening;
         Transition(animate);
     }
 
-    public void Close(bool animate)
+    internal void Close(bool animate)
     {
         if (CurrentMenuState == MenuState.Closed)
         {

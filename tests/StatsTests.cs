@@ -1,96 +1,113 @@
-using System.Collections.Generic;
-using ParkingGame.Statistics;
-using UnityEngine;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
 using Xunit;
 
 namespace Tests
 {
+    /// <summary>
+    /// Runs against the level's ghost, driven with the example's `car` physics; the saved
+    /// statistics ("Statistics/statistics") are read back.
+    /// </summary>
     public class StatsTests
     {
-        /// <summary>A car like the game scene's, driven by the example's `car` physics.</summary>
-        static VehicleStatsMeter NewCar(float start)
+        const string Begin = "frames 3\n";
+
+        static string Challenge(string ghost, string level)
         {
-            TestGame.Start();
-            var car = new GameObject("TestCar");
-            car.AddComponent<Rigidbody>();
-            for (int i = 0; i < 4; i++)
-            {
-                var wheel = new GameObject("Wheel");
-                wheel.transform.SetParent(car.transform);
-                wheel.AddComponent<WheelCollider>().isGrounded = true;
-            }
-            car.AddComponent<Car>();
-            var meter = car.AddComponent<VehicleStatsMeter>();
-            meter.distanceNotificationThreshold = 100f;
-            meter.startDistance = start;
-            new GameObject("Rock").AddComponent<ParkingGame.Gameplay.Obstacle>();
-            TestGame.Frames(1);
-            return meter;
+            return "call AMPWFHandler.On" + ghost + "SingleChallenger Classic_" + level + "\nframes 5\nclick GameManager GameManager.StartGame\n";
         }
 
-        static void Drive(params string[] actions)
+        static string Finish(string result)
         {
-            foreach (var action in actions) TestGame.Do(action);
+            return "car speed 0\nclick GameManager GameManager.FinishGame " + result + "\nframes 30\n";
+        }
+
+        static JsonElement Saved(string dir)
+        {
+            return JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, "Statistics", "statistics"))).RootElement;
+        }
+
+        static int Int(JsonElement e, string path)
+        {
+            foreach (var name in path.Split('.')) e = e.GetProperty(name);
+            return e.GetInt32();
         }
 
         [Fact]
-        public void MeterCountsForwardReverseAirborneAndCollisions()
+        public void FinishedRunsAreSavedWithDistancesAirborneRewindsCoinsAndHistory()
         {
-            var meter = NewCar(0f);
-            try
-            {
-                Drive("car speed 10", "frames 3", "car direction 180", "frames 2", "car direction 0", "car wheels 0", "frames 2",
-                    "car wheels 4", "frames 1", "car collide Rock", "car collide Wheel", "car speed 0");
-                Assert.Equal(60f, meter.distance, 3);
-                Assert.Equal(20f, meter.distanceReverse, 3);
-                Assert.Equal(20f, meter.distanceInAir, 3);
-                Assert.Equal(0.2f, meter.timeInAir, 3);
-                Assert.Equal(1, meter.CollisionCount);
-                Assert.Same(meter, StatisticsManager.Instance.VehicleStatsMeter);
-            }
-            finally
-            {
-                Object.Destroy(meter.gameObject);
-                Object.Destroy(GameObject.Find("Rock"));
-            }
+            var dir = TestGame.NewDataDir();
+            var output = TestGame.Run(Begin + Challenge("Bronze", "level01")
+                + "car speed 10\nframes 10\ncar direction 180\nframes 5\ncar direction 0\ncar wheels 0\nframes 3\ncar wheels 4\ncar speed 0\n"
+                + "click GameStateRecorder GameStateRecorder.Rewind\nframes 12\n" + Finish("Success")
+                + "call AMPWFHandler.OnReward 50\n" + Challenge("Bronze", "level02") + "car collide\n" + Finish("Failed"), dir);
+            var stats = Saved(dir);
+            var car = stats.GetProperty("VehicleStats")[0];
+            Assert.Equal(13f, car.GetProperty("Distance").GetSingle(), 3);
+            Assert.Equal(5f, car.GetProperty("DistanceReverse").GetSingle(), 3);
+            Assert.Equal(18f, car.GetProperty("DistanceClean").GetSingle(), 3);
+            Assert.Equal(3f, car.GetProperty("AirbornDistance").GetSingle(), 3);
+            Assert.Equal(0.3f, car.GetProperty("AirbornTime").GetSingle(), 3);
+            Assert.Equal(1, Int(stats, "GameStatTotal.rewindUseCount"));
+            Assert.Equal(1, Int(stats, "GameStatTotal.Collisions"));
+            int coins = int.Parse(output.Split('\n').Last(l => l.StartsWith("Currency: ")).Substring(10));
+            Assert.Equal(coins, Int(stats, "GameStatTotal.CurrencyEarned"));
+            Assert.True(coins > 50);
+            Assert.Equal(new[] { "level01", "level02" }, stats.GetProperty("LevelHistory").EnumerateArray().Select(h => h.GetProperty("LevelName").GetString()));
+            Assert.Equal(1, Int(stats.GetProperty("LevelsStats")[1], "FailsCount"));
         }
 
         [Fact]
-        public void AirborneKeepsLongestDistanceAndTimeFromDifferentJumps()
+        public void AchievementCompletesSwitchesItsElementsAndIsKept()
         {
-            var meter = NewCar(0f);
-            try
-            {
-                Drive("car speed 5", "car wheels 0", "frames 4", "car wheels 2", "frames 1",
-                    "car speed 40", "car wheels 0", "frames 1", "car wheels 4", "frames 1", "car speed 0");
-                Assert.Equal(4f, meter.distanceInAir, 3);
-                Assert.Equal(0.4f, meter.timeInAir, 3);
-            }
-            finally
-            {
-                Object.Destroy(meter.gameObject);
-                Object.Destroy(GameObject.Find("Rock"));
-            }
+            var dir = TestGame.NewDataDir();
+            var output = TestGame.Run(Begin + Challenge("Bronze", "level01") + "inspect CleanDriverBadge\ncar speed 10\nframes 10\n"
+                + Finish("Success") + "inspect CleanDriverBadge\n", dir);
+            Assert.Contains("Achievement completed: AchievementCompleteFullRaceWithoutCrash", output);
+            Assert.True(output.IndexOf("CleanDriverBadge: active False") < output.IndexOf("CleanDriverBadge: active True"));
+            Assert.DoesNotContain("Achievement completed: AchievementBeatSilverGhostBySeconds", output);
+
+            output = TestGame.Run("frames 3\nclick MenuManager MenuManager.OpenMenu Achievements true\nframes 5\ninspect AchievementTitle\n"
+                + "click AchievementList SlideList.Slide -8\ninspect AchievementTitle\ninspect AchievementDescription\n"
+                + "inspect AchievementCompleteFullRaceWithoutCrashDone\ninspect AchievementEarn50000CashDone\n", dir);
+            Assert.Contains("text=I'M RICH!", output);
+            Assert.Contains("text=CLEAN DRIVER", output);
+            Assert.Contains("text=PASS A MISSION WITHOUT CRASHING", output);
+            Assert.Contains("AchievementCompleteFullRaceWithoutCrashDone: active True", output);
+            Assert.Contains("AchievementEarn50000CashDone: active False", output);
         }
 
         [Fact]
-        public void MilestonesFollowLifetimeDistanceOncePerStep()
+        public void OnlyASuccessWithinTheGhostsTimeWinsAndTalliesItsStars()
         {
-            var meter = NewCar(250f);
-            var reached = new List<float>();
-            meter.DistanceThresholdReached += reached.Add;
-            try
-            {
-                Drive("car speed 20", "frames 2");
-                Assert.Empty(reached);
-                Drive("frames 1", "car speed 3000", "frames 1", "car speed 0");
-                Assert.Equal(new[] { 310f, 610f }, reached.ToArray());
-            }
-            finally
-            {
-                Object.Destroy(meter.gameObject);
-                Object.Destroy(GameObject.Find("Rock"));
-            }
+            var dir = TestGame.NewDataDir();
+            // Bronze ghost: 38 s. Elapsed plus 2 s a collision: 10 s (3 stars), 37 s (2 stars), 39 s (lost).
+            var output = TestGame.Run(Begin + Challenge("Bronze", "level01") + "frames 100\n" + Finish("Success")
+                + Challenge("Bronze", "level01") + "frames 350\ncar collide\n" + Finish("Success")
+                + Challenge("Bronze", "level01") + "frames 370\ncar collide\n" + Finish("Success"), dir);
+            var stats = Saved(dir);
+            var level = stats.GetProperty("LevelsStats")[0];
+            Assert.Equal(1, Int(level, "StarCount3Runs"));
+            Assert.Equal(1, Int(level, "StarCount2Runs"));
+            Assert.Equal(1, Int(level, "FailsCount"));
+            Assert.False(stats.GetProperty("GameStatTotal").GetProperty("isWinRace").GetBoolean());
+            Assert.Equal(3, Int(stats, "GameStatTotal.starCount"));
+            Assert.Equal(1, Int(stats, "GameStatTotal.levels3Stars"));
+            Assert.Equal(3, stats.GetProperty("LevelHistory").GetArrayLength());
+            Assert.Contains("Achievement completed: AchievementBeatBronzeGhostBySeconds", output);
+        }
+
+        [Fact]
+        public void AirborneKeepsTheLongestDistanceAndTimeAndMilestonesFollowLifetimeDistance()
+        {
+            var output = TestGame.Run(Begin + Challenge("Bronze", "level01")
+                + "car speed 5\ncar wheels 0\nframes 4\ncar wheels 2\nframes 1\ncar speed 40\ncar wheels 0\nframes 1\ncar wheels 4\nframes 1\n"
+                + "inspect PlayerCar\n" + Finish("Success")
+                + Challenge("Bronze", "level01") + "car speed 300\nframes 3\ncar speed 3000\nframes 1\n" + Finish("Success"));
+            Assert.Contains("distanceInAir=4, timeInAir=0.4", output);
+            var milestones = output.Split('\n').Where(l => l.StartsWith("Distance milestone: ")).ToArray();
+            Assert.Equal(new[] { "Distance milestone: 100.5", "Distance milestone: 400.5" }, milestones);
         }
     }
 }

@@ -71,6 +71,23 @@ namespace Tests
         }
 
         [Fact]
+        public void RandomBattleIsPlayedThenListed()
+        {
+            var data = TestGame.NewDataDir();
+            System.IO.File.WriteAllText(System.IO.Path.Combine(data, "RemoteParams.json"), "{\"FIRST_START_MENUS_SKIP\": false}");
+            var output = TestGame.Run(string.Join("\n", "frames 2", "click AMPWF ScreenControl.ShowChallengeScreen Classic_level02",
+                "click CareerWindow CareerWindowControl.BackButton", "click BattleWindow BattleWindowControl.Show", "frames 2",
+                "click BattleWindow BattleWindowControl.StartBattleRandomButton", "frames 10", "click GameManager GameManager.StartGame",
+                "frames 3", "click GameManager GameManager.FinishGame Success", "frames 30", "click BattleWindow BattleWindowControl.Show",
+                "click BattleWindow BattleWindowControl.BackButton", "frames 10", "click BattleWindow BattleWindowControl.Show",
+                "frames 2", "inspect Battles"), data);
+            Assert.Contains("isChallenged = False, category = Classic_level02", output);
+            Assert.Contains("MultiplayerServer: score", output);
+            Assert.Contains("LOADING FINISHED menu", output.Substring(output.IndexOf("BackFromBattleScreen")));
+            Assert.Contains("1. Classic_level02 vs ?, you 00:00.30: WAITING FOR OPPONENT", output);
+        }
+
+        [Fact]
         public void BackFromBackgroundRefreshesOnlyAShownWindow()
         {
             var battles = Screen().battleWindowControl;

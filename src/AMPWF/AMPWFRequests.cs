@@ -6,8 +6,7 @@ namespace AMPWF
     public static class AMPWFRequests
     {
         /// <summary>
-        /// The best count runs of a category, of all players or of one country, with the player's
-        /// own best and the number of runs ranked. Rankings here have no weekly end.
+        /// The best runs of a category (of one country when given); no weekly end here.
         /// </summary>
         public static Request GetGlobalHighscores(Action<Ranking[], Ranking, int, int?, int?> onSuccess, string category, int count, string country)
         {

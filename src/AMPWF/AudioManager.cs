@@ -3,7 +3,7 @@ using UnityEngine;
 namespace AMPWF
 {
     /// <summary>
-    /// Plays the AMPWF sounds; with no audio output here, a played sound is logged.
+    /// No audio output here: a played sound is logged.
     /// </summary>
     public class AudioManager
     {

@@ -1,8 +1,7 @@
 namespace AMPWF
 {
     /// <summary>
-    /// A battle on the multiplayer server: the player against an opponent's reported run in a
-    /// category. The opponent is null while the battle waits for one.
+    /// The player against an opponent's run (null while waiting for one) in a category.
     /// </summary>
     public class Battle
     {

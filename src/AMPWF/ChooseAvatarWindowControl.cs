@@ -1,9 +1,8 @@
 namespace AMPWF
 {
     /// <summary>
-    /// The avatar choice before a challenge. In single-player mode the top line names the
-    /// challenge, its time to beat is shown and Play runs MultiplayerState.singlePlayerGameAction;
-    /// otherwise Play starts the category's ranking game.
+    /// Single-player mode shows the challenge's time to beat and Play runs
+    /// MultiplayerState.singlePlayerGameAction; otherwise Play starts the ranking game.
     /// </summary>
     public class ChooseAvatarWindowControl : WindowControl
     {

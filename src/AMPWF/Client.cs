@@ -4,8 +4,7 @@ using System.Collections.Generic;
 namespace AMPWF
 {
     /// <summary>
-    /// Talks to the multiplayer server. Requests wait in requestQueue and are sent on the next
-    /// frame, so callers can add their callbacks first.
+    /// Requests wait in requestQueue until the next frame, so callers can add callbacks first.
     /// </summary>
     public class Client : AMPWFSingleton<Client>
     {
@@ -36,8 +35,7 @@ namespace AMPWF
         }
 
         /// <summary>
-        /// A battle in the challenge category is played at once, against the opponent's run when
-        /// the server found one.
+        /// A battle in the challenge category, played at once.
         /// </summary>
         public Request PlayRandomBattleRequest()
         {

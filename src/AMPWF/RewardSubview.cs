@@ -5,8 +5,7 @@ using UnityEngine.UI;
 namespace AMPWF
 {
     /// <summary>
-    /// The challenge screen's panel of the gold, silver and bronze challenges, with each one's time
-    /// to beat on this object's Text.
+    /// The gold, silver and bronze challenges' times to beat.
     /// </summary>
     public class RewardSubview : MonoBehaviour
     {

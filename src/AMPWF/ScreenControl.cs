@@ -13,9 +13,13 @@ namespace AMPWF
         public PopupWindowControl popupWindowControl;
         public LoadingWindowControl loadingWindowControl;
 
+        /// <summary>
+        /// Windows start hidden. Closing the battle screen hands back to the game.
+        /// </summary>
         void Start()
         {
             HideAllWindows();
+            battleWindowControl.Hidden += AMPWFHandler.BackFromBattleScreen;
         }
 
         public void ShowChallengeScreen(string category)

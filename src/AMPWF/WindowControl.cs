@@ -1,14 +1,16 @@
+using System;
 using UnityEngine;
 
 namespace AMPWF
 {
     /// <summary>
-    /// Base of the AMPWF windows: shown (registered) while its GameObject is active. A window
-    /// taking full control is refused while another such window is shown.
+    /// Shown (registered) while its GameObject is active. Taking full control is refused while
+    /// another shown window takes it.
     /// </summary>
     public class WindowControl : MonoBehaviour
     {
         public bool takesFullControl = true;
+        public event Action Hidden;
 
         protected bool isInitialized { get; set; }
         protected bool isTakingFullControl { get; set; }
@@ -18,9 +20,6 @@ namespace AMPWF
             get { return gameObject.activeInHierarchy; }
         }
 
-        /// <summary>
-        /// Starts from the window's own control setting, which a view may then override.
-        /// </summary>
         protected void Init()
         {
             isTakingFullControl = takesFullControl;
@@ -42,6 +41,7 @@ namespace AMPWF
         public virtual void Hide()
         {
             gameObject.SetActive(false);
+            if (Hidden != null) Hidden();
         }
     }
 }

@@ -3,8 +3,7 @@ using UnityEngine;
 namespace AMPWF
 {
     /// <summary>
-    /// Base of the window views. A view may decide whether its window takes full control; it can be
-    /// hidden for a while (a menu on top) while its window stays shown.
+    /// May decide whether its window takes full control; hides for a while under a menu.
     /// </summary>
     public class WindowView : MonoBehaviour
     {

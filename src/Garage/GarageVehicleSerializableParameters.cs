@@ -1,3 +1,5 @@
+using System.Text.Json.Serialization;
+
 namespace Garage
 {
 	public class GarageVehicleSerializableParameters
@@ -13,6 +15,7 @@ namespace Garage
 		/// <summary>
 		/// One level for each upgrade price in the garage data.
 		/// </summary>
+		[JsonIgnore]
 		public int maxUpgradeLevel
 		{
 			get { return GarageConfigDataManager.Instance.GetVehicleData(vehicleType).upgradePrices.Length; }
@@ -21,6 +24,7 @@ namespace Garage
 		/// <summary>
 		/// Price of the next upgrade; 0 at the max level.
 		/// </summary>
+		[JsonIgnore]
 		public int NextUpgradePrice
 		{
 			get { return upgradeLevel < maxUpgradeLevel ? GarageConfigDataManager.Instance.GetVehicleData(vehicleType).upgradePrices[upgradeLevel] : 0; }

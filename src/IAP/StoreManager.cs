@@ -42,6 +42,7 @@ namespace IAP
 		{
 			shopData = StoreDataManager.LoadStoreData();
 			IsInitialized = true;
+			Debug.Log("Store initialized, currency: " + CurrencyCount);
 			OnStoreInitialized();
 		}
 

@@ -33,8 +33,7 @@ namespace AMPWF
         }
 
         /// <summary>
-        /// A battle against a run of the category picked at random, or waiting for an opponent.
-        /// Without a category, any run decides it; with no run either, there is no battle.
+        /// Against a random run of the category (of any, without one), or waiting for an opponent.
         /// </summary>
         public static Battle PlayRandomBattle(string category)
         {
@@ -49,14 +48,25 @@ namespace AMPWF
             return battle;
         }
 
+        /// <summary>
+        /// Ends the ranking week: the player's place in each category's top three wins 300, 200 or
+        /// 100 coins; the rankings start again empty.
+        /// </summary>
+        public static void EndRanking()
+        {
+            var rewards = scores.Select(s => s.category).Distinct()
+                .Select(c => new Reward { category = c, place = GetHighscores(c, null).First(r => r.name == PlayerProfile.playerName).position })
+                .Where(r => r.place <= 3).ToList();
+            rewards.ForEach(r => r.amount = new[] { 300, 200, 100 }[r.place - 1]);
+            scores.Clear();
+            AMPWFHandler.OnRankingReset(rewards);
+        }
+
         public static void CancelBattle(int id)
         {
             battles.RemoveAll(b => b.id == id);
         }
 
-        /// <summary>
-        /// The runs of a category, best first and numbered; of one country when given.
-        /// </summary>
         public static Ranking[] GetHighscores(string category, string country)
         {
             return scores.Where(s => s.category == category && (country == null || s.country == country)).OrderByDescending(s => s.score)

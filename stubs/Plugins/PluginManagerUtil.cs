@@ -1,7 +1,5 @@
-// Stand-in for the plugin's remote parameters: read from a JSON object file (path in env REMOTE_PARAMS, else
-// <persistentDataPath>/RemoteParams.json), e.g. {"FIRST_START_MENUS_SKIP": true, "SUCCESS_LEVELS_RATE_POPUP": [2]};
+// Stand-in for the plugin's remote parameters: read from the JSON object file <persistentDataPath>/RemoteParams.json, e.g. {"FIRST_START_MENUS_SKIP": true, "SUCCESS_LEVELS_RATE_POPUP": [2]};
 // the given default when the file or the key is missing.
-using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -25,7 +23,7 @@ public static class PluginManagerUtil
 	static bool Find(string key, out JsonElement value)
 	{
 		value = default(JsonElement);
-		string path = Environment.GetEnvironmentVariable("REMOTE_PARAMS") ?? Path.Combine(Application.persistentDataPath, "RemoteParams.json");
+		string path = Path.Combine(Application.persistentDataPath, "RemoteParams.json");
 		return File.Exists(path) && JsonDocument.Parse(File.ReadAllText(path)).RootElement.TryGetProperty(key, out value);
 	}
 }

@@ -88,6 +88,7 @@ namespace UnityEngine
                 mb.started = true;
                 if (mb.Send("Start") is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
             }
+            Physics.Simulate(Time.deltaTime);
             Call("FixedUpdate");
             Call("Update");
             foreach (var c in Live().SelectMany(mb => mb.coroutines).ToArray()) c.Step(false);

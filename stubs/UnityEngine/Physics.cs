@@ -1,7 +1,19 @@
-// Stand-in for Unity's physics: nothing is simulated; the host sets a body's velocity, which
-// wheels touch the ground, and sends OnCollisionEnter. Objects have no rotation: all face +z.
+// Stand-in for Unity's physics: bodies move at the velocity the host sets (Simulate, each frame
+// before FixedUpdate); the host also sets which wheels touch the ground and sends OnCollisionEnter.
+// Objects have no rotation: all face +z.
 namespace UnityEngine
 {
+    public static partial class Physics
+    {
+        public static void Simulate(float step)
+        {
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+            {
+                body.transform.position = body.transform.position + body.velocity * step;
+            }
+        }
+    }
+
     public partial class Rigidbody : Component
     {
         public Vector3 velocity;

@@ -12,7 +12,8 @@ namespace ParkingGame.Achievements
 {
     /// <summary>
     /// Holds the game's achievements and, once Init is called, checks them each time
-    /// StatisticsManager registers a finished run. Completed ones are kept in PlayerPrefs under their ids (1 = completed).
+    /// StatisticsManager registers a finished run. Completed ones are kept in PlayerPrefs under
+    /// their ids (1 = completed).
     /// </summary>
     public class AchievementManager
     {

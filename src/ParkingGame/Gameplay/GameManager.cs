@@ -133,7 +133,7 @@ namespace ParkingGame.Gameplay
 			Score = new LevelScore(result == GameResult.Success, ElapsedTime + PenaltyTime, config.StarTimes, CurrentScoreData);
 			LevelScoreDataManager.Instance.SaveScore(settings.GameMode, settings.GameDifficulty, settings.VehicleType, LevelIndex, Score);
 			LoadScores();
-			Debug.Log("Game finished: " + result + " time " + Score.ScoredTime + " stars " + Score.StarCount + " score " + Score.finalScore);
+			Debug.Log("Game finished: " + result + " time " + Score.ScoredTime.ToString("F2") + " stars " + Score.StarCount + " score " + Score.finalScore);
 			OnGameFinished();
 			if (EndGameAnimation != null)
 			{
@@ -146,13 +146,15 @@ namespace ParkingGame.Gameplay
 		}
 
 		/// <summary>
-		/// Plays the same level again from its start, closing any open menu.
+		/// Plays the same level again from its start, closing the end screen and any open menu.
 		/// </summary>
 		public void RestartLevel()
 		{
 			GameState = GameState.RestartingLevel;
 			OnGameRestart();
 			LoadLevel();
+			MenuManager.Instance.CloseMenu(backgroundMenuName, false);
+			MenuManager.Instance.CloseMenu(endGameMenuName, false);
 			while (MenuManager.Instance.CurrentMenu != null)
 			{
 				MenuManager.Instance.GoBack(false);

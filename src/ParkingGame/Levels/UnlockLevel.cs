@@ -1,3 +1,5 @@
+using ParkingGame.Scoring;
+using Settings;
 using UnityEngine;
 
 namespace ParkingGame.Levels
@@ -11,7 +13,7 @@ namespace ParkingGame.Levels
 
 		public string menuName = "UnlockPopup";
 
-		/// <summary>Number of the level the popup offers.</summary>
+		/// <summary>Number (1-based) of the level the popup offers in the chosen mode.</summary>
 		public int LevelID { get; private set; }
 
 		void Awake()
@@ -29,6 +31,24 @@ namespace ParkingGame.Levels
 		{
 			LevelID = levelID;
 			MenuManager.Instance.OpenMenu(menuName);
+		}
+
+		/// <summary>The popup's button: a video ad watched to its end unlocks the level in the chosen mode.</summary>
+		public void UnlockWithVideoAd()
+		{
+			if (VideoAdRequest.IsVideoAdAvailable(VideoAdRequest.VideoAdVariant.UNLOCK_LEVEL))
+			{
+				VideoAdRequest.VideoAdCycleCompleted += HandleVideoAdCompleted;
+				VideoAdRequest.ShowVideoAdOnly(VideoAdRequest.VideoAdVariant.UNLOCK_LEVEL);
+			}
+		}
+
+		void HandleVideoAdCompleted(VideoAdRequest.VideoAdVariant variant)
+		{
+			VideoAdRequest.VideoAdCycleCompleted -= HandleVideoAdCompleted;
+			LevelSettings settings = GameSettings.Instance.levelSettings;
+			LevelScoreDataManager.Instance.UnlockLevel(settings.GameMode, settings.GameDifficulty, settings.VehicleType, LevelID - 1);
+			MenuManager.Instance.CloseMenu(menuName);
 		}
 	}
 }

@@ -1,10 +1,11 @@
+using ParkingGame.Gameplay;
 using UnityEngine;
 
 namespace ParkingGame.Waypoints
 {
 	/// <summary>
 	/// The route of a level: its children are the waypoints in order. The active one moves on when the
-	/// player's car comes within reachDistance of it.
+	/// player's car comes within reachDistance of it; a level load starts the route again.
 	/// </summary>
 	public class WaypointManager : MonoBehaviour
 	{
@@ -22,11 +23,18 @@ namespace ParkingGame.Waypoints
 		void Awake()
 		{
 			Instance = this;
+			GameManager.Instance.LevelLoaded += HandleLevelLoaded;
 		}
 
 		void OnDestroy()
 		{
 			if (Instance == this) Instance = null;
+			if (GameManager.Instance != null) GameManager.Instance.LevelLoaded -= HandleLevelLoaded;
+		}
+
+		void HandleLevelLoaded()
+		{
+			ActiveWaypointIndex = 0;
 		}
 
 		void Update()
