@@ -1,9 +1,8 @@
 using System;
-using System.Linq;
 using ParkingGame.Gameplay;
 using ParkingGame.Scoring;
 using ParkingGame.Statistics;
-using Settings;
+using Garage;
 using UnityEngine;
 
 namespace Example
@@ -51,36 +50,46 @@ namespace Example
         }
 
         /// <summary>
-        /// The player's car (body, four wheels, stats meter), an obstacle, drift points, and a
-        /// badge shown once the clean-driver achievement is completed.
+        /// The player's car prefab (GameManager spawns it each run), an obstacle, drift points,
+        /// and a badge shown once the clean-driver achievement is completed.
         /// </summary>
         static void StatsGame(GameObject root)
         {
-            var car = Child(root, "PlayerCar");
+            foreach (VehicleType type in Enum.GetValues(typeof(VehicleType)))
+            {
+                EngineHost.RegisterPrefab("Vehicles/" + type, CarPrefab);
+            }
+            carSpeed = carDirection = 0f;
+            Child(root, "Obstacle").AddComponent<Obstacle>();
+            Child(root, "PointsManager").AddComponent<PointsManager>();
+            AchievementState(root, "CleanDriverBadge", AchievementName.AchievementCompleteFullRaceWithoutCrash, true);
+        }
+
+        /// <summary>
+        /// The player's vehicle: body, four wheels, and its stats meter (milestones every 100 m, logged).
+        /// </summary>
+        static GameObject CarPrefab()
+        {
+            var car = new GameObject("PlayerCar");
             car.AddComponent<Rigidbody>();
             for (int i = 0; i < 4; i++)
             {
                 Child(car, "Wheel" + i).AddComponent<WheelCollider>().isGrounded = true;
             }
             car.AddComponent<Car>();
-            var meter = car.AddComponent<VehicleStatsMeter>();
-            meter.distanceNotificationThreshold = 100f;
-            var carStats = StatisticsManager.Instance.Stats.VehicleStats.Find(v => v.VehicleType == GameSettings.Instance.levelSettings.VehicleType);
-            if (carStats != null)
+            car.AddComponent<VehicleStatsMeter>().distanceNotificationThreshold = 100f;
+            car.AddComponent<MilestoneLog>();
+            return car;
+        }
+
+        class MilestoneLog : MonoBehaviour
+        {
+            void Start()
             {
-                meter.startDistance = carStats.Distance;
-                meter.startDistanceReverse = carStats.DistanceReverse;
+                var meter = GetComponent<VehicleStatsMeter>();
+                meter.DistanceThresholdReached += d => Debug.Log("Distance milestone: " + d);
+                meter.ReverseDistanceThresholdReached += d => Debug.Log("Reverse distance milestone: " + d);
             }
-            meter.DistanceThresholdReached += d => Debug.Log("Distance milestone: " + d);
-            meter.ReverseDistanceThresholdReached += d => Debug.Log("Reverse distance milestone: " + d);
-            carSpeed = carDirection = 0f;
-            Child(root, "Obstacle").AddComponent<Obstacle>();
-            Child(root, "PointsManager").AddComponent<PointsManager>();
-            // Set up while its holder is inactive, so it wakes with its fields as a loaded scene does.
-            var hud = Child(root, "StatsHud");
-            hud.SetActive(false);
-            AchievementState(hud, "CleanDriverBadge", AchievementName.AchievementCompleteFullRaceWithoutCrash, true);
-            hud.SetActive(true);
         }
 
         /// <summary>

@@ -19,11 +19,15 @@ namespace Example
         }
 
         /// <summary>
-        /// The AMPWF screen with its windows (each scene has its own), built closed so that every
-        /// field is set before the components wake.
+        /// The AMPWF screen with its windows, built once (ScreenControl keeps it across scene loads),
+        /// closed so that every field is set before the components wake.
         /// </summary>
         static void Windows(GameObject root)
         {
+            if (ScreenControl.Instance)
+            {
+                return;
+            }
             EngineHost.RegisterPrefab("AMPWFResources/TruckerMissionLabel", () =>
             {
                 var label = new GameObject("TruckerMissionLabel");

@@ -39,7 +39,7 @@ namespace Tests
         public void LevelEventsAreLogged()
         {
             string output = Play(null, Start, "click GameStateRecorder GameStateRecorder.Rewind", "frames 3",
-                "click GameManager GameManager.RestartLevel", Start, Crash, "frames 10", "key Escape", "key Escape");
+                "click GameManager GameManager.RestartLevel", Start, Crash, "frames 30", "key Escape", "key Escape");
             Assert.Equal(2, Count(output, "Analytics: STARTED {GameMode=Classic"));
             Assert.Equal(1, Count(output, "Analytics: RESTARTED"));
             Assert.Equal(1, Count(output, "Analytics: CRASHED"));

@@ -101,13 +101,31 @@ namespace Tests
         [Fact]
         public void AirborneKeepsTheLongestDistanceAndTimeAndMilestonesFollowLifetimeDistance()
         {
+            var dir = TestGame.NewDataDir();
             var output = TestGame.Run(Begin + Challenge("Bronze", "level01")
                 + "car speed 5\ncar wheels 0\nframes 4\ncar wheels 2\nframes 1\ncar speed 40\ncar wheels 0\nframes 1\ncar wheels 4\nframes 1\n"
-                + "inspect PlayerCar\n" + Finish("Success")
-                + Challenge("Bronze", "level01") + "car speed 300\nframes 3\ncar speed 3000\nframes 1\n" + Finish("Success"));
+                + "inspect PlayerCar(Clone)\n" + Finish("Success")
+                + Challenge("Bronze", "level01") + "car speed 300\nframes 3\ncar speed 3000\nframes 1\n" + Finish("Success"), dir);
             Assert.Contains("distanceInAir=4, timeInAir=0.4", output);
             var milestones = output.Split('\n').Where(l => l.StartsWith("Distance milestone: ")).ToArray();
             Assert.Equal(new[] { "Distance milestone: 100.5", "Distance milestone: 400.5" }, milestones);
+            // Each run has a fresh vehicle: the second run adds only its own travel and has no jump.
+            var car = Saved(dir).GetProperty("VehicleStats")[0];
+            Assert.Equal(400.5f, car.GetProperty("Distance").GetSingle(), 3);
+            Assert.Equal(0f, car.GetProperty("AirbornDistance").GetSingle());
+        }
+
+        [Fact]
+        public void ADriftEndedWithoutACrashIsValidAndACrashVoidsTheDriftUnderWay()
+        {
+            var dir = TestGame.NewDataDir();
+            var output = TestGame.Run(Begin + Challenge("Bronze", "level01") + "car speed 25\ncar direction 90\nframes 5\ncar direction 0\nframes 1\n"
+                + "car speed 30\ncar direction 90\nframes 5\ncar collide\n" + Finish("Success"), dir);
+            var car = Saved(dir).GetProperty("VehicleStats")[0];
+            Assert.Equal(25f, car.GetProperty("DriftValidSpeed").GetSingle());
+            Assert.Equal(12, car.GetProperty("DriftValidScore").GetInt32());
+            Assert.Equal(15, car.GetProperty("DriftMaxScore").GetInt32());
+            Assert.Contains("Achievement completed: AchievementHighSpeedDriftWithoutCrashing", output);
         }
     }
 }

@@ -70,21 +70,37 @@ namespace Tests
             Assert.False(Shown("BattleWindow"));
         }
 
-        [Fact]
-        public void RandomBattleIsPlayedThenListed()
+        /// <summary>Runs the example from the main menu.</summary>
+        static string Run(params string[] actions)
         {
             var data = TestGame.NewDataDir();
             System.IO.File.WriteAllText(System.IO.Path.Combine(data, "RemoteParams.json"), "{\"FIRST_START_MENUS_SKIP\": false}");
-            var output = TestGame.Run(string.Join("\n", "frames 2", "click AMPWF ScreenControl.ShowChallengeScreen Classic_level02",
+            return TestGame.Run(string.Join("\n", actions), data);
+        }
+
+        [Fact]
+        public void RandomBattleIsPlayedThenListed()
+        {
+            var output = Run("frames 2", "click AMPWF ScreenControl.ShowChallengeScreen Classic_level02",
                 "click CareerWindow CareerWindowControl.BackButton", "click BattleWindow BattleWindowControl.Show", "frames 2",
                 "click BattleWindow BattleWindowControl.StartBattleRandomButton", "frames 10", "click GameManager GameManager.StartGame",
                 "frames 3", "click GameManager GameManager.FinishGame Success", "frames 30", "click BattleWindow BattleWindowControl.Show",
                 "click BattleWindow BattleWindowControl.BackButton", "frames 10", "click BattleWindow BattleWindowControl.Show",
-                "frames 2", "inspect Battles"), data);
+                "frames 2", "inspect Battles");
             Assert.Contains("isChallenged = False, category = Classic_level02", output);
             Assert.Contains("MultiplayerServer: score", output);
             Assert.Contains("LOADING FINISHED menu", output.Substring(output.IndexOf("BackFromBattleScreen")));
             Assert.Contains("1. Classic_level02 vs ?, you 00:00.30: WAITING FOR OPPONENT", output);
+        }
+
+        [Fact]
+        public void RandomBattleUnshownThenChallengesAfterReload()
+        {
+            var output = Run("frames 2", "click AMPWF ScreenControl.ShowChallengeScreen Classic_level02",
+                "click BattleWindow BattleWindowControl.StartBattleRandomButton", "frames 10", "call UnitySceneManager.LoadUnityScene menu", "frames 5",
+                "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level03", "frames 2");
+            Assert.Contains("LOADING FINISHED game", output);
+            Assert.DoesNotContain("at AMPWF.", output);
         }
 
         [Fact]

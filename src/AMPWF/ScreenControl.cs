@@ -14,11 +14,23 @@ namespace AMPWF
         public LoadingWindowControl loadingWindowControl;
 
         /// <summary>
-        /// Windows start hidden. Closing the battle screen hands back to the game.
+        /// One screen for the whole run, kept across scene loads like the career window's
+        /// ChallengeModeScreenControl holder.
+        /// </summary>
+        void Awake()
+        {
+            transform.SetParent(null);
+            DontDestroyOnLoad(gameObject);
+        }
+
+        /// <summary>
+        /// Windows start hidden; the battle window is initialized, so its buttons work before a
+        /// first Show. Closing the battle screen hands back to the game.
         /// </summary>
         void Start()
         {
             HideAllWindows();
+            battleWindowControl.Init();
             battleWindowControl.Hidden += AMPWFHandler.BackFromBattleScreen;
         }
 

@@ -63,7 +63,8 @@ namespace UnityEngine
         {
             foreach (var mb in Live())
             {
-                if (mb && mb.isActiveAndEnabled) mb.Send(message);
+                // Behaviours created during this frame get their Start first, in the next frame.
+                if (mb && mb.isActiveAndEnabled && mb.started) mb.Send(message);
             }
         }
 

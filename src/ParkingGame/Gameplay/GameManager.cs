@@ -77,11 +77,6 @@ namespace ParkingGame.Gameplay
 
 		void Start()
 		{
-			VehicleStatsMeter meter = FindObjectOfType<VehicleStatsMeter>();
-			if (meter != null)
-			{
-				meter.ObstacleCollision += HandleObstacleCollision;
-			}
 			OnInstanceInit();
 			LoadLevel();
 		}
@@ -109,6 +104,20 @@ namespace ParkingGame.Gameplay
 			GameState = GameState.None;
 			Debug.Log("Level loaded: " + settings.GameMode + " " + settings.LevelName + " (" + settings.SceneryName + ")");
 			OnLevelLoaded();
+			// A fresh vehicle each run; its meter starts from the vehicle's lifetime distances (statistics reloaded just above).
+			Vehicle previous = FindObjectOfType<Vehicle>();
+			if (previous != null)
+			{
+				Destroy(previous.gameObject);
+			}
+			VehicleStatsMeter meter = ((GameObject)Instantiate(Resources.Load("Vehicles/" + settings.VehicleType))).GetComponent<VehicleStatsMeter>();
+			VehicleStats stats = StatisticsManager.Instance.Stats.VehicleStats.Find(v => v.VehicleType == settings.VehicleType);
+			if (stats != null)
+			{
+				meter.startDistance = stats.Distance;
+				meter.startDistanceReverse = stats.DistanceReverse;
+			}
+			meter.ObstacleCollision += HandleObstacleCollision;
 			OnVehicleLoaded();
 		}
 

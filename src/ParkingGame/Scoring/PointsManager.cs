@@ -1,3 +1,4 @@
+using ParkingGame.Gameplay;
 using UnityEngine;
 
 namespace ParkingGame.Scoring
@@ -5,7 +6,7 @@ namespace ParkingGame.Scoring
     /// <summary>
     /// Drift points of the level's car: a grounded car sliding sideways faster than driftSideSpeed
     /// drifts and earns a point a metre. A drift that ends without a crash is valid; a crash
-    /// voids the drift under way.
+    /// voids the drift under way. The values are those of the current run.
     /// </summary>
     public class PointsManager : MonoBehaviour
     {
@@ -37,8 +38,19 @@ namespace ParkingGame.Scoring
 
         void Start()
         {
+            GameManager.Instance.VehicleLoaded += HandleVehicleLoaded;
+            HandleVehicleLoaded();
+        }
+
+        // Each run starts from no drift with its (new) vehicle.
+        void HandleVehicleLoaded()
+        {
             car = FindObjectOfType<Car>();
             car.VehicleCollision += HandleVehicleCollision;
+            TopDriftValidSpeed = 0f;
+            MaxDriftPoints = 0;
+            MaxValidDriftPoints = 0;
+            HandleVehicleCollision(null);
         }
 
         void FixedUpdate()
