@@ -94,6 +94,9 @@ namespace Tests
             Assert.False(stats.GetProperty("GameStatTotal").GetProperty("isWinRace").GetBoolean());
             Assert.Equal(3, Int(stats, "GameStatTotal.starCount"));
             Assert.Equal(1, Int(stats, "GameStatTotal.levels3Stars"));
+            // Totals are recounted on each win, not added to: two wins, one 3-star run, one level with 2+ stars.
+            Assert.Equal(1, Int(stats, "GameStatTotal.runs3Stars"));
+            Assert.Equal(1, Int(stats, "GameStatTotal.levels2Stars"));
             Assert.Equal(3, stats.GetProperty("LevelHistory").GetArrayLength());
             Assert.Contains("Achievement completed: AchievementBeatBronzeGhostBySeconds", output);
         }

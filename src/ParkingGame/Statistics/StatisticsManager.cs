@@ -234,6 +234,9 @@ namespace ParkingGame.Statistics
 				}
 
 				var levelStatsStars = statistics.LevelsStats.Where (x => x.VehicleType == GameSettings.Instance.levelSettings.VehicleType && x.GameDifficulty == GameDifficulty.Normal).ToList ();
+				statistics.GameStatTotal.runs3Stars = 0;
+				statistics.GameStatTotal.runs2Stars = 0;
+				statistics.GameStatTotal.runs1Star = 0;
 				foreach (var levelStat in levelStatsStars)
 				{
 					statistics.GameStatTotal.runs3Stars += levelStat.StarCount3Runs;
@@ -241,9 +244,13 @@ namespace ParkingGame.Statistics
 					statistics.GameStatTotal.runs1Star  += levelStat.StarCount1Runs;
 				}
 
-				// Reset before the Normal-difficulty loop below recounts them from saved mode
+				// Reset before the Normal-difficulty loops below recount them from saved mode
 				// scores.
 				statistics.GameStatTotal.levels3Stars = 0;
+				statistics.GameStatTotal.levels2Stars = 0;
+				statistics.GameStatTotal.levelsMin1Stars = 0;
+				statistics.GameStatTotal.levelsGolden = 0;
+				statistics.GameStatTotal.totalModeScore = 0;
 				statistics.GameStatTotal.starCount = 0;
 
 				List<LevelScoreData> modeTypeScoresData = new List<LevelScoreData>();
