@@ -23,9 +23,7 @@ namespace UnityEngine
     {
         None,
         Escape,
-        Menu,
-        Return,
-        Space
+        Menu
     }
 
     public static partial class Input
@@ -42,7 +40,6 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
@@ -73,7 +70,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
@@ -110,16 +106,6 @@ namespace UnityEngine
             Data.ints[key] = value;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Data.floats.TryGetValue(key, out var v) ? v : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Data.floats[key] = value;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Data.strings.TryGetValue(key, out var v) ? v : defaultValue;
@@ -132,14 +118,7 @@ namespace UnityEngine
 
         public static bool HasKey(string key)
         {
-            return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Data.ints.Remove(key);
-            Data.floats.Remove(key);
-            Data.strings.Remove(key);
+            return Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key);
         }
 
         public static void Save()
@@ -150,22 +129,14 @@ namespace UnityEngine
 
     public static partial class Debug
     {
-        public static event Action<string> LogWritten;
-
         static void Write(string line)
         {
             Console.WriteLine(line);
-            if (LogWritten != null) LogWritten(line);
         }
 
         public static void Log(object message)
         {
             Write(Convert.ToString(message));
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write(string.Format(format, args));
         }
 
         public static void LogWarning(object message)
@@ -258,19 +229,9 @@ namespace UnityEngine
             set { seed_ = value; random = new System.Random(value); }
         }
 
-        public static float value
-        {
-            get { return (float)random.NextDouble(); }
-        }
-
         public static int Range(int min, int max)
         {
             return max <= min ? min : random.Next(min, max);
-        }
-
-        public static float Range(float min, float max)
-        {
-            return min + (max - min) * value;
         }
     }
 
@@ -278,17 +239,10 @@ namespace UnityEngine
     {
         public static int Abs(int value) { return Math.Abs(value); }
         public static float Abs(float value) { return Math.Abs(value); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
-        public static int Min(int a, int b) { return Math.Min(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
         public static int Max(int a, int b) { return Math.Max(a, b); }
         public static float Clamp(float value, float min, float max) { return Math.Clamp(value, min, max); }
-        public static int Clamp(int value, int min, int max) { return Math.Clamp(value, min, max); }
-        public static float Clamp01(float value) { return Math.Clamp(value, 0f, 1f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-        public static bool Approximately(float a, float b) { return Math.Abs(a - b) < 1e-5f; }
     }
 
     public partial struct Vector3
@@ -306,7 +260,6 @@ namespace UnityEngine
         {
         }
 
-        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
@@ -340,13 +293,6 @@ namespace UnityEngine
 
     public class SerializeField : Attribute
     {
-    }
-
-    public class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header)
-        {
-        }
     }
 
     public static class StaticBatchingUtility

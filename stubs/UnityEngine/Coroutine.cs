@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's coroutines and yield instructions: a coroutine advances once a
-// frame and waits on nested enumerators, other coroutines, WaitForEndOfFrame, WaitForSeconds and
-// custom waits.
+// frame and waits on nested enumerators, other coroutines, WaitForEndOfFrame and WaitForSeconds.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -21,25 +20,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds)
         {
             until = Time.time + seconds;
-        }
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public void Reset()
-        {
         }
     }
 

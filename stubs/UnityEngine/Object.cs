@@ -71,11 +71,6 @@ namespace UnityEngine
             return clone;
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
-        }
-
         public static void Destroy(Object obj)
         {
             if (!obj) return;
