@@ -72,17 +72,35 @@ namespace Example
         {
             int dot = words[1].LastIndexOf('.');
             var type = typeof(ApplicationInitialization).Assembly.GetTypes()
-                .First(t => t.FullName == words[1].Substring(0, dot) || t.Name == words[1].Substring(0, dot));
+                .FirstOrDefault(t => t.FullName == words[1].Substring(0, dot) || t.Name == words[1].Substring(0, dot));
+            if (type == null)
+            {
+                Console.WriteLine("no type " + words[1].Substring(0, dot));
+                return;
+            }
             Invoke(type, null, words[1].Substring(dot + 1), words.Skip(2).ToArray());
         }
 
         static void Invoke(Type type, object target, string name, string[] values)
         {
             var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-                .First(m => m.Name == name && m.GetParameters().Length == values.Length);
+                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == values.Length);
+            if (method == null)
+            {
+                Console.WriteLine("no " + name + " with " + values.Length + " arguments on " + type.Name);
+                return;
+            }
             var args = method.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
-            var result = method.Invoke(method.IsStatic ? null : target, args);
-            if (method.ReturnType != typeof(void)) Console.WriteLine("= " + Show(result));
+            try
+            {
+                var result = method.Invoke(method.IsStatic ? null : target, args);
+                if (method.ReturnType != typeof(void)) Console.WriteLine("= " + Show(result));
+            }
+            catch (TargetInvocationException e)
+            {
+                // As the engine does with an exception in a button's handler: log it and go on.
+                Debug.LogException(e.InnerException);
+            }
         }
 
         static bool IsA(Type type, string name)

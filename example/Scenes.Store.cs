@@ -45,9 +45,7 @@ namespace Example
         /// </summary>
         static T Child<T>(GameObject parent, string name) where T : Component
         {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            return child.AddComponent<T>();
+            return MenuChild(parent, name).AddComponent<T>();
         }
     }
 }

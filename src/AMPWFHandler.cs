@@ -14,7 +14,6 @@ public static class AMPWFHandler
     static Action<bool, string, byte[], float?, string, Sprite, string, string> playChallenge;
     static Action backFromBattleScreen;
     static bool initialized;
-    static bool battleMode;
 
     /// <summary>
     /// True from the start of a battle or ranking challenge until its score is reported.
@@ -73,7 +72,7 @@ public static class AMPWFHandler
 
     public static bool IsPlayingBattleMode()
     {
-        return isPlayingMultiplayer && battleMode;
+        return isPlayingMultiplayer && Settings.GameSettings.Instance.levelSettings.GameplayType == GameplayType.AsyncMultiplayer;
     }
 
     public static void StartAMPWFManager(Action<bool, string, byte[], float?, string, Sprite, string, string> playChallenge, Action backFromBattleScreen, List<AvatarInfo> avatars)
@@ -84,7 +83,6 @@ public static class AMPWFHandler
         AvatarInfo first = avatars.Find(a => a.purchased);
         currentAvatar = first != null ? first.avatarId : null;
         initialized = true;
-        Debug.Log("AMPWF started, avatars: " + string.Join(", ", avatars.ConvertAll(a => a.avatarId + (a.purchased ? " level " + a.upgradeLevel : " not bought"))));
         if (AMPWFInitializedEvent != null) AMPWFInitializedEvent();
     }
 
@@ -95,7 +93,6 @@ public static class AMPWFHandler
     public static void PlayChallenge(bool battle, bool isChallenged, string primaryData, byte[] additionalData, float? score, string opponentName, Sprite profilePicture, string category)
     {
         isPlayingMultiplayer = true;
-        battleMode = battle;
         Settings.GameSettings.Instance.levelSettings.GameplayType = battle ? GameplayType.AsyncMultiplayer : GameplayType.MultiplayerChallenge;
         playChallenge(isChallenged, primaryData, additionalData, score, opponentName, profilePicture, category, currentAvatar);
     }
@@ -211,28 +208,123 @@ public static class AMPWFHandler
         return GetChallengeTimeToBeat != null ? GetChallengeTimeToBeat(categoryId, difficulty) : string.Empty;
     }
 
-    public static void OnVideoCalled(string variant) { if (VideoCalled != null) VideoCalled(variant); }
-    public static void OnVideoSuccess(string variant) { if (VideoSuccess != null) VideoSuccess(variant); }
-    public static void OnVideoCancelled(string variant) { if (VideoCancelled != null) VideoCancelled(variant); }
-    public static void OnVideoFailed(string variant) { if (VideoFailed != null) VideoFailed(variant); }
-    public static void OnEnableTouchesInGame() { if (EnableTouchesInGame != null) EnableTouchesInGame(); }
-    public static void OnDisableTouchesInGame() { if (DisableTouchesInGame != null) DisableTouchesInGame(); }
-    public static void OnBackToMapScreen() { if (BackToMapScreenEvent != null) BackToMapScreenEvent(); }
-    public static void OnSingleResultScreenContinueButton() { if (SingleResultScreenContinueButtonEvent != null) SingleResultScreenContinueButtonEvent(); }
-    public static void OnSingleResultScreenRetryButton() { if (SingleResultScreenRetryButtonEvent != null) SingleResultScreenRetryButtonEvent(); }
-    public static void OnCarBought(string avatar) { if (CarBoughtEvent != null) CarBoughtEvent(avatar); }
-    public static void OnCarUpgraded(string avatar) { if (CarUpgradedEvent != null) CarUpgradedEvent(avatar); }
-    public static void OnReward(int amount) { if (RewardEvent != null) RewardEvent(amount); }
-    public static void OnChooseAvatarBackButtonPressed() { if (ChooseAvatarBackButtonPressed != null) ChooseAvatarBackButtonPressed(); }
-    public static void OnUpgradePopupShown() { if (UpgradePopupShown != null) UpgradePopupShown(); }
-    public static void OnUpgradeButtonPressed(string categoryId) { if (UpgradeButtonPressed != null) UpgradeButtonPressed(ConfigurationManager.GetCategory(categoryId)); }
-    public static void OnChooseAvatarUpgradeForCoinsPressed(string avatarId) { if (ChooseAvatarUpgradeForCoinsPressed != null) ChooseAvatarUpgradeForCoinsPressed(GetAvatar(avatarId)); }
-    public static void OnChooseAvatarUpgradeForAdPressed(string avatarId) { if (ChooseAvatarUpgradeForAdPressed != null) ChooseAvatarUpgradeForAdPressed(GetAvatar(avatarId)); }
-    public static void OnChooseAvatarBuyForCoinsPressed(string avatarId) { if (ChooseAvatarBuyForCoinsPressed != null) ChooseAvatarBuyForCoinsPressed(GetAvatar(avatarId)); }
-    public static void OnChooseAvatarRentForAdPressed(string avatarId) { if (ChooseAvatarRentForAdPressed != null) ChooseAvatarRentForAdPressed(GetAvatar(avatarId)); }
-    public static void OnUpgradePopupRentForAdPressed(string avatarId) { if (UpgradePopupRentForAdPressed != null) UpgradePopupRentForAdPressed(GetAvatar(avatarId)); }
-    public static void OnUpgradePopupBuyForCoinsPressed(string avatarId) { if (UpgradePopupBuyForCoinsPressed != null) UpgradePopupBuyForCoinsPressed(GetAvatar(avatarId)); }
-    public static void OnRentPopupShown(string currentId, string proposedId) { if (RentPopupShown != null) RentPopupShown(GetAvatar(currentId), GetAvatar(proposedId)); }
-    public static void OnAvatarBuy(string avatarId) { if (AvatarBuyEvent != null) AvatarBuyEvent(avatarId); }
-    public static void OnAvatarUpgrade(string avatarId) { if (AvatarUpgradeEvent != null) AvatarUpgradeEvent(avatarId); }
+    public static void OnVideoCalled(string variant)
+    {
+        if (VideoCalled != null) VideoCalled(variant);
+    }
+
+    public static void OnVideoSuccess(string variant)
+    {
+        if (VideoSuccess != null) VideoSuccess(variant);
+    }
+
+    public static void OnVideoCancelled(string variant)
+    {
+        if (VideoCancelled != null) VideoCancelled(variant);
+    }
+
+    public static void OnVideoFailed(string variant)
+    {
+        if (VideoFailed != null) VideoFailed(variant);
+    }
+
+    public static void OnEnableTouchesInGame()
+    {
+        if (EnableTouchesInGame != null) EnableTouchesInGame();
+    }
+
+    public static void OnDisableTouchesInGame()
+    {
+        if (DisableTouchesInGame != null) DisableTouchesInGame();
+    }
+
+    public static void OnBackToMapScreen()
+    {
+        if (BackToMapScreenEvent != null) BackToMapScreenEvent();
+    }
+
+    public static void OnSingleResultScreenContinueButton()
+    {
+        if (SingleResultScreenContinueButtonEvent != null) SingleResultScreenContinueButtonEvent();
+    }
+
+    public static void OnSingleResultScreenRetryButton()
+    {
+        if (SingleResultScreenRetryButtonEvent != null) SingleResultScreenRetryButtonEvent();
+    }
+
+    public static void OnCarBought(string avatar)
+    {
+        if (CarBoughtEvent != null) CarBoughtEvent(avatar);
+    }
+
+    public static void OnCarUpgraded(string avatar)
+    {
+        if (CarUpgradedEvent != null) CarUpgradedEvent(avatar);
+    }
+
+    public static void OnReward(int amount)
+    {
+        if (RewardEvent != null) RewardEvent(amount);
+    }
+
+    public static void OnChooseAvatarBackButtonPressed()
+    {
+        if (ChooseAvatarBackButtonPressed != null) ChooseAvatarBackButtonPressed();
+    }
+
+    public static void OnUpgradePopupShown()
+    {
+        if (UpgradePopupShown != null) UpgradePopupShown();
+    }
+
+    public static void OnUpgradeButtonPressed(string categoryId)
+    {
+        if (UpgradeButtonPressed != null) UpgradeButtonPressed(ConfigurationManager.GetCategory(categoryId));
+    }
+
+    public static void OnChooseAvatarUpgradeForCoinsPressed(string avatarId)
+    {
+        if (ChooseAvatarUpgradeForCoinsPressed != null) ChooseAvatarUpgradeForCoinsPressed(GetAvatar(avatarId));
+    }
+
+    public static void OnChooseAvatarUpgradeForAdPressed(string avatarId)
+    {
+        if (ChooseAvatarUpgradeForAdPressed != null) ChooseAvatarUpgradeForAdPressed(GetAvatar(avatarId));
+    }
+
+    public static void OnChooseAvatarBuyForCoinsPressed(string avatarId)
+    {
+        if (ChooseAvatarBuyForCoinsPressed != null) ChooseAvatarBuyForCoinsPressed(GetAvatar(avatarId));
+    }
+
+    public static void OnChooseAvatarRentForAdPressed(string avatarId)
+    {
+        if (ChooseAvatarRentForAdPressed != null) ChooseAvatarRentForAdPressed(GetAvatar(avatarId));
+    }
+
+    public static void OnUpgradePopupRentForAdPressed(string avatarId)
+    {
+        if (UpgradePopupRentForAdPressed != null) UpgradePopupRentForAdPressed(GetAvatar(avatarId));
+    }
+
+    public static void OnUpgradePopupBuyForCoinsPressed(string avatarId)
+    {
+        if (UpgradePopupBuyForCoinsPressed != null) UpgradePopupBuyForCoinsPressed(GetAvatar(avatarId));
+    }
+
+    public static void OnRentPopupShown(string currentId, string proposedId)
+    {
+        if (RentPopupShown != null) RentPopupShown(GetAvatar(currentId), GetAvatar(proposedId));
+    }
+
+    public static void OnAvatarBuy(string avatarId)
+    {
+        if (AvatarBuyEvent != null) AvatarBuyEvent(avatarId);
+    }
+
+    public static void OnAvatarUpgrade(string avatarId)
+    {
+        if (AvatarUpgradeEvent != null) AvatarUpgradeEvent(avatarId);
+    }
 }

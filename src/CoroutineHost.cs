@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Runs coroutines for plain classes on a hidden object kept across scene loads.
+/// Runs coroutines for plain classes on an object of their own, kept across scene loads.
 /// </summary>
 public static class CoroutineHost
 {

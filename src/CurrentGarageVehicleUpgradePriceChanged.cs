@@ -15,7 +15,7 @@ public class CurrentGarageVehicleUpgradePriceChanged : MonoBehaviour
 		HandleVehicleChanged(GarageConfigDataManager.Instance.Config.CurrentVehicleType);
 	}
 
-	protected virtual void OnDestroy()
+	void OnDestroy()
 	{
 		GarageConfigDataManager.Instance.Config.CurrentGarageVehicleTypeChanged -= HandleVehicleChanged;
 		GarageUpgrades.VehicleUpgraded -= HandleVehicleChanged;
@@ -28,8 +28,10 @@ public class CurrentGarageVehicleUpgradePriceChanged : MonoBehaviour
 		Refresh(config.GetSerializableParameters(config.CurrentVehicleType).NextUpgradePrice);
 	}
 
+	/// <summary>
+	/// What is done with the price: each subclass sets it on its target; nothing here.
+	/// </summary>
 	protected virtual void Refresh(int price)
 	{
-		Debug.Log(name + ": upgrade price " + price);
 	}
 }

@@ -29,7 +29,7 @@ public class SlideList : MonoBehaviour
     {
         int current = CalculateCurrentElement();
         float x = Mathf.Clamp(transform.localPosition.x + offset, -(elements.Length - 1) * elementWidth, 0f);
-        transform.localPosition = new Vector3(x, 0f);
+        transform.localPosition = new Vector3(x, transform.localPosition.y, transform.localPosition.z);
         if (CalculateCurrentElement() != current)
         {
             OnFocusChange(elements[Mathf.Abs(CalculateCurrentElement())]);

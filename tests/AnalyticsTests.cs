@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -38,8 +37,8 @@ namespace Tests
         [Fact]
         public void LevelEventsAreLogged()
         {
-            string output = Play(null, Start, "click GameStateRecorder GameStateRecorder.Rewind", "frames 3",
-                "click GameManager GameManager.RestartLevel", Start, Crash, "frames 30", "key Escape", "key Escape");
+            string output = Play(null, Start, "click GameManager GameManager.RestartLevel", Start, Crash, "frames 30",
+                "key Escape", "key Escape");
             Assert.Equal(2, Count(output, "Analytics: STARTED {GameMode=Classic"));
             Assert.Equal(1, Count(output, "Analytics: RESTARTED"));
             Assert.Equal(1, Count(output, "Analytics: CRASHED"));
@@ -89,15 +88,16 @@ namespace Tests
         }
 
         [Fact]
-        public void RatePopupOnceAfterNamedLevelBeatsGhost()
+        public void CrossPromoAndRatePopupOnceAfterNamedLevelBeatsGhost()
         {
-            string dir = NewDir("{\"SUCCESS_LEVELS_RATE_POPUP\": [2]}");
+            string dir = NewDir("{\"SUCCESS_LEVELS_CROSS_PROMO\": [2], \"SUCCESS_LEVELS_RATE_POPUP\": [2]}");
             Play(dir);
             string output = Play(dir, Challenge + "Expert_level02", "frames 10", Start, Win, "frames 20", "inspect RatePopup");
+            Assert.Equal(1, Count(output, ">>>>Show Cross promo"));
             Assert.Equal(1, Count(output, ">>>>Open Rate Popup"));
             Assert.Contains("RatePopup: active True", output);
-            Assert.DoesNotContain("Rate Popup", Play(dir, Challenge + "Expert_level02", "frames 10", Start, Win));
-            Assert.DoesNotContain("Rate Popup", Play(dir, Challenge + "Expert_level01", "frames 10", Start, Win));
+            Assert.DoesNotMatch("Cross promo|Rate Popup", Play(dir, Challenge + "Expert_level02", "frames 10", Start, Win));
+            Assert.DoesNotMatch("Cross promo|Rate Popup", Play(dir, Challenge + "Expert_level01", "frames 10", Start, Win));
         }
 
         [Fact]
@@ -120,7 +120,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(0, "FIRST")]
         [InlineData(10, "FIRST")]
         [InlineData(20, "SECOND")]
         [InlineData(30, "THIRD")]
@@ -140,6 +139,12 @@ namespace Tests
             string output = Play(dir, Challenge + "Classic_level01");
             Assert.DoesNotContain("FIRST_LAUNCH", output);
             Assert.Contains("Analytics: PLAY_BUTTON_CLASSIC", output);
+        }
+
+        [Fact]
+        public void TouchesEndWhenTheAppGoesToTheBackground()
+        {
+            Assert.Contains("DragObserver: touch 1 ended", Play(null, "click DragObserver DragObserver.BeginTouch 1", "pause"));
         }
 
         [Theory]

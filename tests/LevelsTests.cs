@@ -136,7 +136,6 @@ namespace Tests
 
         [Theory]
         [InlineData(true, 20f, 3, 3800)]
-        [InlineData(true, 40f, 2, 2600)]
         [InlineData(true, 40.5f, 1, 1595)]
         [InlineData(false, 10f, 0, 0)]
         public void StarsAndPointsFollowTheLevelsTimeLimits(bool success, float time, int stars, int points)

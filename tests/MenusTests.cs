@@ -19,7 +19,7 @@ namespace Tests
         }
 
         /// <summary>What each `inspect NAME` printed, in order: "True False ...".</summary>
-        static string Shown(string output, string name)
+        internal static string Shown(string output, string name)
         {
             return string.Join(" ", Regex.Matches(output, "^" + name + ": active (\\w+)", RegexOptions.Multiline).Select(m => m.Groups[1].Value));
         }

@@ -82,6 +82,16 @@ namespace Tests
         }
 
         [Fact]
+        public void UpgradePropositionGoesToTheMenuWithoutTheMap()
+        {
+            string output = Play(Challenge("Gold", 30), "call AMPWFHandler.OnUpgradePopupShown",
+                "call AMPWFHandler.OnUpgradeButtonPressed Classic_level02\nframes 10", "click LevelsMap MenuWindow.get_CurrentMenuState");
+            Assert.Contains("UPGRADE_PROPOSITION_SHOWN", output);
+            Assert.Contains("UPGRADE_PROPOSITION_ACCEPTED", output);
+            Assert.Contains("get_CurrentMenuState\n= Closed", output);
+        }
+
+        [Fact]
         public void CategoryUnlockedAndTimeToBeat()
         {
             string output = Play("call AMPWFHandler.OnIsCategoryUnlocked Classic_level01", "call AMPWFHandler.OnIsCategoryUnlocked Classic_level04",

@@ -72,7 +72,17 @@ namespace Tests
         }
 
         [Fact]
-        public void CloudInfoOpensOnceAfterFirstSpendingInReview()
+        public void CurrentVehicleElementsFollowTheChosenVehicleAndItsLevel()
+        {
+            string upgradeVan = "call Garage.GarageUpgrades.UpgradeVehicle Van\n";
+            string output = TestGame.Run(OpenGarage + "garage Van\ninspect CurrentVehicleBought\ninspect MaxLevelBadge\n" + upgradeVan + upgradeVan
+                + upgradeVan + "inspect MaxLevelBadge\ngarage Pickup\ninspect CurrentVehicleBought\ninspect MaxLevelBadge\nquit\n", DataDir(0));
+            Assert.Equal("False True", MenusTests.Shown(output, "CurrentVehicleBought"));
+            Assert.Equal("False True False", MenusTests.Shown(output, "MaxLevelBadge"));
+        }
+
+        [Fact]
+        public void CloudInfoOpensAfterFirstSpendingInReview()
         {
             string output = TestGame.Run(OpenGarage + "click UpgradeButton Button.Press\nframes 1\ninspect CloudInfo\nquit\n",
                 DataDir(1000, ", \"IN_REVIEW\": true"));

@@ -70,18 +70,23 @@ namespace Tests
             Assert.False(Shown("BattleWindow"));
         }
 
-        /// <summary>Runs the example from the main menu.</summary>
-        static string Run(params string[] actions)
+        /// <summary>A data dir where the example starts in the main menu.</summary>
+        static string MenuStart()
         {
             var data = TestGame.NewDataDir();
             System.IO.File.WriteAllText(System.IO.Path.Combine(data, "RemoteParams.json"), "{\"FIRST_START_MENUS_SKIP\": false}");
-            return TestGame.Run(string.Join("\n", actions), data);
+            return data;
+        }
+
+        static string Run(params string[] actions)
+        {
+            return TestGame.Run(string.Join("\n", actions), MenuStart());
         }
 
         [Fact]
         public void RandomBattleIsPlayedThenListed()
         {
-            var output = Run("frames 2", "click AMPWF ScreenControl.ShowChallengeScreen Classic_level02",
+            var output = Run("frames 2", "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02",
                 "click CareerWindow CareerWindowControl.BackButton", "click BattleWindow BattleWindowControl.Show", "frames 2",
                 "click BattleWindow BattleWindowControl.StartBattleRandomButton", "frames 10", "click GameManager GameManager.StartGame",
                 "frames 3", "click GameManager GameManager.FinishGame Success", "frames 30", "click BattleWindow BattleWindowControl.Show",
@@ -96,11 +101,21 @@ namespace Tests
         [Fact]
         public void RandomBattleUnshownThenChallengesAfterReload()
         {
-            var output = Run("frames 2", "click AMPWF ScreenControl.ShowChallengeScreen Classic_level02",
+            var output = Run("frames 2", "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02",
                 "click BattleWindow BattleWindowControl.StartBattleRandomButton", "frames 10", "call UnitySceneManager.LoadUnityScene menu", "frames 5",
                 "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level03", "frames 2");
             Assert.Contains("LOADING FINISHED game", output);
             Assert.DoesNotContain("at AMPWF.", output);
+        }
+
+        [Fact]
+        public void ChooseAvatarShowsTheStatsOfItsUpgradeLevel()
+        {
+            var data = MenuStart();
+            TestGame.Run("frames 3\ncall AMPWFHandler.OnCarUpgraded Pickup\ncall AMPWFHandler.OnCarUpgraded Pickup\ncall AMPWFHandler.OnCarUpgraded Pickup", data);
+            var output = TestGame.Run("frames 3\nclick ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02\n"
+                + "click CareerWindow CareerWindowControl.GoldButton\ninspect Stats", data);
+            Assert.Contains("Pickup LEVEL 4: ACCELERATION 6, HANDLING 7, TOP SPEED 6", output);
         }
 
         [Fact]
@@ -187,7 +202,7 @@ namespace Tests
             var screen = Screen();
             var career = screen.careerWindowControl;
             AMPWFHandler.ReportScore(0.1f, "00:10.00", null, null, "Classic_level02");
-            screen.ShowChallengeScreen("Classic_level02");
+            career.challengeModeScreenControl.Show("Classic_level02");
             TestGame.Frames(1);
             Assert.Contains("You 00:10.00", Text("RegularCareerViewRankings"));
             career.friendsTab.Click();
@@ -203,7 +218,7 @@ namespace Tests
             screen.chooseAvatarWindowControl.Hide();
 
             TestGame.Do("offline");
-            screen.ShowChallengeScreen("Classic_level02");
+            career.challengeModeScreenControl.Show("Classic_level02");
             Assert.True(Shown("Single"));
             Assert.False(Shown("MultiplayerButton"));
             career.Hide();
@@ -216,16 +231,16 @@ namespace Tests
             var career = screen.careerWindowControl;
             if (!career.manualTabSwitch)
             {
-                screen.ShowChallengeScreen("Classic_level01");
+                career.challengeModeScreenControl.Show("Classic_level01");
                 career.SinglePlayerButton();
                 career.Hide();
-                screen.ShowChallengeScreen("Classic_level01");
+                career.challengeModeScreenControl.Show("Classic_level01");
                 Assert.Equal(CareerWindowControl.LeaderboardWindowState.Ranking, career.leaderboardWindowState);
                 career.RankingsButton();
             }
             career.SinglePlayerButton();
             career.Hide();
-            screen.ShowChallengeScreen("Classic_level01");
+            career.challengeModeScreenControl.Show("Classic_level01");
             Assert.Equal(CareerWindowControl.LeaderboardWindowState.SinglePlayer, career.leaderboardWindowState);
             Assert.True(Shown("Single"));
             career.Hide();

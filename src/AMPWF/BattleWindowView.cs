@@ -12,7 +12,6 @@ namespace AMPWF
     {
         public GameObject missionLabel;
         public Text missionText;
-        Battle[] battles;
 
         public void SetState(BattleWindowControl.WindowState state)
         {
@@ -22,7 +21,6 @@ namespace AMPWF
 
         public void UpdateBattles(Battle[] battles)
         {
-            this.battles = battles;
             ShowOnly("Battles");
             SetText("Battles", battles.Length == 0 ? "NO BATTLES" : string.Join("\n", battles.Select((b, i) => (i + 1) + ". " + b)));
         }
@@ -49,11 +47,11 @@ namespace AMPWF
         }
 
         /// <summary>
-        /// The cancel button of the listed battle number (from 1).
+        /// The cancel button of the listed battle number (from 1); the list shows PlayerProfile.currentBattles.
         /// </summary>
         public void CancelBattleButton(int number)
         {
-            GetComponent<BattleWindowControl>().CancelBattleClicked(battles[number - 1]);
+            GetComponent<BattleWindowControl>().CancelBattleClicked(PlayerProfile.currentBattles[number - 1]);
         }
 
         void ShowOnly(string name)

@@ -11,10 +11,14 @@ namespace AMPWF
             SetText("TimeToBeat", timeToBeat == string.Empty ? string.Empty : "TIME TO BEAT " + timeToBeat);
         }
 
+        /// <summary>
+        /// Upgrade levels count from 1; the stat arrays hold one value a level.
+        /// </summary>
         public void ShowStats(AvatarInfo avatar)
         {
-            SetText("Stats", avatar.avatarId + (avatar.purchased ? " LEVEL " + (avatar.upgradeLevel + 1) : " (LOCKED)") + ": ACCELERATION " + avatar.accelerationLevels[avatar.upgradeLevel]
-                + ", HANDLING " + avatar.handlingLevels[avatar.upgradeLevel] + ", TOP SPEED " + avatar.topSpeedLevels[avatar.upgradeLevel]);
+            int level = avatar.upgradeLevel - 1;
+            SetText("Stats", avatar.avatarId + (avatar.purchased ? " LEVEL " + avatar.upgradeLevel : " (LOCKED)") + ": ACCELERATION " + avatar.accelerationLevels[level]
+                + ", HANDLING " + avatar.handlingLevels[level] + ", TOP SPEED " + avatar.topSpeedLevels[level]);
         }
     }
 }

@@ -34,11 +34,6 @@ namespace AMPWF
             battleWindowControl.Hidden += AMPWFHandler.BackFromBattleScreen;
         }
 
-        public void ShowChallengeScreen(string category)
-        {
-            careerWindowControl.challengeModeScreenControl.Show(category);
-        }
-
         public static bool IsAnyWindowActive()
         {
             return Instance.GetComponentsInChildren<WindowControl>().Length > 0;

@@ -11,7 +11,6 @@ namespace AMPWF
         {
             NoOverride,
             TakesControl,
-            DoesNotTakeControl,
         }
 
         public DoesOverrideWindowControlTakingControl doesOverrideWindowControlTakingControl;

@@ -6,8 +6,8 @@ using UnityEngine;
 namespace Garage
 {
 	/// <summary>
-	/// Keeps the GarageConfig under "Garage/garageConfig" (saved on every vehicle change) and the
-	/// vehicles' prices from the Resources text asset "Garage/GarageData".
+	/// Keeps the GarageConfig under "Garage/garageConfig" (saved on each vehicle change and upgrade)
+	/// and the vehicles' prices from the Resources text asset "Garage/GarageData".
 	/// </summary>
 	public class GarageConfigDataManager : DocsDataManager
 	{

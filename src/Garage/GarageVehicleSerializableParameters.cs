@@ -29,10 +29,5 @@ namespace Garage
 		{
 			get { return upgradeLevel < maxUpgradeLevel ? GarageConfigDataManager.Instance.GetVehicleData(vehicleType).upgradePrices[upgradeLevel] : 0; }
 		}
-
-		public override string ToString()
-		{
-			return "level " + upgradeLevel + "/" + maxUpgradeLevel;
-		}
 	}
 }

@@ -73,8 +73,7 @@ namespace IAP
 		/// </summary>
 		public bool ItemOrDependenciesPurchaseCheck(string inappId)
 		{
-			IAPItemID item;
-			return Enum.TryParse(inappId, out item) ? ItemOrDependenciesPurchaseCheck(item) : IsPurchased(inappId);
+			return ItemOrDependenciesPurchaseCheck(Enum.Parse<IAPItemID>(inappId));
 		}
 
 		public bool ItemOrDependenciesPurchaseCheck(IAPItemID item)

@@ -32,11 +32,6 @@ namespace Settings
 		/// </summary>
 		public LevelSettings loadedLevelSettings;
 
-		private GameSettings()
-		{
-			this.loadedLevelSettings = new LevelSettings(this.levelSettings);
-		}
-
 		/// <summary>
 		/// Kept in PlayerPrefs (round-trip text), so it lasts across runs. Never set reads as DateTime.MinValue.
 		/// </summary>

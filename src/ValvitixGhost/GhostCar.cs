@@ -1,4 +1,3 @@
-using Garage;
 using UnityEngine;
 
 namespace ValvitixGhost
@@ -8,7 +7,6 @@ namespace ValvitixGhost
     /// </summary>
     public class GhostCar : MonoBehaviour
     {
-        public VehicleType vehicle;
         public GhostRecordsTable ghost;
 
         public float GetGhostTotalTime()

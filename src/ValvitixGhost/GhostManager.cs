@@ -25,7 +25,6 @@ namespace ValvitixGhost
 
         List<GhostFrame> frames;
         Transform player;
-        bool playing;
 
         void Awake()
         {
@@ -38,29 +37,21 @@ namespace ValvitixGhost
             GameManager.Instance.GameFinished += HandleGameFinished;
         }
 
-        void OnDestroy()
-        {
-            if (Instance == this)
-            {
-                Instance = null;
-            }
-        }
-
         void Update()
         {
-            if (GameManager.Instance == null || GameManager.Instance.GameState != GameState.Playing)
+            if (GameManager.Instance.GameState != GameState.Playing)
             {
                 return;
             }
 
             float time = GameManager.Instance.ElapsedTime;
-            if (frames != null && player != null)
+            if (frames != null)
             {
                 Vector3 p = player.position;
                 frames.Add(new GhostFrame { FrameTime = time, x = p.x, y = p.y, z = p.z });
             }
 
-            if (playing && ghostCar != null)
+            if (playOnStart && ghostCar != null)
             {
                 ghostCar.MoveTo(time);
             }
@@ -83,7 +74,6 @@ namespace ValvitixGhost
         {
             DestroyCurrentGhost();
             ghostCar = new GameObject("Ghost" + vehicle).AddComponent<GhostCar>();
-            ghostCar.vehicle = vehicle;
             ghostCar.ghost = ghost;
             Debug.Log("Ghost loaded: " + vehicle + " " + TextUtils.TimeFormater(ghost.Time));
         }
@@ -122,10 +112,8 @@ namespace ValvitixGhost
                 }
             }
 
-            playing = playOnStart;
             frames = recordOnStart ? new List<GhostFrame>() : null;
-            Vehicle vehicle = FindObjectOfType<Vehicle>();
-            player = vehicle != null ? vehicle.transform : null;
+            player = FindObjectOfType<Vehicle>().transform;
         }
 
         /// <summary>
@@ -133,7 +121,6 @@ namespace ValvitixGhost
         /// </summary>
         void HandleGameFinished()
         {
-            playing = false;
             GhostRecordsTable run = GetRecordedGhost();
             if (saveOnGameFinish && run != null)
             {

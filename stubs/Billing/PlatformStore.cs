@@ -10,7 +10,7 @@ namespace Billing
 		private static readonly List<string> paid = new List<string>();
 
 		/// <summary>
-		/// For tests only: this product's next purchase is paid.
+		/// For tests only: the product is paid for, a consumable for its next purchase only.
 		/// </summary>
 		public static void SetPaid(string productId)
 		{

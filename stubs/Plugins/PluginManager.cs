@@ -9,8 +9,6 @@ using UnityEngine;
 
 public static class PluginManager
 {
-	static string[] popupButtons;
-
 	public static event Action BackFromBackgroundEvent;
 	public static event Action PluginManagerMakePauseEvent;
 	public static event Action<string> InterstitialDisplayedEvent;
@@ -28,19 +26,12 @@ public static class PluginManager
 
 	public static void ShowPopup(string title, string text, string[] buttons)
 	{
-		popupButtons = buttons;
 		Debug.Log("Popup: " + title + " - " + text + " [" + string.Join("|", buttons) + "]");
 	}
 
 	/// <summary>Host: the user presses the open popup's button with this text.</summary>
 	public static void AnswerPopup(string answer)
 	{
-		if (popupButtons == null)
-		{
-			Debug.Log("Popup: none open");
-			return;
-		}
-		popupButtons = null;
 		if (PopupButtonClickEvent != null) PopupButtonClickEvent(answer);
 	}
 

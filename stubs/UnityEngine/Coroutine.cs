@@ -47,9 +47,11 @@ namespace UnityEngine
 
         bool Waiting(bool endOfFrame)
         {
+            // The end-of-frame pass resumes only WaitForEndOfFrame; every other wait (null too)
+            // resumes in a frame's update pass.
+            if (endOfFrame != (waiting is WaitForEndOfFrame)) return true;
             switch (waiting)
             {
-                case WaitForEndOfFrame _: return !endOfFrame;
                 case WaitForSeconds w: return Time.time < w.until;
                 case Coroutine c: return !c.done;
                 default: return false;

@@ -46,12 +46,12 @@ namespace ParkingGame.Achievements
             {
                 new Achievement(AchievementName.AchievementEarn50000Cash, 50000, (a, s) => s.GameStatTotal.CurrencyEarned >= (int)a.completionConditionParameter),
                 new Achievement(AchievementName.AchievementDriveAllVehicles, null, DroveAllVehicles),
-                new Achievement(AchievementName.AchievementFinishAllLevels, 1, PassedAllLevels),
+                new Achievement(AchievementName.AchievementFinishAllLevels, null, (a, s) => s.GameStatTotal.levelsMin1Stars == LevelCount()),
                 new Achievement(AchievementName.AchievementUseRevindAndGetGoldMedal, null, (a, s) => s.GameStatTotal.isWinRace && s.GameStatTotal.rewindUseCount > rewindsBeforeRun && s.LevelHistory.Last().StarCount == 3),
                 new Achievement(AchievementName.AchievementCollect20GoldMedals, 20, (a, s) => s.GameStatTotal.runs3Stars >= (int)a.completionConditionParameter),
                 new Achievement(AchievementName.AchievementCollect20SilverMedals, 20, (a, s) => s.GameStatTotal.runs2Stars >= (int)a.completionConditionParameter),
                 new Achievement(AchievementName.AchievementCollect20BronzeMedals, 20, (a, s) => s.GameStatTotal.runs1Star >= (int)a.completionConditionParameter),
-                new Achievement(AchievementName.AchievementWinEveryRaceAndCollectAllGoldMedals, 3, PassedAllLevels),
+                new Achievement(AchievementName.AchievementWinEveryRaceAndCollectAllGoldMedals, null, (a, s) => s.GameStatTotal.levels3Stars == LevelCount()),
                 new Achievement(AchievementName.AchievementCompleteFullRaceWithoutCrash, null, (a, s) => s.GameStatTotal.isWinRace && s.GameStatTotal.Collisions == 0),
                 new Achievement(AchievementName.AchievementBeatBronzeGhostBySeconds, 10f, (a, s) => BeatGhost(s, SinglePlayerChallangeType.Bronze, (float)a.completionConditionParameter)),
                 new Achievement(AchievementName.AchievementBeatSilverGhostBySeconds, 10f, (a, s) => BeatGhost(s, SinglePlayerChallangeType.Silver, (float)a.completionConditionParameter)),
@@ -110,7 +110,6 @@ namespace ParkingGame.Achievements
                 }
             }
             PlayerPrefs.Save();
-            CountRewinds();
         }
 
         private static bool DroveAllVehicles(Achievement achievement, StatisticsData stats)
@@ -120,18 +119,13 @@ namespace ParkingGame.Achievements
         }
 
         /// <summary>
-        /// Every level of every mode won on Normal with at least the parameter's star count, with
-        /// any vehicle.
+        /// Number of levels in all modes. StatisticsManager's levelsMin1Stars and levels3Stars count
+        /// the current vehicle's levels with saved stars on Normal, mode by mode, so they reach it
+        /// once every level has them (LevelsStats keeps levels by name only, which modes share).
         /// </summary>
-        private static bool PassedAllLevels(Achievement achievement, StatisticsData stats)
+        private static int LevelCount()
         {
-            int stars = (int)achievement.completionConditionParameter;
-            IEnumerable<string> passed = stats.LevelsStats
-                .Where(l => l.GameDifficulty == GameDifficulty.Normal
-                    && l.StarCount3Runs + (stars <= 2 ? l.StarCount2Runs : 0) + (stars <= 1 ? l.StarCount1Runs : 0) > 0)
-                .Select(l => l.LevelName);
-            return !Enum.GetValues(typeof(GameMode)).Cast<GameMode>()
-                .SelectMany(mode => LevelDataManager.Instance.GetLevelList(mode) ?? new string[0]).Except(passed).Any();
+            return Enum.GetValues(typeof(GameMode)).Cast<GameMode>().Sum(mode => LevelDataManager.Instance.GetLevelList(mode).Length);
         }
 
         /// <summary>

@@ -22,8 +22,8 @@ namespace ParkingGame.GameConfiguration
 		}
 
 		/// <summary>
-		/// A level's parameter from its mode config: whole numbers come as int, other numbers as
-		/// double, anything else as its text.
+		/// A level's parameter from its mode config: whole numbers come as int, anything else as
+		/// its text.
 		/// </summary>
 		public bool TryGetCustomParameter(GameMode mode, string levelName, string parameterName, out object value)
 		{
@@ -35,17 +35,13 @@ namespace ParkingGame.GameConfiguration
 				return false;
 			}
 			int number;
-			if (element.ValueKind != JsonValueKind.Number)
-			{
-				value = element.ToString();
-			}
-			else if (element.TryGetInt32(out number))
+			if (element.ValueKind == JsonValueKind.Number && element.TryGetInt32(out number))
 			{
 				value = number;
 			}
 			else
 			{
-				value = element.GetDouble();
+				value = element.ToString();
 			}
 			return true;
 		}

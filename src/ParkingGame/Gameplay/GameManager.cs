@@ -59,7 +59,10 @@ namespace ParkingGame.Gameplay
 		/// </summary>
 		public IScore Score { get; private set; }
 
-		public LevelScoreData CurrentScoreData { get; private set; }
+		public LevelScoreData CurrentScoreData
+		{
+			get { return CurrentModeScoreData[LevelIndex]; }
+		}
 
 		public List<LevelScoreData> CurrentModeScoreData { get; private set; }
 
@@ -94,7 +97,6 @@ namespace ParkingGame.Gameplay
 		/// </summary>
 		public void LoadLevel()
 		{
-			GameState = GameState.LoadingLevel;
 			LevelSettings settings = GameSettings.Instance.levelSettings;
 			GameSettings.Instance.loadedLevelSettings = new LevelSettings(settings);
 			LevelIndex = Array.IndexOf(LevelDataManager.Instance.GetLevelList(settings.GameMode), settings.LevelName);
@@ -182,7 +184,6 @@ namespace ParkingGame.Gameplay
 		{
 			LevelSettings settings = GameSettings.Instance.loadedLevelSettings;
 			CurrentModeScoreData = LevelScoreDataManager.Instance.LoadModeScores(settings.GameMode, settings.GameDifficulty, settings.VehicleType);
-			CurrentScoreData = CurrentModeScoreData[LevelIndex];
 		}
 
 		private void ShowEndGameScreen()

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace ParkingGame.Gameplay
 {
 	/// <summary>
-	/// Records the run and plays it backwards on Rewind.
+	/// The run's rewind: Recording while the game plays, Rewinding for a while after Rewind.
 	/// </summary>
 	public class GameStateRecorder : MonoBehaviour
 	{

@@ -19,11 +19,13 @@ namespace ParkingGame.Levels
 		void Awake()
 		{
 			Instance = this;
+			VideoAdRequest.VideoAdCycleCompleted += HandleVideoAdCompleted;
 		}
 
 		void OnDestroy()
 		{
 			if (Instance == this) Instance = null;
+			VideoAdRequest.VideoAdCycleCompleted -= HandleVideoAdCompleted;
 		}
 
 		/// <summary>Opens the popup for a locked level.</summary>
@@ -38,14 +40,17 @@ namespace ParkingGame.Levels
 		{
 			if (VideoAdRequest.IsVideoAdAvailable(VideoAdRequest.VideoAdVariant.UNLOCK_LEVEL))
 			{
-				VideoAdRequest.VideoAdCycleCompleted += HandleVideoAdCompleted;
 				VideoAdRequest.ShowVideoAdOnly(VideoAdRequest.VideoAdVariant.UNLOCK_LEVEL);
 			}
 		}
 
+		/// <summary>Only an unlock ad unlocks: the crash ad completes through the same event.</summary>
 		void HandleVideoAdCompleted(VideoAdRequest.VideoAdVariant variant)
 		{
-			VideoAdRequest.VideoAdCycleCompleted -= HandleVideoAdCompleted;
+			if (variant != VideoAdRequest.VideoAdVariant.UNLOCK_LEVEL)
+			{
+				return;
+			}
 			LevelSettings settings = GameSettings.Instance.levelSettings;
 			LevelScoreDataManager.Instance.UnlockLevel(settings.GameMode, settings.GameDifficulty, settings.VehicleType, LevelID - 1);
 			MenuManager.Instance.CloseMenu(menuName);

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace ParkingGame.Scoring
 {
 	/// <summary>
@@ -40,7 +42,7 @@ namespace ParkingGame.Scoring
 				}
 			}
 			this.AllStars = this.StarCount == 3;
-			this.finalScore = this.StarCount * 1000 + UnityEngine.Mathf.Max(0, 1000 - UnityEngine.Mathf.RoundToInt(scoredTime * 10f));
+			this.finalScore = this.StarCount * 1000 + Mathf.Max(0, 1000 - Mathf.RoundToInt(scoredTime * 10f));
 			this.isFirst = saved.LevelState != LevelState.Done;
 			this.isHighscore = this.finalScore > saved.ScoreBest;
 		}

@@ -89,7 +89,6 @@ namespace ParkingGame.Scoring
 
 		private void Save(GameMode mode, GameDifficulty difficulty, VehicleType vehicle, List<LevelScoreData> scores)
 		{
-			IOUtils.CreateDirectoryInDataPath(directoryPath);
 			SaveData(FilePath(mode, difficulty, vehicle), scores);
 		}
 

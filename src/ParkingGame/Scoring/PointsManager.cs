@@ -28,14 +28,6 @@ namespace ParkingGame.Scoring
             Instance = this;
         }
 
-        void OnDestroy()
-        {
-            if (Instance == this)
-            {
-                Instance = null;
-            }
-        }
-
         void Start()
         {
             GameManager.Instance.VehicleLoaded += HandleVehicleLoaded;

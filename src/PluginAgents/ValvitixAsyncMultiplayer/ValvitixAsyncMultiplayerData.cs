@@ -10,16 +10,10 @@ namespace PluginAgents.ValvitixAsyncMultiplayer
         {
             public GameMode gameMode;
             public string levelName;
-
-            public IgnoredLevel(GameMode gameMode, string levelName)
-            {
-                this.gameMode = gameMode;
-                this.levelName = levelName;
-            }
         }
 
         public static readonly GameMode[] ignoredGameModes = { GameMode.Sandbox };
 
-        public static readonly IgnoredLevel[] ignoredLevels = { new IgnoredLevel(GameMode.Classic, "level01") };
+        public static readonly IgnoredLevel[] ignoredLevels = { new IgnoredLevel { gameMode = GameMode.Classic, levelName = "level01" } };
     }
 }
