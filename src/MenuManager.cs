@@ -149,12 +149,13 @@ public class MenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Closing the top window of the cycle shows the one under it.
+    /// Closing the top window of the cycle shows the one under it. A popup stays the current popup
+    /// until it has closed.
     /// </summary>
     public void CloseMenu(MenuWindow menu, bool animate = true)
     {
         bool wasCurrent = menu == CurrentMenu;
-        if (popups.Remove(menu) || WindowsCycle.Remove(menu))
+        if (popups.Contains(menu) || WindowsCycle.Remove(menu))
         {
             menu.Close(animate);
             if (wasCurrent && CurrentMenu != null)
@@ -204,5 +205,6 @@ public class MenuManager : MonoBehaviour
         {
             menuClosed(menu);
         }
+        popups.Remove(menu);
     }
 }

@@ -38,7 +38,7 @@ namespace Tests
         public void LevelEventsAreLogged()
         {
             string output = Play(null, Start, "click GameManager GameManager.RestartLevel", Start, Crash, "frames 30",
-                "key Escape", "key Escape");
+                "key Escape", "frames 5", "key Escape");
             Assert.Equal(2, Count(output, "Analytics: STARTED {GameMode=Classic"));
             Assert.Equal(1, Count(output, "Analytics: RESTARTED"));
             Assert.Equal(1, Count(output, "Analytics: CRASHED"));

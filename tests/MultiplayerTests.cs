@@ -118,7 +118,9 @@ namespace Tests
             string output = Play(Career + "click CareerWindow CareerWindowControl.GoldButton", "call AMPWFHandler.OnAvatarBuy Van",
                 "click ChooseAvatarView ChooseAvatarWindowView.get_isActiveAndEnabled", "click CommonNotEnoughCurrencyReopen Button.Press",
                 "click ChooseAvatarView ChooseAvatarWindowView.get_isActiveAndEnabled", "call AMPWFHandler.OnCarBought Van",
-                "call AMPWFHandler.OnCanTakeCoins 10");
+                "call AMPWFHandler.OnCanTakeCoins 10", "click MenuManager MenuManager.CloseMenu CommonNotEnoughCurrency true", "frames 5");
+            // The closing popup is still the current one when the game's MenuClosed handler reads it.
+            Assert.DoesNotContain("Exception", output);
             Assert.Contains("get_isActiveAndEnabled\n= False", output);
             Assert.Contains("get_isActiveAndEnabled\n= True", output);
             Assert.Contains("PURCHASE_FINISHED_iap_vehicle_van", output);
