@@ -48,12 +48,14 @@ namespace Tests
             Assert.DoesNotContain("Currency: ", output);
         }
 
+        /// <summary>Opens the battle screen and starts a random battle (the reported bronze run is its opponent).</summary>
+        const string RandomBattle = "call PluginAgents.ValvitixAsyncMultiplayer.ValvitixAsyncMultiplayerManager.StartMultiplayerGame\n"
+            + "click BattleWindow BattleWindowControl.StartBattleRandomButton\nframes 10";
+
         [Fact]
         public void BattleRacesReportedGhostAndReportsScoreFromTime()
         {
-            string output = Play(Challenge("Bronze", 20), Continue,
-                "call PluginAgents.ValvitixAsyncMultiplayer.ValvitixAsyncMultiplayerManager.StartMultiplayerGame",
-                "click BattleWindow BattleWindowControl.StartBattleRandomButton\nframes 10",
+            string output = Play(Challenge("Bronze", 20), Continue, RandomBattle,
                 "click GameManager GameManager.StartGame\nframes 150\ncar collide\nclick GameManager GameManager.FinishGame Success\nframes 30");
             Assert.Contains("primaryData = Classic;level02;Pickup;", output);
             Assert.Contains("RECEIVED GHOST TIME: 00:20.00", output);
@@ -64,9 +66,7 @@ namespace Tests
         [Fact]
         public void QuittingBattleReportsRageQuit()
         {
-            string output = Play(Challenge("Bronze", 20), Continue,
-                "call PluginAgents.ValvitixAsyncMultiplayer.ValvitixAsyncMultiplayerManager.StartMultiplayerGame",
-                "click BattleWindow BattleWindowControl.StartBattleRandomButton\nframes 10",
+            string output = Play(Challenge("Bronze", 20), Continue, RandomBattle,
                 "click GameManager GameManager.StartGame\nframes 20\ncall AMPWFHandler.OnBackToMapScreen\nframes 10");
             Assert.Contains("MultiplayerServer: score 0 () in Classic_level02", output);
         }
