@@ -27,6 +27,26 @@ namespace Example
             return button;
         }
 
+        /// <summary>
+        /// A Button whose press runs action, as a Unity button's OnClick set in the scene does.
+        /// </summary>
+        static GameObject SceneButton(GameObject menu, string name, System.Action action)
+        {
+            var button = MenuChild(menu, name);
+            button.AddComponent<Button>().Pressed += b => action();
+            return button;
+        }
+
+        /// <summary>
+        /// The share, rate and more-games buttons of a menu.
+        /// </summary>
+        static void SocialButtons(GameObject menu)
+        {
+            SceneButton(menu, "ShareButton", PluginAgents.SocialAgent.Share);
+            SceneButton(menu, "RateButton", PluginAgents.SocialAgent.RateThisApp);
+            SceneButton(menu, "MoreGamesButton", AdManager.OpenMoreGames);
+        }
+
         static GameObject MenuChild(GameObject parent, string name)
         {
             var child = new GameObject(name);
@@ -45,7 +65,9 @@ namespace Example
         static void MenusMenu(GameObject root)
         {
             Menus(root, "MainMenu");
-            Menu(root, "MainMenu");
+            var main = Menu(root, "MainMenu");
+            SocialButtons(main);
+            SceneButton(main, "MultiplayerMenuButton", PluginAgents.ValvitixAsyncMultiplayer.ValvitixAsyncMultiplayerManager.StartMultiplayerGame);
             Menu(root, "GameMode");
             Menu(root, "Levels");
             Menu(root, "LevelsMap");
@@ -70,7 +92,7 @@ namespace Example
             Menus(root, null);
             MenuButton<MenuBackCommand>(Menu(root, "PauseMenu"), "PauseBack");
             Menu(root, "BackgroundMenu", true);
-            Menu(root, "EndGameMenuMulti", true);
+            SocialButtons(Menu(root, "EndGameMenuMulti", true));
             Menu(root, "RatePopup", true);
         }
     }

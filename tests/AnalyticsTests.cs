@@ -61,10 +61,10 @@ namespace Tests
         {
             string dir = NewDir();
             Play(dir);
-            string output = Play(dir, "call PluginAgents.SocialAgent.Share", "call PluginAgents.SocialAgent.RateThisApp",
+            string output = Play(dir, "click ShareButton Button.Press", "click RateButton Button.Press",
                 "click MenuManager MenuManager.OpenMenu Levels true", "frames 5", "click UnlockLevel UnlockLevel.Open 3",
                 "click UnlockLevel UnlockLevel.UnlockWithVideoAd", "click MenuManager MenuManager.OpenMenu Shop true",
-                "call AdManager.OpenMoreGames");
+                "click MoreGamesButton Button.Press");
             foreach (string e in new[] { "MAIN_MENU_SHARE", "MAIN_MENU_RATE_ME", "UNLOCK_FOR_FREE_LEVEL {LevelID=3}",
                 "VIDEO_AD_REQUESTED_UNLOCK_LEVEL {MenuWindow=menu_Levels_Popup_UnlockPopup}", "VIDEO_AD_UNLOCK", "MAIN_MENU_STORE",
                 "MORE_GAMES {menu=Shop}" })

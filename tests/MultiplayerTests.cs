@@ -49,7 +49,7 @@ namespace Tests
         }
 
         /// <summary>Opens the battle screen and starts a random battle (the reported bronze run is its opponent).</summary>
-        const string RandomBattle = "call PluginAgents.ValvitixAsyncMultiplayer.ValvitixAsyncMultiplayerManager.StartMultiplayerGame\n"
+        const string RandomBattle = "click MultiplayerMenuButton Button.Press\n"
             + "click BattleWindow BattleWindowControl.StartBattleRandomButton\nframes 10";
 
         [Fact]
