@@ -140,7 +140,7 @@ public static class AMPWFHandler
     /// </summary>
     public static List<AMPWF.Avatar> GetAvatars()
     {
-        return JsonSerializer.Deserialize<List<AMPWF.Avatar>>(Resources.Load<TextAsset>("AMPWF/Avatars").text, new JsonSerializerOptions { IncludeFields = true });
+        return JsonSerializer.Deserialize<List<AMPWF.Avatar>>(Resources.Load<TextAsset>("AMPWF/Avatars").text, DataManagement.DocsDataManager.JsonOptions);
     }
 
     static AMPWF.Avatar GetAvatar(string avatarId)

@@ -51,11 +51,9 @@ namespace Tests
             Assert.Contains("EndGameMenuMulti: active False", output);
             Assert.Contains("Analytics: RESTARTED", output);
             Assert.Contains("Game finished: Failed time 0.50 stars 0 score 0", output);
-            // The restarted run drives a fresh vehicle: the first run's collision is not counted again.
-            Assert.Contains("\"Collisions\":0,", File.ReadAllText(Path.Combine(dataDir, "Statistics", "statistics")));
             string scores = File.ReadAllText(Path.Combine(dataDir, "Scores", "Classic_Normal_Pickup"));
-            Assert.Contains("{\"LevelName\":\"level01\",\"LevelState\":3,\"StarCount\":3,\"ScoreBest\":3950}", scores);
-            Assert.Contains("{\"LevelName\":\"level02\",\"LevelState\":1,", scores);
+            Assert.Contains("{\"LevelName\":\"level01\",\"LevelState\":\"Done\",\"StarCount\":3,\"ScoreBest\":3950}", scores);
+            Assert.Contains("{\"LevelName\":\"level02\",\"LevelState\":\"Unlocked\",", scores);
         }
 
         [Fact]

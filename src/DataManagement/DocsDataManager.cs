@@ -1,5 +1,9 @@
+using System;
 using System.IO;
+using System.Reflection;
 using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Text.Json.Serialization.Metadata;
 using UnityEngine;
 
 namespace DataManagement
@@ -9,7 +13,30 @@ namespace DataManagement
 	/// </summary>
 	public class DocsDataManager
 	{
-		protected static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { IncludeFields = true };
+		/// <summary>
+		/// The game's one JSON format: fields included, enums by name; a [System.Serializable] class
+		/// keeps only its fields, as Unity's serializer does.
+		/// </summary>
+		public static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions
+		{
+			IncludeFields = true,
+			Converters = { new JsonStringEnumConverter() },
+			TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { SkipPropertiesOfSerializableTypes } }
+		};
+
+		private static void SkipPropertiesOfSerializableTypes(JsonTypeInfo typeInfo)
+		{
+			if (typeInfo.Kind == JsonTypeInfoKind.Object && typeInfo.Type.IsDefined(typeof(SerializableAttribute), false))
+			{
+				for (int i = typeInfo.Properties.Count - 1; i >= 0; i--)
+				{
+					if (typeInfo.Properties[i].AttributeProvider is PropertyInfo)
+					{
+						typeInfo.Properties.RemoveAt(i);
+					}
+				}
+			}
+		}
 
 		protected void SaveData(string path, object data)
 		{

@@ -1,4 +1,5 @@
 using System.Text.Json;
+using DataManagement;
 
 namespace ValvitixGhost
 {
@@ -7,16 +8,14 @@ namespace ValvitixGhost
     /// </summary>
     public static class Serializer
     {
-        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-
         public static byte[] Serialize(object obj)
         {
-            return JsonSerializer.SerializeToUtf8Bytes(obj, obj.GetType(), options);
+            return JsonSerializer.SerializeToUtf8Bytes(obj, obj.GetType(), DocsDataManager.JsonOptions);
         }
 
         public static T Deserialize<T>(byte[] data)
         {
-            return JsonSerializer.Deserialize<T>(data, options);
+            return JsonSerializer.Deserialize<T>(data, DocsDataManager.JsonOptions);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 using UnityEngine;
 
 namespace ParkingGame.GameConfiguration
@@ -11,8 +10,6 @@ namespace ParkingGame.GameConfiguration
 	/// </summary>
 	public class GameConfigDataManager
 	{
-		internal static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
-
 		private static GameConfigDataManager instance;
 
 		private readonly Dictionary<GameMode, GameModeConfig> modeConfigs = new Dictionary<GameMode, GameModeConfig>();
@@ -71,7 +68,7 @@ namespace ParkingGame.GameConfiguration
 		internal static T Load<T>(string path)
 		{
 			TextAsset asset = Resources.Load<TextAsset>(path);
-			return asset == null ? default(T) : JsonSerializer.Deserialize<T>(asset.text, Json);
+			return asset == null ? default(T) : JsonSerializer.Deserialize<T>(asset.text, DataManagement.DocsDataManager.JsonOptions);
 		}
 	}
 }
