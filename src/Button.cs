@@ -7,18 +7,18 @@ using UnityEngine;
 /// </summary>
 public class Button : MonoBehaviour
 {
-    public event Action<Button> Pressed;
+	public event Action<Button> Pressed;
 
-    public void Press()
-    {
-        OnPressed();
-    }
+	public void Press()
+	{
+		OnPressed();
+	}
 
-    private void OnPressed()
-    {
-        if (Pressed != null)
-        {
-            Pressed(this);
-        }
-    }
+	private void OnPressed()
+	{
+		if (Pressed != null)
+		{
+			Pressed(this);
+		}
+	}
 }

@@ -5,21 +5,21 @@ using UnityEngine;
 /// </summary>
 public class ButtonCommand : MonoBehaviour
 {
-    private Button button;
+	private Button button;
 
-    protected virtual void Awake()
-    {
-        button = GetComponent<Button>();
-        button.Pressed += HandlePressed;
-    }
+	protected virtual void Awake()
+	{
+		button = GetComponent<Button>();
+		button.Pressed += HandlePressed;
+	}
 
-    protected virtual void OnDestroy()
-    {
-        button.Pressed -= HandlePressed;
-    }
+	protected virtual void OnDestroy()
+	{
+		button.Pressed -= HandlePressed;
+	}
 
-    protected virtual void HandlePressed(Button button)
-    {
-        Debug.Log("Button " + button.name + " pressed: " + GetType().Name);
-    }
+	protected virtual void HandlePressed(Button button)
+	{
+		Debug.Log("Button " + button.name + " pressed: " + GetType().Name);
+	}
 }

@@ -19,13 +19,21 @@ public class DragObserver : MonoBehaviour
 
 	void OnDestroy()
 	{
-		if (Instance == this) Instance = null;
+		if (Instance == this)
+		{
+			Instance = null;
+		}
 	}
 
-	/// <summary>A finger touches the screen.</summary>
+	/// <summary>
+	/// A finger touches the screen.
+	/// </summary>
 	public void BeginTouch(int fingerId)
 	{
-		if (!BlockTouches) touches.Add(fingerId);
+		if (!BlockTouches)
+		{
+			touches.Add(fingerId);
+		}
 	}
 
 	public void EndAllTouches()

@@ -1,5 +1,4 @@
 using System.Collections;
-using UnityEngine;
 
 namespace ParkingGame
 {
@@ -15,11 +14,7 @@ namespace ParkingGame
         /// </summary>
         public static IEnumerator WaitForSecondsRealTime(float seconds)
         {
-            float end = Time.realtimeSinceStartup + seconds;
-            while (Time.realtimeSinceStartup < end)
-            {
-                yield return null;
-            }
+            return AMPWF.WaitForSecondsRealTime.Wait(seconds);
         }
     }
 }

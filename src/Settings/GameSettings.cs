@@ -6,7 +6,7 @@ namespace Settings
 {
 	public class GameSettings
 	{
-		private const string LastActiveKey = "LastActive";
+		private const string lastActiveKey = "LastActive";
 
 		private static GameSettings instance;
 
@@ -39,11 +39,11 @@ namespace Settings
 		{
 			get
 			{
-				return PlayerPrefs.HasKey(LastActiveKey) ? DateTime.Parse(PlayerPrefs.GetString(LastActiveKey), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind) : DateTime.MinValue;
+				return PlayerPrefs.HasKey(lastActiveKey) ? DateTime.Parse(PlayerPrefs.GetString(lastActiveKey), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind) : DateTime.MinValue;
 			}
 			set
 			{
-				PlayerPrefs.SetString(LastActiveKey, value.ToString("o"));
+				PlayerPrefs.SetString(lastActiveKey, value.ToString("o"));
 				PlayerPrefs.Save();
 			}
 		}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using Garage;
 using ParkingGame.Gameplay;
 using Settings;
@@ -10,7 +9,7 @@ namespace ValvitixGhost
     /// <summary>
     /// In the game scene: records the player's run and replays an opponent's ghost beside it. The
     /// flags are set before the game starts and act when it starts (recording, playing, loading the
-    /// shipped ghost of the level's challenge type) and when it finishes (saving the run).
+    /// shipped ghost of the level's challenge type).
     /// </summary>
     public class GhostManager : MonoBehaviour
     {
@@ -34,7 +33,6 @@ namespace ValvitixGhost
         void Start()
         {
             GameManager.Instance.GameStarted += HandleGameStarted;
-            GameManager.Instance.GameFinished += HandleGameFinished;
         }
 
         void Update()
@@ -114,20 +112,6 @@ namespace ValvitixGhost
 
             frames = recordOnStart ? new List<GhostFrame>() : null;
             player = FindObjectOfType<Vehicle>().transform;
-        }
-
-        /// <summary>
-        /// With saveOnGameFinish the run is written as a ghost file of the level under persistentDataPath/Ghosts.
-        /// </summary>
-        void HandleGameFinished()
-        {
-            GhostRecordsTable run = GetRecordedGhost();
-            if (saveOnGameFinish && run != null)
-            {
-                string dir = Path.Combine(Application.persistentDataPath, "Ghosts");
-                Directory.CreateDirectory(dir);
-                File.WriteAllBytes(Path.Combine(dir, GhostFileName() + ".bytes"), Serializer.Serialize(run));
-            }
         }
     }
 }

@@ -106,10 +106,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -200,11 +196,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value = null)
         {
             foreach (var mb in Behaviours(false)) mb.Send(methodName, value);
-        }
-
-        public static GameObject Find(string name)
-        {
-            return EngineHost.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
         internal void DestroyObject()
@@ -436,11 +427,6 @@ namespace UnityEngine
             foreach (var c in coroutines.Where(c => c.methodName == methodName).ToArray()) c.Stop();
         }
 
-        public void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine != null) coroutine.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in coroutines.ToArray()) c.Stop();
@@ -482,11 +468,6 @@ namespace UnityEngine
             if (parent_ != null) parent_.children.Remove(this);
             parent_ = parent;
             if (parent != null) parent.children.Add(this);
-        }
-
-        public void SetParent(Transform parent, bool worldPositionStays)
-        {
-            SetParent(parent);
         }
 
         public Transform Find(string n)

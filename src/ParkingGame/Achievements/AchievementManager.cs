@@ -17,7 +17,7 @@ namespace ParkingGame.Achievements
     /// </summary>
     public class AchievementManager
     {
-        const float MetresPerMile = 1609.344f;
+        const float metresPerMile = 1609.344f;
 
         private static AchievementManager instance;
 
@@ -56,10 +56,10 @@ namespace ParkingGame.Achievements
                 new Achievement(AchievementName.AchievementBeatBronzeGhostBySeconds, 10f, (a, s) => BeatGhost(s, SinglePlayerChallangeType.Bronze, (float)a.completionConditionParameter)),
                 new Achievement(AchievementName.AchievementBeatSilverGhostBySeconds, 10f, (a, s) => BeatGhost(s, SinglePlayerChallangeType.Silver, (float)a.completionConditionParameter)),
                 new Achievement(AchievementName.AchievementBeatGoldGhostBySeconds, 10f, (a, s) => BeatGhost(s, SinglePlayerChallangeType.Gold, (float)a.completionConditionParameter)),
-                new Achievement(AchievementName.AchievementDriveDistanceTotal, 100 * MetresPerMile, (a, s) => s.VehicleStats.Sum(v => v.Distance + v.DistanceReverse) >= (float)a.completionConditionParameter),
+                new Achievement(AchievementName.AchievementDriveDistanceTotal, 100 * metresPerMile, (a, s) => s.VehicleStats.Sum(v => v.Distance + v.DistanceReverse) >= (float)a.completionConditionParameter),
                 new Achievement(AchievementName.AchievementWinRaceInBackwardDirection, null, (a, s) => s.GameStatTotal.isWinRace && s.currentCarStats.FinishInReversedDirection),
                 new Achievement(AchievementName.AchievementDriftIntoFinishZone, null, (a, s) => s.GameStatTotal.isWinRace && s.currentCarStats.FinishWithDrift),
-                new Achievement(AchievementName.AchievementHighSpeedDriftWithoutCrashing, 50 * MetresPerMile / 3600f, (a, s) => s.currentCarStats.DriftValidSpeed >= (float)a.completionConditionParameter),
+                new Achievement(AchievementName.AchievementHighSpeedDriftWithoutCrashing, 50 * metresPerMile / 3600f, (a, s) => s.currentCarStats.DriftValidSpeed >= (float)a.completionConditionParameter),
                 new Achievement(AchievementName.AchievementCarAirborne, 20f, (a, s) => s.currentCarStats.AirbornDistance >= (float)a.completionConditionParameter),
                 new Achievement(AchievementName.AchievementBeatEasyGhost1, 0f, (a, s) => BeatGhost(s, SinglePlayerChallangeType.Bronze, (float)a.completionConditionParameter)),
                 new Achievement(AchievementName.AchievementBeatMediumGhost1, 0f, (a, s) => BeatGhost(s, SinglePlayerChallangeType.Silver, (float)a.completionConditionParameter)),

@@ -35,28 +35,28 @@ namespace ParkingGame.GameConfiguration
 
 		private GameConfigDataManager()
 		{
-			this.Config = Load<GameConfig>("GameConfig/GameConfig");
+			Config = Load<GameConfig>("GameConfig/GameConfig");
 		}
 
 		public void LoadGameModeConfig(GameMode mode)
 		{
-			this.ModeConfig = this.GetModeConfig(mode);
+			ModeConfig = GetModeConfig(mode);
 		}
 
 		internal GameModeConfig GetModeConfig(GameMode mode)
 		{
 			GameModeConfig config;
-			if (!this.modeConfigs.TryGetValue(mode, out config))
+			if (!modeConfigs.TryGetValue(mode, out config))
 			{
 				config = Load<GameModeConfig>("GameConfig/" + mode);
-				this.modeConfigs[mode] = config;
+				modeConfigs[mode] = config;
 			}
 			return config;
 		}
 
 		internal ModeLevelConfig GetLevelConfig(GameMode mode, string levelName)
 		{
-			GameModeConfig config = this.GetModeConfig(mode);
+			GameModeConfig config = GetModeConfig(mode);
 			ModeLevelConfig levelConfig = null;
 			if (config != null && config.LevelsConfig != null)
 			{
