@@ -1,4 +1,5 @@
 using ParkingGame.Gameplay;
+using ParkingGame.Levels;
 using UnityEngine;
 
 namespace Example
@@ -32,14 +33,17 @@ namespace Example
         }
 
         /// <summary>
-        /// One button a level of the Classic mode in that menu: it chooses the level (SetLevelNameCommand).
+        /// One button a level of the Classic mode in that menu: it chooses the level (SetLevelNameCommand),
+        /// then plays it (PlayLevelCommand).
         /// </summary>
         static GameObject LevelButtons(GameObject root, string menuName)
         {
             var menu = root.transform.Find("MenuManager").Find(menuName).gameObject;
             foreach (string level in new[] { "level01", "level02", "level03", "level04" })
             {
-                MenuButton<SetLevelNameCommand>(menu, "Button_" + level).GetComponent<SetLevelNameCommand>().levelName = level;
+                var button = MenuButton<SetLevelNameCommand>(menu, "Button_" + level);
+                button.GetComponent<SetLevelNameCommand>().levelName = level;
+                button.AddComponent<PlayLevelCommand>();
             }
             return menu;
         }

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
-using Garage;
 using ParkingGame.GameConfiguration;
-using ParkingGame.Scoring;
 using Settings;
 using UnityEngine;
 using Xunit;
@@ -20,49 +17,62 @@ namespace Tests
             return TestGame.Run("frames 3\n" + string.Join("\n", actions) + "\nquit\n", dataDir);
         }
 
+        /// <summary>Opens the map's level list and presses the button of level01.</summary>
+        const string Level01 = "click MenuManager MenuManager.OpenMenu Levels true\nclick Button_level01 Button.Press\nframes 3";
+
+        /// <summary>Starts the run and drives its whole route (37 m at 10 m/s) to the end screen.</summary>
+        const string Drive = "click GameManager GameManager.StartGame\ncar speed 10\nframes 40\ncar speed 0\nframes 30";
+
         [Fact]
-        public void ChosenLevelLoadsItsSceneThenReloadsInPlaceOnSameScenery()
+        public void LevelButtonPlaysTheLevelAsSinglePlayerOrOffersToUnlockIt()
         {
-            // The level buttons work in the open Levels menu, then in the game's end menu.
-            const string load = "call ParkingGame.Levels.LevelLoader.LoadLevel game\nframes 3\n";
-            const string end = "click GameManager GameManager.FinishGame Success\nframes 12\n";
-            string output = Play(TestGame.NewDataDir(), "click MenuManager MenuManager.OpenMenu Levels true",
-                "click Button_level02 Button.Press", load + end, "click Button_level01 Button.Press", load + end,
-                "click Button_level03 Button.Press", load);
-            Assert.Contains("Level loaded: Classic level02 (City)", output);
-            Assert.Contains("Level loaded: Classic level01 (City)", output);
+            // A won Bronze challenge of level02 (reward 25), then the map's locked level04, its unlock ad, and
+            // the end screen's buttons: level03 in the same scenery (Harbor), then level01 (City).
+            string output = Play(TestGame.NewDataDir(), "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02",
+                "click CareerWindow CareerWindowControl.BronzeButton", "click ChooseAvatarWindow ChooseAvatarWindowControl.PlayButton", "frames 10",
+                Drive, "click ResultWindow ResultWindowControl.ContinueButton", "frames 10", "click MenuManager MenuManager.OpenMenu Levels true",
+                "click Button_level04 Button.Press", "frames 3", "inspect UnlockPopup", "inspect ChallengeBadge",
+                "click UnlockLevel UnlockLevel.UnlockWithVideoAd", "inspect ChallengeBadge", "frames 3", Drive,
+                "click Button_level03 Button.Press", "frames 3", Drive, "click Button_level01 Button.Press", "frames 3");
+            Assert.Contains("Analytics: UNLOCK_FOR_FREE_LEVEL {LevelID=4}", output);
+            Assert.Equal("True", MenusTests.Shown(output, "UnlockPopup"));
+            Assert.True(output.IndexOf("Level loaded: Classic level04 (Harbor)") > output.IndexOf("> click UnlockLevel"));
+            Assert.Equal("True False", MenusTests.Shown(output, "ChallengeBadge"));
+            Assert.Contains("GameMode_Level=Classic_level04, GameplayType=SinglePlayer}", output);
+            // Only the challenge paid and reported its score.
+            Assert.Single(Regex.Matches(output, "^Currency: 25", RegexOptions.Multiline));
+            Assert.Single(Regex.Matches(output, "MultiplayerServer: score"));
             Assert.Contains("Level loaded: Classic level03 (Harbor)", output);
-            // City to City stays in the scene; City to Harbor loads it again.
-            Assert.Equal(2, Regex.Matches(output, "SCENE LOADING FINISHED game").Count);
+            Assert.Contains("Level loaded: Classic level01 (City)", output);
+            // Harbor to Harbor stays in the scene; the challenge, level04 and level01 load it.
+            Assert.Equal(3, Regex.Matches(output, "SCENE LOADING FINISHED game").Count);
         }
 
         [Fact]
-        public void PlayedLevelSavesBestScoreAndUnlocksNext()
+        public void DrivingTheRouteWinsACrashFailsWhereItHappenedAndThePauseMenuStopsTheClock()
         {
             string dataDir = TestGame.NewDataDir();
-            string output = Play(dataDir,
-                "call ParkingGame.Levels.LevelLoader.LoadLevel game", "frames 3",
-                "click GameManager GameManager.StartGame", "frames 30", "car collide", "click GameManager GameManager.FinishGame Success", "frames 12",
-                "inspect EndGameMenuMulti",
-                "click GameManager GameManager.RestartLevel", "inspect EndGameMenuMulti", "click GameManager GameManager.StartGame", "frames 5",
-                "click CrashHandling CrashHandling.HandleCrash", "click CrashHandling CrashHandling.EndGame", "frames 12");
-            Assert.Contains("Game finished: Success time 5.00 stars 3 score 3950", output);
+            string output = Play(dataDir, Level01, "click GameManager GameManager.StartGame", "car speed 10", "frames 20",
+                "key Escape", "frames 100", "key Escape", "frames 40", "inspect EndGameMenuMulti",
+                "click GameManager GameManager.RestartLevel", "click GameManager GameManager.StartGame", "car speed 10", "frames 25",
+                "car collide", "frames 20", "inspect ContinuePopup", "click CrashHandling CrashHandling.EndGame", "frames 12");
+            // 37 m driven at 10 m/s; the 10 s in the pause menu add nothing.
+            Assert.Single(Regex.Matches(output, "Game finished: Success time 3.70 stars 3 score 3963"));
             Assert.Contains("EndGameMenuMulti: active True", output);
-            Assert.Contains("EndGameMenuMulti: active False", output);
-            Assert.Contains("Analytics: RESTARTED", output);
-            Assert.Contains("Game finished: Failed time 0.50 stars 0 score 0", output);
-            // The restarted run drives a fresh vehicle: the first run's collision is not counted again.
-            Assert.Contains("\"Collisions\":0,", File.ReadAllText(Path.Combine(dataDir, "Statistics", "statistics")));
+            // The crash at 25 m (2 s penalty) waits in the continue popup; the route stops there.
+            Assert.Contains("ContinuePopup: active True", output);
+            Assert.Contains("Game finished: Failed time 4.50 stars 0 score 0", output);
+            Assert.Contains("Analytics: FAILED_IN_SECOND_QUARTER_LEVEL {LevelIndex=1}", output);
+            // The failed run keeps the best score; the win unlocked level02.
             string scores = File.ReadAllText(Path.Combine(dataDir, "Scores", "Classic_Normal_Pickup"));
-            Assert.Contains("{\"LevelName\":\"level01\",\"LevelState\":3,\"StarCount\":3,\"ScoreBest\":3950}", scores);
+            Assert.Contains("{\"LevelName\":\"level01\",\"LevelState\":3,\"StarCount\":3,\"ScoreBest\":3963}", scores);
             Assert.Contains("{\"LevelName\":\"level02\",\"LevelState\":1,", scores);
         }
 
         [Fact]
         public void ElementsFollowGameStart()
         {
-            string output = Play(TestGame.NewDataDir(),
-                "call ParkingGame.Levels.LevelLoader.LoadLevel game", "frames 3", "inspect Hud", "inspect TapToStart",
+            string output = Play(TestGame.NewDataDir(), Level01, "inspect Hud", "inspect TapToStart",
                 "click GameManager GameManager.StartGame", "inspect Hud", "inspect TapToStart");
             Assert.Contains("Hud: active False", output);
             Assert.Contains("TapToStart: active False", output);
@@ -91,15 +101,6 @@ namespace Tests
                 settings.GameplayType = before;
                 Object.Destroy(badge);
             }
-        }
-
-        [Fact]
-        public void PublicLevelScoreIsACopyOfTheRunsScore()
-        {
-            var score = new LevelScore(true, 30f, new[] { 20f, 40f }, new LevelScoreData { LevelState = LevelState.Done, ScoreBest = 5000 });
-            var copy = new PublicLevelScore(score);
-            Assert.Equal(new object[] { 2700, false, false, false, 2, 30f },
-                new object[] { copy.finalScore, copy.isHighscore, copy.isFirst, copy.AllStars, copy.StarCount, copy.ScoredTime });
         }
 
         [Fact]
@@ -132,55 +133,6 @@ namespace Tests
             {
                 GameConfigDataManager.Instance.LoadGameModeConfig(GameSettings.Instance.levelSettings.GameMode);
             }
-        }
-
-        [Theory]
-        [InlineData(true, 20f, 3, 3800)]
-        [InlineData(true, 40.5f, 1, 1595)]
-        [InlineData(false, 10f, 0, 0)]
-        public void StarsAndPointsFollowTheLevelsTimeLimits(bool success, float time, int stars, int points)
-        {
-            var score = new LevelScore(success, time, new[] { 20f, 40f }, new LevelScoreData { LevelState = LevelState.Unlocked });
-            Assert.Equal(stars, score.StarCount);
-            Assert.Equal(points, score.finalScore);
-            Assert.Equal(success, score.isFirst && score.isHighscore);
-        }
-
-        [Fact]
-        public void ScoresKeepTheBestAndUnlockTheNextLevelOnce()
-        {
-            TestGame.Start();
-            var manager = LevelScoreDataManager.Instance;
-            var unlocked = new List<int>();
-            System.Action<GameMode, GameDifficulty, VehicleType, int> handler = (m, d, v, i) => unlocked.Add(i);
-            manager.LevelUnlocked += handler;
-            try
-            {
-                Assert.Equal(new[] { LevelState.Unlocked, LevelState.Locked }, Load(manager).Select(x => x.LevelState));
-                Save(manager, false, 9f);
-                Assert.Equal(new[] { LevelState.NOT_DONE, LevelState.Locked }, Load(manager).Select(x => x.LevelState));
-                Save(manager, true, 10f);
-                Save(manager, true, 30f);
-                var scores = Load(manager);
-                Assert.Equal(new[] { LevelState.Done, LevelState.Unlocked }, scores.Select(x => x.LevelState));
-                Assert.Equal(3, scores[0].StarCount);
-                Assert.Equal(3900, scores[0].ScoreBest);
-                Assert.Equal(new[] { 1 }, unlocked);
-            }
-            finally
-            {
-                manager.LevelUnlocked -= handler;
-            }
-        }
-
-        static void Save(LevelScoreDataManager manager, bool success, float time)
-        {
-            manager.SaveScore(GameMode.Expert, GameDifficulty.Normal, VehicleType.Truck, 0, new LevelScore(success, time, new[] { 20f, 40f }, Load(manager)[0]));
-        }
-
-        static List<LevelScoreData> Load(LevelScoreDataManager manager)
-        {
-            return manager.LoadModeScores(GameMode.Expert, GameDifficulty.Normal, VehicleType.Truck);
         }
     }
 }

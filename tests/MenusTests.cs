@@ -29,7 +29,7 @@ namespace Tests
             return Regex.Matches(output, Regex.Escape(text)).Count;
         }
 
-        static readonly string[] Playing = { "call LevelLoader.LoadLevel game", "frames 3", "click GameManager GameManager.StartGame", "frames 2" };
+        static readonly string[] Playing = { "click MenuManager MenuManager.OpenMenu Levels true\nclick Button_level01 Button.Press", "frames 3", "click GameManager GameManager.StartGame", "frames 2" };
 
         [Fact]
         public void BackWithAPopupOpenClosesOnlyThatPopup()

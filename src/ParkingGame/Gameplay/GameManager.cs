@@ -16,13 +16,15 @@ namespace ParkingGame.Gameplay
 	public class GameManager : MonoBehaviour
 	{
 		/// <summary>
-		/// Seconds added to the time for each obstacle hit while playing.
+		/// Seconds added to the time for each obstacle hit while playing; the hit is a crash (CrashHandling).
 		/// </summary>
 		public float collisionPenalty = 2f;
 
 		public string backgroundMenuName = "BackgroundMenu";
 
 		public string endGameMenuName = "EndGameMenuMulti";
+
+		public string pauseMenuName = "PauseMenu";
 
 		public static GameManager Instance { get; private set; }
 
@@ -80,8 +82,16 @@ namespace ParkingGame.Gameplay
 
 		void Start()
 		{
+			MenuManager.Instance.MenuOpen += HandleMenuOpen;
+			MenuManager.Instance.MenuClosed += HandleMenuClosed;
 			OnInstanceInit();
 			LoadLevel();
+		}
+
+		void OnDestroy()
+		{
+			MenuManager.Instance.MenuOpen -= HandleMenuOpen;
+			MenuManager.Instance.MenuClosed -= HandleMenuClosed;
 		}
 
 		void Update()
@@ -198,6 +208,26 @@ namespace ParkingGame.Gameplay
 			if (GameState == GameState.Playing)
 			{
 				PenaltyTime += collisionPenalty;
+				CrashHandling.Instance.HandleCrash();
+			}
+		}
+
+		/// <summary>
+		/// The level's time stands still from the moment the pause menu starts opening until it has closed.
+		/// </summary>
+		private void HandleMenuOpen(MenuWindow menu)
+		{
+			if (menu.name == pauseMenuName)
+			{
+				PauseLevel(true);
+			}
+		}
+
+		private void HandleMenuClosed(MenuWindow menu)
+		{
+			if (menu.name == pauseMenuName)
+			{
+				PauseLevel(false);
 			}
 		}
 

@@ -1,3 +1,4 @@
+using System;
 using ParkingGame.Scoring;
 using Settings;
 using UnityEngine;
@@ -13,7 +14,9 @@ namespace ParkingGame.Levels
 
 		public string menuName = "UnlockPopup";
 
-		/// <summary>Number (1-based) of the level the popup offers in the chosen mode.</summary>
+		/// <summary>
+		/// Number (1-based) of the level the popup offers in the chosen mode.
+		/// </summary>
 		public int LevelID { get; private set; }
 
 		void Awake()
@@ -24,18 +27,42 @@ namespace ParkingGame.Levels
 
 		void OnDestroy()
 		{
-			if (Instance == this) Instance = null;
+			if (Instance == this)
+			{
+				Instance = null;
+			}
 			VideoAdRequest.VideoAdCycleCompleted -= HandleVideoAdCompleted;
 		}
 
-		/// <summary>Opens the popup for a locked level.</summary>
+		/// <summary>
+		/// Opens the popup for a locked level.
+		/// </summary>
 		public void Open(int levelID)
 		{
 			LevelID = levelID;
 			MenuManager.Instance.OpenMenu(menuName);
 		}
 
-		/// <summary>The popup's button: a video ad watched to its end unlocks the level in the chosen mode.</summary>
+		/// <summary>
+		/// A level button's press, after it has chosen the level: a Locked level (in the chosen mode,
+		/// difficulty and vehicle) opens this popup, any other is played as a single player level.
+		/// </summary>
+		public void PlayChosenLevel()
+		{
+			LevelSettings settings = GameSettings.Instance.levelSettings;
+			int index = Array.IndexOf(LevelDataManager.Instance.GetLevelList(settings.GameMode), settings.LevelName);
+			if (LevelScoreDataManager.Instance.LoadModeScores(settings.GameMode, settings.GameDifficulty, settings.VehicleType)[index].LevelState == LevelState.Locked)
+			{
+				Open(index + 1);
+				return;
+			}
+			settings.GameplayType = GameplayType.SinglePlayer;
+			LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
+		}
+
+		/// <summary>
+		/// The popup's button: a video ad watched to its end unlocks the level in the chosen mode.
+		/// </summary>
 		public void UnlockWithVideoAd()
 		{
 			if (VideoAdRequest.IsVideoAdAvailable(VideoAdRequest.VideoAdVariant.UNLOCK_LEVEL))
@@ -44,7 +71,9 @@ namespace ParkingGame.Levels
 			}
 		}
 
-		/// <summary>Only an unlock ad unlocks: the crash ad completes through the same event.</summary>
+		/// <summary>
+		/// Only an unlock ad unlocks (the crash ad completes through the same event); the unlocked level then plays.
+		/// </summary>
 		void HandleVideoAdCompleted(VideoAdRequest.VideoAdVariant variant)
 		{
 			if (variant != VideoAdRequest.VideoAdVariant.UNLOCK_LEVEL)
@@ -54,6 +83,8 @@ namespace ParkingGame.Levels
 			LevelSettings settings = GameSettings.Instance.levelSettings;
 			LevelScoreDataManager.Instance.UnlockLevel(settings.GameMode, settings.GameDifficulty, settings.VehicleType, LevelID - 1);
 			MenuManager.Instance.CloseMenu(menuName);
+			settings.LevelName = LevelDataManager.Instance.GetLevelList(settings.GameMode)[LevelID - 1];
+			PlayChosenLevel();
 		}
 	}
 }

@@ -4,8 +4,9 @@ using UnityEngine;
 namespace ParkingGame.Waypoints
 {
 	/// <summary>
-	/// The route of a level: its children are the waypoints in order. The active one moves on when the
-	/// player's car comes within reachDistance of it; a level load starts the route again.
+	/// The route of a level: its children are the waypoints in order. While the game plays, the active one
+	/// moves on when the player's car comes within reachDistance of it; reaching the last wins the level.
+	/// A level load starts the route again.
 	/// </summary>
 	public class WaypointManager : MonoBehaviour
 	{
@@ -28,8 +29,14 @@ namespace ParkingGame.Waypoints
 
 		void OnDestroy()
 		{
-			if (Instance == this) Instance = null;
-			if (GameManager.Instance != null) GameManager.Instance.LevelLoaded -= HandleLevelLoaded;
+			if (Instance == this)
+			{
+				Instance = null;
+			}
+			if (GameManager.Instance != null)
+			{
+				GameManager.Instance.LevelLoaded -= HandleLevelLoaded;
+			}
 		}
 
 		void HandleLevelLoaded()
@@ -40,9 +47,13 @@ namespace ParkingGame.Waypoints
 		void Update()
 		{
 			Car car = FindObjectOfType<Car>();
-			if (car != null && ActiveWaypointIndex < Count && (car.transform.position - transform.GetChild(ActiveWaypointIndex).position).magnitude <= reachDistance)
+			if (GameManager.Instance.GameState == GameState.Playing && car != null && ActiveWaypointIndex < Count && (car.transform.position - transform.GetChild(ActiveWaypointIndex).position).magnitude <= reachDistance)
 			{
 				ActiveWaypointIndex++;
+				if (ActiveWaypointIndex == Count)
+				{
+					GameManager.Instance.FinishGame(GameResult.Success);
+				}
 			}
 		}
 	}
