@@ -15,7 +15,7 @@ namespace Example
             level.prefix = "Level ";
             level.diff = 1;
             Child<Label>(garage, "UpgradePriceLabel").gameObject.AddComponent<SetCurrentGarageVehicleUpgradePriceOnLabel>();
-            MenuButton<UseCurrencyCommand>(garage, "UpgradeButton").AddComponent<SetCurrentGarageVehicleUpgradePriceOnUseCurrencyCommand>();
+            MenuButton<UpgradeCurrentGarageVehicleCommand>(garage, "UpgradeButton").AddComponent<SetCurrentGarageVehicleUpgradePriceOnUseCurrencyCommand>();
             MenuButton<CurrencyConditionFulfilledWithIAPCurrencyPack>(garage, "BuyCoinsButton")
                 .AddComponent<SetCurrentGarageVehicleUpgradePriceOnCurrencyConditionFulfilledWithIAPCurrencyPack>();
             Child<ShowElementWithCurrentGarageVehicleMaxUpgradeLevel>(garage, "MaxLevelBadge").stateWithMaxUpgrade = true;
@@ -23,8 +23,11 @@ namespace Example
             Child<ShowElementWithCurrentGarageVehicleBought>(garage, "CurrentVehicleBought");
             Child<ShowElementWithGarageVehicleBought>(garage, "VanBought").vehicleType = VehicleType.Van;
 
-            Menu(root, CurrencyMenus.CommonEnoughCurrencyMenuName, true);
-            Menu(root, CurrencyMenus.CommonNotEnoughCurrencyMenuName, true);
+            // The currency menus opened over the avatar window: their button buys, then brings the window back.
+            foreach (string name in new[] { CurrencyMenus.CommonEnoughCurrencyMenuName, CurrencyMenus.CommonNotEnoughCurrencyMenuName })
+            {
+                MenuButton<ReopenAMPWFChooseAvatarScreen>(Menu(root, name, true), name + "Buy").GetComponent<Button>().Pressed += b => CurrencyMenus.Buy();
+            }
             Child<OpenCloudPopupAfterFirstPurchase>(root, "CloudPopupAfterFirstPurchase");
         }
 

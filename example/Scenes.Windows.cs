@@ -67,11 +67,12 @@ namespace Example
             var avatar = screen.chooseAvatarWindowControl = Child<ChooseAvatarWindowControl>(ampwf, "ChooseAvatarWindow");
             avatar.takesFullControl = false;
             avatar.chooseAvatarWindowView = Child<ChooseAvatarWindowView>(avatar.gameObject, "ChooseAvatarView");
-            Texts(avatar.chooseAvatarWindowView.gameObject, "TopLine", "TimeToBeat", "Stats");
+            Texts(avatar.chooseAvatarWindowView.gameObject, "TopLine", "TimeToBeat", "Stats", "RentPopup");
 
             var result = screen.resultWindowControl = Child<ResultWindowControl>(ampwf, "ResultWindow");
             result.resultWindowView = Child<ResultWindowView>(result.gameObject, "ResultView");
             Texts(result.resultWindowView.gameObject, "ResultTitle", "ResultDetails");
+            Child(result.resultWindowView.gameObject, "UpgradeProposition");
 
             var popup = screen.popupWindowControl = Child<PopupWindowControl>(ampwf, "PopupWindow");
             popup.takesFullControl = false;

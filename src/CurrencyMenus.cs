@@ -17,4 +17,24 @@ public static class CurrencyMenus
 		bool enough = StoreManager.Instance.CurrencyCount >= GarageConfigDataManager.Instance.GetVehicleData(vehicleType).price;
 		MenuManager.Instance.OpenMenu(enough ? CommonEnoughCurrencyMenuName : CommonNotEnoughCurrencyMenuName);
 	}
+
+	/// <summary>
+	/// The open menu's button: the enough-currency menu buys the vehicle for its price, the other
+	/// offers the smallest currency pack that makes the price up. The menu closes.
+	/// </summary>
+	public static void Buy()
+	{
+		int price = GarageConfigDataManager.Instance.GetVehicleData(vehicleType).price;
+		bool enough = StoreManager.Instance.CurrencyCount >= price;
+		if (enough)
+		{
+			StoreManager.Instance.SetCurrencyCount(StoreManager.Instance.CurrencyCount - price);
+			StoreManager.Instance.ForceUnlockIAP(IAPStoreData.vehiclesToIAPsMap[vehicleType].ToString());
+		}
+		else
+		{
+			StoreManager.Instance.TryPurchuase(StoreManager.Instance.GetLowestCurrencyPackAllowingToBuyItem(price), true);
+		}
+		MenuManager.Instance.CloseMenu(enough ? CommonEnoughCurrencyMenuName : CommonNotEnoughCurrencyMenuName);
+	}
 }

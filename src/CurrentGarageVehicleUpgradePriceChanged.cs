@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Calls Refresh(price) with the current garage vehicle's next upgrade price at start and whenever
-/// the vehicle or its level changes.
+/// the vehicle or its level rises.
 /// </summary>
 public class CurrentGarageVehicleUpgradePriceChanged : MonoBehaviour
 {
@@ -11,7 +11,6 @@ public class CurrentGarageVehicleUpgradePriceChanged : MonoBehaviour
 	{
 		GarageConfigDataManager.Instance.Config.CurrentGarageVehicleTypeChanged += HandleVehicleChanged;
 		GarageUpgrades.VehicleUpgraded += HandleVehicleChanged;
-		GarageUpgrades.VehicleDowngraded += HandleVehicleChanged;
 		HandleVehicleChanged(GarageConfigDataManager.Instance.Config.CurrentVehicleType);
 	}
 
@@ -19,7 +18,6 @@ public class CurrentGarageVehicleUpgradePriceChanged : MonoBehaviour
 	{
 		GarageConfigDataManager.Instance.Config.CurrentGarageVehicleTypeChanged -= HandleVehicleChanged;
 		GarageUpgrades.VehicleUpgraded -= HandleVehicleChanged;
-		GarageUpgrades.VehicleDowngraded -= HandleVehicleChanged;
 	}
 
 	void HandleVehicleChanged(VehicleType vehicleType)

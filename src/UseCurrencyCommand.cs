@@ -1,7 +1,7 @@
 using IAP;
 
 /// <summary>
-/// Spends currencyAmount when the player has that much.
+/// Spends currencyAmount when the player has that much; CurrencyUsed is what it pays for (nothing here).
 /// </summary>
 public class UseCurrencyCommand : ButtonCommand
 {
@@ -13,6 +13,11 @@ public class UseCurrencyCommand : ButtonCommand
 		if (StoreManager.Instance.CurrencyCount >= currencyAmount)
 		{
 			StoreManager.Instance.SetCurrencyCount(StoreManager.Instance.CurrencyCount - currencyAmount);
+			CurrencyUsed();
 		}
+	}
+
+	protected virtual void CurrencyUsed()
+	{
 	}
 }

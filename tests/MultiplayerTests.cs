@@ -84,9 +84,10 @@ namespace Tests
         [Fact]
         public void UpgradePropositionGoesToTheMenuWithoutTheMap()
         {
-            string output = Play(Challenge("Gold", 30), "call AMPWFHandler.OnUpgradePopupShown",
-                "call AMPWFHandler.OnUpgradeButtonPressed Classic_level02\nframes 10", "click LevelsMap MenuWindow.get_CurrentMenuState");
+            string output = Play(Challenge("Gold", 30), "inspect UpgradeProposition",
+                "click ResultWindow ResultWindowControl.UpgradeButton\nframes 10", "click LevelsMap MenuWindow.get_CurrentMenuState");
             Assert.Contains("UPGRADE_PROPOSITION_SHOWN", output);
+            Assert.Contains("UpgradeProposition: active True", output);
             Assert.Contains("UPGRADE_PROPOSITION_ACCEPTED", output);
             Assert.Contains("get_CurrentMenuState\n= Closed", output);
         }
@@ -110,21 +111,6 @@ namespace Tests
             Assert.Contains("IsAnyWindowActive\n= False", output);
             Assert.Contains("MenuWindow.get_CurrentMenuState\n= Open\n> click RankingEndedNoReward MenuWindow.get_CurrentMenuState\n= Closed", output);
             Assert.Contains("Currency: 325", output);
-        }
-
-        [Fact]
-        public void AvatarBuyOpensCurrencyMenuAndReopensWindow()
-        {
-            string output = Play(Career + "click CareerWindow CareerWindowControl.GoldButton", "call AMPWFHandler.OnAvatarBuy Van",
-                "click ChooseAvatarView ChooseAvatarWindowView.get_isActiveAndEnabled", "click CommonNotEnoughCurrencyReopen Button.Press",
-                "click ChooseAvatarView ChooseAvatarWindowView.get_isActiveAndEnabled", "call AMPWFHandler.OnCarBought Van",
-                "call AMPWFHandler.OnCanTakeCoins 10", "click MenuManager MenuManager.CloseMenu CommonNotEnoughCurrency true", "frames 5");
-            // The closing popup is still the current one when the game's MenuClosed handler reads it.
-            Assert.DoesNotContain("Exception", output);
-            Assert.Contains("get_isActiveAndEnabled\n= False", output);
-            Assert.Contains("get_isActiveAndEnabled\n= True", output);
-            Assert.Contains("PURCHASE_FINISHED_iap_vehicle_van", output);
-            Assert.Contains("PURCHASE_STARTED_iap_coins_small", output);
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Billing;
-using Garage;
 using IAP;
 using Xunit;
 
@@ -10,6 +9,14 @@ namespace Tests
     public class StoreTests
     {
         const string OpenGarage = "click MenuManager MenuManager.OpenMenu Garage true\nframes 1\n";
+        const string Upgrade = "click UpgradeButton Button.Press\n";
+
+        const string AvatarWindow = "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02\nclick CareerWindow CareerWindowControl.GoldButton\n";
+
+        static string Window(string button)
+        {
+            return "click ChooseAvatarWindow ChooseAvatarWindowControl." + button + "\n";
+        }
 
         /// <summary>A data folder that starts in the menus, with currency coins saved and these remote params.</summary>
         static string DataDir(int currency, string remoteParams = "")
@@ -30,15 +37,6 @@ namespace Tests
             return StoreManager.Instance;
         }
 
-        static string Output(Action action)
-        {
-            var output = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(output);
-            try { action(); } finally { Console.SetOut(console); }
-            return output.ToString();
-        }
-
         [Fact]
         public void ShopDataKeepsCurrencyPurchasesAndStars()
         {
@@ -54,31 +52,38 @@ namespace Tests
         }
 
         [Fact]
-        public void GarageUpgradesSpendingAndPricesAreKeptAfterRestart()
+        public void GarageUpgradePaysTheNextLevelOnlyWithEnoughCoinsAndIsKept()
         {
             string dir = DataDir(1000);
-            string first = TestGame.Run(OpenGarage + "garage Van\ninspect UpgradePriceLabel\nclick UpgradeButton Button.Press\n"
-                + "call AMPWFHandler.OnCarUpgraded Van\ninspect UpgradeButton\ninspect BuyCoinsButton\ninspect GarageLevelLabel\nquit\n", dir);
+            string first = TestGame.Run(OpenGarage + "garage Van\ninspect UpgradePriceLabel\n" + Upgrade
+                + "inspect UpgradeButton\ninspect BuyCoinsButton\ninspect GarageLevelLabel\n" + Upgrade + Upgrade + "inspect GarageLevelLabel\nquit\n", dir);
             Assert.Contains("Text=150", first);
             Assert.Contains("Currency: 850", first);
-            Assert.Contains("UseCurrencyCommand: currencyAmount=300", first);
+            Assert.Contains("UpgradeCurrentGarageVehicleCommand: currencyAmount=300", first);
             Assert.Contains("CurrencyConditionFulfilledWithIAPCurrencyPack: currencyAmount=300", first);
             Assert.Contains("Text=Level 2", first);
+            // 550 coins left: too few for the next 600.
+            string tooFew = first.Substring(first.LastIndexOf("> click UpgradeButton"));
+            Assert.Contains("Currency: 550", first);
+            Assert.DoesNotContain("Currency: ", tooFew);
+            Assert.Contains("Text=Level 3", tooFew);
 
             string second = TestGame.Run(OpenGarage + "inspect GarageLevelLabel\ninspect UpgradePriceLabel\nquit\n", dir);
-            Assert.Contains("Store initialized, currency: 850", second);
-            Assert.Contains("Text=Level 2", second);
-            Assert.Contains("Text=300", second);
+            Assert.Contains("Store initialized, currency: 550", second);
+            Assert.Contains("Text=Level 3", second);
+            Assert.Contains("Text=600", second);
         }
 
         [Fact]
         public void CurrentVehicleElementsFollowTheChosenVehicleAndItsLevel()
         {
-            string upgradeVan = "call Garage.GarageUpgrades.UpgradeVehicle Van\n";
-            string output = TestGame.Run(OpenGarage + "garage Van\ninspect CurrentVehicleBought\ninspect MaxLevelBadge\n" + upgradeVan + upgradeVan
-                + upgradeVan + "inspect MaxLevelBadge\ngarage Pickup\ninspect CurrentVehicleBought\ninspect MaxLevelBadge\nquit\n", DataDir(0));
+            string output = TestGame.Run(OpenGarage + "garage Van\ninspect CurrentVehicleBought\ninspect MaxLevelBadge\n" + Upgrade + Upgrade + Upgrade
+                + "inspect MaxLevelBadge\n" + Upgrade + "inspect GarageLevelLabel\ngarage Pickup\ninspect CurrentVehicleBought\ninspect MaxLevelBadge\nquit\n", DataDir(1100));
             Assert.Equal("False True", MenusTests.Shown(output, "CurrentVehicleBought"));
             Assert.Equal("False True False", MenusTests.Shown(output, "MaxLevelBadge"));
+            // At the top level the upgrade costs nothing and is refused.
+            Assert.StartsWith("Currency: 50\n", output.Substring(output.LastIndexOf("Currency: ")));
+            Assert.Contains("Text=Level 4", output);
         }
 
         [Fact]
@@ -91,14 +96,53 @@ namespace Tests
         }
 
         [Fact]
-        public void VehicleShownAsBoughtAfterPurchaseAndUnpaidPurchaseRefused()
+        public void GarageCoinPackPurchaseStaysUnpaid()
         {
-            string output = TestGame.Run(OpenGarage + "inspect VanBought\nclick BuyCoinsButton Button.Press\n"
-                + "call AMPWFHandler.OnCarBought Van\ninspect VanBought\nquit\n", DataDir(0));
-            Assert.Contains("VanBought: active False", output);
+            string output = TestGame.Run(OpenGarage + "click BuyCoinsButton Button.Press\nquit\n", DataDir(0));
             Assert.Contains("Analytics: PURCHASE_STARTED_iap_coins_small", output);
             Assert.Contains("Purchase of iap_coins_small not paid", output);
-            Assert.Contains("VanBought: active True", output);
+            Assert.DoesNotContain("Currency: ", output);
+        }
+
+        [Fact]
+        public void AvatarWindowBuysAndUpgradesOnlyForTheirPriceAndPlaysOnlyWhatIsOwned()
+        {
+            string output = TestGame.Run(OpenGarage + "inspect VanBought\n" + AvatarWindow + Window("SelectAvatar Truck") + Window("BuyForCoinsButton")
+                + Window("PlayButton") + Window("SelectAvatar Van") + Window("BuyForCoinsButton") + "inspect Stats\n" + Window("SelectAvatar Pickup")
+                + Window("UpgradeForCoinsButton") + "inspect Stats\n" + Window("BackButton") + "frames 5\ninspect Garage\ninspect VanBought\nquit\n", DataDir(1100));
+            Assert.Contains("Purchase of iap_coins_medium not paid", output);
+            Assert.DoesNotContain("iap_vehicle_truck", output);
+            Assert.Contains("GET_BETTER_CAR_SHOWN {CurrentVehicle=Pickup}", output);
+            Assert.DoesNotContain("LOADING FINISHED game", output);
+            Assert.Contains("Currency: 100\nAnalytics: PURCHASE_FINISHED_iap_vehicle_van", output);
+            Assert.Contains("Van LEVEL 1", output);
+            Assert.Contains("Currency: 0", output);
+            Assert.Contains("Pickup LEVEL 2", output);
+            // Back returns to the menu under the window.
+            Assert.Equal("True", MenusTests.Shown(output, "Garage"));
+            Assert.Equal("False True", MenusTests.Shown(output, "VanBought"));
+        }
+
+        [Fact]
+        public void BetterCarPopupBuysInTheCurrencyMenusOrRentsForAnAd()
+        {
+            const string viewShown = "click ChooseAvatarView ChooseAvatarWindowView.get_isActiveAndEnabled\n";
+            // The map's obscurer stays open under the window and its currency menus.
+            string output = TestGame.Run("click MenuManager MenuManager.OpenMenu LevelsMapObscurer true\n" + AvatarWindow + Window("SelectAvatar Van") + Window("PlayButton") + Window("RentPopupBuyForCoinsButton") + viewShown
+                + "click CommonEnoughCurrencyBuy Button.Press\nframes 5\n" + viewShown + "inspect Stats\n" + Window("SelectAvatar Truck") + Window("PlayButton")
+                + Window("RentPopupBuyForCoinsButton") + "click CommonNotEnoughCurrencyBuy Button.Press\nframes 5\ninspect Stats\n" + Window("PlayButton")
+                + Window("RentPopupRentForAdButton") + Window("PlayButton") + "frames 10\nclick GameManager GameManager.StartGame\nquit\n", DataDir(1000));
+            Assert.Contains("GET_BETTER_CAR_ACCEPTED_IAP {CurrentVehicle=Van}", output);
+            Assert.Contains("get_isActiveAndEnabled\n= False", output);
+            Assert.Contains("Currency: 0\nAnalytics: PURCHASE_FINISHED_iap_vehicle_van", output);
+            Assert.Contains("get_isActiveAndEnabled\n= True", output);
+            Assert.Contains("Van LEVEL 1", output);
+            Assert.Contains("Purchase of iap_coins_large not paid", output);
+            Assert.Contains("Truck (LOCKED)", output);
+            Assert.Contains("GET_BETTER_CAR_ACCEPTED_VIDEO {CurrentVehicle=Truck}", output);
+            Assert.Contains("VIDEO_AD_SUCCESS_RENT_VEHICLE", output);
+            Assert.Contains("Vehicle=Truck", output);
+            Assert.DoesNotContain("Exception", output);
         }
 
         [Fact]
@@ -113,37 +157,6 @@ namespace Tests
             Assert.True(store.ItemOrDependenciesPurchaseCheck(IAPItemID.iap_vehicle_van));
             Assert.True(store.ItemOrDependenciesPurchaseCheck("iap_unlimited_chances"));
             Assert.False(store.ItemOrDependenciesPurchaseCheck(IAPItemID.iap_coins_small));
-        }
-
-        [Fact]
-        public void LowestCurrencyPackMakesUpThePrice()
-        {
-            StoreManager store = FreshStore();
-            store.SetCurrencyCount(100);
-            Assert.Equal("iap_coins_small", store.GetLowestCurrencyPackAllowingToBuyItem(600));
-            Assert.Equal("iap_coins_medium", store.GetLowestCurrencyPackAllowingToBuyItem(601));
-            Assert.Equal("iap_coins_large", store.GetLowestCurrencyPackAllowingToBuyItem(100000));
-
-            PlatformStore.SetPaid("iap_coins_medium");
-            store.TryPurchuase(store.GetLowestCurrencyPackAllowingToBuyItem(601), true);
-            Assert.Equal(1600, store.CurrencyCount);
-        }
-
-        [Fact]
-        public void UpgradeRefusedAtMaxLevel()
-        {
-            TestGame.Start();
-            var truck = GarageConfigDataManager.Instance.Config.GetSerializableParameters(VehicleType.Truck);
-            while (GarageUpgrades.UpgradeVehicle(VehicleType.Truck)) { }
-            int raised = 0;
-            Action<VehicleType> count = v => raised++;
-            GarageUpgrades.VehicleUpgraded += count;
-
-            string output = Output(() => AMPWFHandler.OnCarUpgraded("Truck"));
-            GarageUpgrades.VehicleUpgraded -= count;
-            Assert.Equal(4, truck.upgradeLevel);
-            Assert.Equal(0, raised);
-            Assert.Contains("Can't upgrade vehicle \"Truck\" (level: 4, maxLevel: 4)", output);
         }
     }
 }

@@ -111,10 +111,10 @@ namespace Tests
         [Fact]
         public void ChooseAvatarShowsTheStatsOfItsUpgradeLevel()
         {
-            var data = MenuStart();
-            TestGame.Run("frames 3\ncall AMPWFHandler.OnCarUpgraded Pickup\ncall AMPWFHandler.OnCarUpgraded Pickup\ncall AMPWFHandler.OnCarUpgraded Pickup", data);
-            var output = TestGame.Run("frames 3\nclick ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02\n"
-                + "click CareerWindow CareerWindowControl.GoldButton\ninspect Stats", data);
+            const string upgrade = "click ChooseAvatarWindow ChooseAvatarWindowControl.UpgradeForAdButton";
+            var output = Run("frames 3", "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02",
+                "click CareerWindow CareerWindowControl.GoldButton", upgrade, upgrade, upgrade, "inspect Stats");
+            Assert.Contains("VIDEO_AD_SUCCESS_UPGRADE_VEHICLE", output);
             Assert.Contains("Pickup LEVEL 4: ACCELERATION 6, HANDLING 7, TOP SPEED 6", output);
         }
 

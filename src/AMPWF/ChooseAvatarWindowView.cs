@@ -1,7 +1,8 @@
 namespace AMPWF
 {
     /// <summary>
-    /// The avatar window's content (Texts "TopLine", "TimeToBeat", "Stats").
+    /// The avatar window's content (Texts "TopLine", "TimeToBeat", "Stats", and the better-car popup
+    /// "RentPopup").
     /// </summary>
     public class ChooseAvatarWindowView : WindowView
     {
@@ -19,6 +20,15 @@ namespace AMPWF
             int level = avatar.upgradeLevel - 1;
             SetText("Stats", avatar.avatarId + (avatar.purchased ? " LEVEL " + avatar.upgradeLevel : " (LOCKED)") + ": ACCELERATION " + avatar.accelerationLevels[level]
                 + ", HANDLING " + avatar.handlingLevels[level] + ", TOP SPEED " + avatar.topSpeedLevels[level]);
+        }
+
+        /// <summary>
+        /// Offers the proposed avatar; null hides the popup.
+        /// </summary>
+        public void ShowRentPopup(string proposedAvatarId)
+        {
+            ShowChild("RentPopup", proposedAvatarId != null);
+            SetText("RentPopup", "GET A BETTER CAR: " + proposedAvatarId);
         }
     }
 }

@@ -5,6 +5,9 @@ namespace Garage
 	public static class GarageUpgrades
 	{
 		public static event Action<VehicleType> VehicleUpgraded;
+		/// <summary>
+		/// Nothing in the game lowers a level; the first commit's level elements still listen.
+		/// </summary>
 		public static event Action<VehicleType> VehicleDowngraded;
 
 		/// <summary>
@@ -22,25 +25,6 @@ namespace Garage
 			if (VehicleUpgraded != null)
 			{
 				VehicleUpgraded(vehicleType);
-			}
-			return true;
-		}
-
-		/// <summary>
-		/// Refused (false) at level 0; otherwise lowers the level by one and saves.
-		/// </summary>
-		public static bool DowngradeVehicle(VehicleType vehicleType)
-		{
-			GarageVehicleSerializableParameters parameters = GarageConfigDataManager.Instance.Config.GetSerializableParameters(vehicleType);
-			if (parameters.upgradeLevel <= 0)
-			{
-				return false;
-			}
-			parameters.upgradeLevel--;
-			GarageConfigDataManager.Instance.SaveConfig();
-			if (VehicleDowngraded != null)
-			{
-				VehicleDowngraded(vehicleType);
 			}
 			return true;
 		}

@@ -8,7 +8,8 @@ public class VideoAdRequest
 	public enum VideoAdVariant
 	{
 		CRASH,
-		UNLOCK_LEVEL
+		UNLOCK_LEVEL,
+		AMPWF
 	}
 
 	public static event Action<VideoAdVariant> VideoAdCycleStarted;

@@ -6,6 +6,7 @@ namespace AMPWF.ResultWindow
         {
             SetText("ResultTitle", result.roundWinner == Result.Winner.Player ? "YOU WIN" : result.roundWinner == Result.Winner.Opponent ? "YOU LOSE" : "DRAW");
             SetText("ResultDetails", result.missionName + ": you " + result.playerResult + ", " + result.opponentName + " " + result.opponentResult + ", reward " + result.reward);
+            ShowChild("UpgradeProposition", result.roundWinner == Result.Winner.Opponent);
         }
     }
 }
