@@ -42,6 +42,8 @@ namespace Example
                 case "call": Call(words); break;
                 case "garage": Scenes.StoreCommand(words.Skip(1).ToArray()); break;
                 case "popup": PluginManager.AnswerPopup(string.Join(" ", words.Skip(1))); break;
+                case "ad": VideoAdRequest.HostEndAd(Enum.Parse<VideoAdRequest.AdEnd>(words[1], true)); break;
+                case "ranking" when words[1] == "end": AMPWF.MultiplayerServer.EndRanking(); break;
                 case "pause": EngineHost.SetPaused(true); PluginManager.SetBackground(true); break;
                 case "resume": EngineHost.SetPaused(false); PluginManager.SetBackground(false); break;
                 case "online": EngineHost.SetReachability(NetworkReachability.ReachableViaLocalAreaNetwork); break;

@@ -59,7 +59,10 @@ namespace Example
             MenuChild(root, "MenuManager").AddComponent<MenuManager>().startMenuName = startMenuName;
             MenuChild(root, "BackButtonHandler").AddComponent<BackButtonHandler>();
             Menu(root, "Loading");
-            MenuButton<MenuBackCommand>(Menu(root, "Settings"), "SettingsBack");
+            // The menu key opens Settings over any menu: a popup, which back closes.
+            MenuButton<MenuBackCommand>(Menu(root, "Settings", true), "SettingsBack");
+            Menu(root, "GameMode");
+            Menu(root, "Shop");
         }
 
         static void MenusMenu(GameObject root)
@@ -68,11 +71,9 @@ namespace Example
             var main = Menu(root, "MainMenu");
             SocialButtons(main);
             SceneButton(main, "MultiplayerMenuButton", PluginAgents.ValvitixAsyncMultiplayer.ValvitixAsyncMultiplayerManager.StartMultiplayerGame);
-            Menu(root, "GameMode");
             Menu(root, "Levels");
             Menu(root, "LevelsMap");
             Menu(root, "LevelsMapObscurer", true);
-            Menu(root, "Shop");
             Menu(root, "CloudInfo", true);
 
             // The map's help shows each time the map opens until its OK button is pressed.
@@ -90,9 +91,14 @@ namespace Example
         static void MenusGame(GameObject root)
         {
             Menus(root, null);
-            MenuButton<MenuBackCommand>(Menu(root, "PauseMenu"), "PauseBack");
+            // The game-mode menu (a restart in another mode) opens from the pause menu, the store from the end screen.
+            var pause = Menu(root, "PauseMenu");
+            MenuButton<MenuBackCommand>(pause, "PauseBack");
+            SceneButton(pause, "GameModeButton", () => MenuManager.Instance.OpenMenu("GameMode"));
             Menu(root, "BackgroundMenu", true);
-            SocialButtons(Menu(root, "EndGameMenuMulti", true));
+            var end = Menu(root, "EndGameMenuMulti");
+            SocialButtons(end);
+            SceneButton(end, "ShopButton", () => MenuManager.Instance.OpenMenu("Shop"));
             Menu(root, "RatePopup", true);
         }
     }

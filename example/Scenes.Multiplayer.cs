@@ -9,8 +9,11 @@ namespace Example
         {
             // The "ranking ended" popups on LevelsMap: one for a reward won, one for none. They are
             // built active (still Closed) so that their Start, which subscribes, runs.
-            RankingEndedPopup(root, "RankingEndedReward").stateWithAnyRewardAvailable = true;
+            var reward = RankingEndedPopup(root, "RankingEndedReward");
+            reward.stateWithAnyRewardAvailable = true;
             RankingEndedPopup(root, "RankingEndedNoReward");
+            // The reward popup's button collects the rewards won and closes it.
+            SceneButton(reward.gameObject, "CollectRewardsButton", AMPWF.RewardManager.CollectRewards).AddComponent<MenuBackCommand>();
 
             // The currency menus opened over the choose-avatar window can bring it back.
             foreach (string name in new[] { CurrencyMenus.CommonEnoughCurrencyMenuName, CurrencyMenus.CommonNotEnoughCurrencyMenuName })

@@ -121,8 +121,8 @@ public static class AMPWFHandler
 
     public static void ReportScore(float score, string scoreText, string primaryData, byte[] secondaryData, string category)
     {
+        MultiplayerServer.ReportScore(category, score, scoreText, primaryData, secondaryData, IsPlayingBattleMode());
         isPlayingMultiplayer = false;
-        MultiplayerServer.ReportScore(category, score, scoreText, primaryData, secondaryData);
     }
 
     public static void ShowSinglePlayerResultScreen(TruckerResult result)

@@ -4,8 +4,9 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The menus of the current scene: the MenuWindows under this object. A window opens into the cycle
-/// (only the top one shows; GoBack returns to the one under it), a popup opens over it.
+/// The menus of the current scene: the MenuWindows under this object. One window is the current
+/// menu; opening another covers it, and it waits in the cycle of windows behind (GoBack returns
+/// to the last). A popup opens over the current menu.
 /// Each scene has its own manager; listeners subscribe once at start, so the events are kept for
 /// the whole run.
 /// </summary>
@@ -40,7 +41,8 @@ public class MenuManager : MonoBehaviour
     private static Action<MenuWindow> menuClosed;
 
     /// <summary>
-    /// Raised when a menu starts opening, before the cycle changes.
+    /// Raised when a menu starts opening, once it is the current menu or popup: the window it covers
+    /// is then the last of the cycle.
     /// </summary>
     public event Action<MenuWindow> MenuOpen { add { menuOpen += value; } remove { menuOpen -= value; } }
 
@@ -53,14 +55,14 @@ public class MenuManager : MonoBehaviour
     /// </summary>
     public string startMenuName;
 
+    /// <summary>
+    /// The windows behind the current menu, the one it covered last.
+    /// </summary>
     public readonly List<MenuWindow> WindowsCycle = new List<MenuWindow>();
 
     private readonly List<MenuWindow> popups = new List<MenuWindow>();
 
-    public MenuWindow CurrentMenu
-    {
-        get { return WindowsCycle.LastOrDefault(); }
-    }
+    public MenuWindow CurrentMenu { get; private set; }
 
     public MenuWindow CurrentPopupMenu
     {
@@ -85,14 +87,15 @@ public class MenuManager : MonoBehaviour
     private void Start()
     {
         MenuWindow start = GetMenu(startMenuName);
-        if (start != null)
+        if (start != null && CurrentMenu != null)
         {
             // Menus opened while the scene loaded stay above it.
             WindowsCycle.Insert(0, start);
-            if (CurrentMenu == start)
-            {
-                Show(start, false);
-            }
+        }
+        else if (start != null)
+        {
+            CurrentMenu = start;
+            Show(start, false);
         }
     }
 
@@ -114,7 +117,8 @@ public class MenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A window covers the current one, which stays in the cycle; an open menu is left as it is.
+    /// A window covers the current one, which goes to the end of the cycle; an open menu is left as
+    /// it is.
     /// </summary>
     public void OpenMenu(MenuWindow menu, bool animate = true)
     {
@@ -122,21 +126,21 @@ public class MenuManager : MonoBehaviour
         {
             return;
         }
-        OnMenuOpen(menu);
         if (menu.isPopup)
         {
             popups.Add(menu);
         }
         else
         {
+            WindowsCycle.Remove(menu);
             if (CurrentMenu != null)
             {
                 CurrentMenu.Close(animate);
+                WindowsCycle.Add(CurrentMenu);
             }
-            WindowsCycle.Remove(menu);
-            WindowsCycle.Add(menu);
+            CurrentMenu = menu;
         }
-        menu.Open(animate);
+        Show(menu, animate);
     }
 
     public void CloseMenu(string menuName, bool animate = true)
@@ -149,24 +153,29 @@ public class MenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Closing the top window of the cycle shows the one under it. A popup stays the current popup
+    /// Closing the current menu shows the last window of the cycle. A popup stays the current popup
     /// until it has closed.
     /// </summary>
     public void CloseMenu(MenuWindow menu, bool animate = true)
     {
-        bool wasCurrent = menu == CurrentMenu;
-        if (popups.Contains(menu) || WindowsCycle.Remove(menu))
+        if (menu == CurrentMenu)
         {
             menu.Close(animate);
-            if (wasCurrent && CurrentMenu != null)
+            CurrentMenu = WindowsCycle.LastOrDefault();
+            if (CurrentMenu != null)
             {
+                WindowsCycle.RemoveAt(WindowsCycle.Count - 1);
                 Show(CurrentMenu, animate);
             }
+        }
+        else if (popups.Contains(menu) || WindowsCycle.Remove(menu))
+        {
+            menu.Close(animate);
         }
     }
 
     /// <summary>
-    /// Closes the top popup, or else the top window of the cycle.
+    /// Closes the top popup, or else the current menu.
     /// </summary>
     public void GoBack(bool animate = true)
     {
@@ -199,12 +208,15 @@ public class MenuManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A closed popup is no longer counted when the listeners hear of it.
+    /// </summary>
     internal void OnMenuClosed(MenuWindow menu)
     {
+        popups.Remove(menu);
         if (menuClosed != null)
         {
             menuClosed(menu);
         }
-        popups.Remove(menu);
     }
 }

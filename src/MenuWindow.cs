@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One menu of a scene, found by its object's name. Shown while not Closed; opening and closing
-/// take TransitionTime of real time unless done without animation.
+/// take transitionTime of real time unless done without animation.
 /// </summary>
 public class MenuWindow : MonoBehaviour
 {
@@ -14,7 +14,7 @@ public class MenuWindow : MonoBehaviour
         Closing
     }
 
-    private const float TransitionTime = 0.3f;
+    private const float transitionTime = 0.3f;
 
     /// <summary>
     /// A popup opens over the cycle of windows instead of into it.
@@ -44,7 +44,7 @@ public class MenuWindow : MonoBehaviour
 
     private void Transition(bool animate)
     {
-        transitionEnd = Time.realtimeSinceStartup + TransitionTime;
+        transitionEnd = Time.realtimeSinceStartup + transitionTime;
         if (!animate)
         {
             FinishTransition();

@@ -135,8 +135,10 @@ namespace Tests
         {
             string dir = NewDir();
             Play(dir);
-            Assert.Contains("Analytics: PLAY_BUTTON_FIRST_LAUNCH_EXPERT", Play(dir, Challenge + "Expert_level01"));
-            string output = Play(dir, Challenge + "Classic_level01");
+            // The mode is chosen on the map, one window over the main menu.
+            string map = "click MenuManager MenuManager.OpenMenu LevelsMap true\nframes 5\n";
+            Assert.Contains("Analytics: PLAY_BUTTON_FIRST_LAUNCH_EXPERT", Play(dir, map + Challenge + "Expert_level01"));
+            string output = Play(dir, map + Challenge + "Classic_level01");
             Assert.DoesNotContain("FIRST_LAUNCH", output);
             Assert.Contains("Analytics: PLAY_BUTTON_CLASSIC", output);
         }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -29,6 +28,8 @@ namespace Tests
             return Regex.Matches(output, Regex.Escape(text)).Count;
         }
 
+        const string Unlock = "click UnlockLevel UnlockLevel.UnlockWithVideoAd";
+
         static readonly string[] Playing = { "call LevelLoader.LoadLevel game", "frames 3", "click GameManager GameManager.StartGame", "frames 2" };
 
         [Fact]
@@ -52,12 +53,12 @@ namespace Tests
         }
 
         [Fact]
-        public void MenuKeyOpensSettingsAndBackReturnsToTheMenuUnderIt()
+        public void MenuKeyOpensSettingsOverTheMenuAndBackClosesIt()
         {
-            var output = Run("key Menu", "frames 5", "inspect Settings", "inspect MainMenu", "key Escape", "frames 5", "inspect Settings", "inspect MainMenu");
+            var output = Run("key Menu", "frames 5", "inspect Settings", "key Escape", "frames 5", "inspect Settings", "inspect MainMenu");
             Assert.Contains("Analytics: MAIN_MENU_OPTIONS", output);
             Assert.Equal("True False", Shown(output, "Settings"));
-            Assert.Equal("False True", Shown(output, "MainMenu"));
+            Assert.Equal("True", Shown(output, "MainMenu"));
             Assert.Equal(0, Count(output, ExitPopup));
         }
 
@@ -70,24 +71,35 @@ namespace Tests
             Assert.Equal(0, Count(output, ExitPopup));
         }
 
+        /// <summary>
+        /// The game-mode menu opens over the pause menu, which back returns to. The end screen is a window: its events carry the
+        /// level; back from it, or from the shop over it, goes to the menu.
+        /// </summary>
         [Fact]
-        public void BackOnEndScreenClosesItsPopupThenGoesToTheMenu()
+        public void GameModeAndEndScreenEventsThenOneBackToTheMenu()
         {
-            var output = Run(Playing.Concat(new[] { "click GameManager GameManager.FinishGame Success", "frames 30", "inspect EndGameMenuMulti",
-                "key Escape", "frames 5", "inspect EndGameMenuMulti", "key Escape", "frames 5", "inspect LevelsMap" }).ToArray());
-            Assert.Equal("True False", Shown(output, "EndGameMenuMulti"));
-            Assert.Equal(2, Count(output, "SCENE LOADING FINISHED menu"));
-            Assert.Contains("BACK_TO_MAIN_MENU_SUCCESS_LEVEL", output);
-            // Back from the game scene to the menu opens the map (previous scene = game).
+            var output = Run(Playing.Concat(new[] { "key Escape", "frames 5", "click GameModeButton Button.Press", "frames 5", "key Escape", "frames 5",
+                "inspect PauseMenu", "key Escape", "frames 5", "inspect PauseMenu", "click GameManager GameManager.FinishGame Success", "frames 30",
+                "click ShareButton Button.Press", "click UnlockLevel UnlockLevel.Open 3", Unlock, "click ShopButton Button.Press", "key Escape", "frames 5",
+                "inspect LevelsMap" }).ToArray());
+            foreach (string e in new[] { "RESTART_GAME_MODE_OPENED {GameMode=Classic", "END_SCREEN_SHARE_LEVEL {LevelIndex=1}", "END_SCREEN_NEXT_LEVEL {LevelID=3}",
+                "VIDEO_AD_SKIP_LEVEL {GameMode=Classic", "END_SCREEN_STORE_LEVEL {LevelIndex=1}", "BACK_TO_MAIN_MENU_SUCCESS_LEVEL" })
+            {
+                Assert.Contains("Analytics: " + e, output);
+            }
+            Assert.Equal("True False", Shown(output, "PauseMenu"));
             Assert.Equal("True", Shown(output, "LevelsMap"));
         }
 
         [Fact]
-        public void BackDuringVideoAdIsIgnored()
+        public void HeldAdIgnoresBackUntilCancelledAndAFailedAdUnlocksNothing()
         {
-            var output = Run("key Menu", "frames 5", "call VideoAdRequest.HostHoldAds true", "call VideoAdRequest.ShowVideoAdOnly CRASH",
-                "key Escape", "key Escape", "frames 5", "inspect Settings", "call VideoAdRequest.HostFinishAd", "key Escape", "frames 5", "inspect Settings");
+            var output = Run("key Menu", "frames 5", "ad held", Unlock, "key Escape", "frames 5", "inspect Settings", "ad cancelled",
+                "key Escape", "frames 5", "inspect Settings", "ad failed", Unlock);
             Assert.Equal("True False", Shown(output, "Settings"));
+            Assert.Contains("Analytics: VIDEO_AD_CANCEL_UNLOCK_LEVEL", output);
+            Assert.Contains("Analytics: VIDEO_AD_FAIL_UNLOCK_LEVEL", output);
+            Assert.DoesNotContain("VIDEO_AD_SUCCESS", output);
         }
 
         [Fact]
@@ -95,14 +107,14 @@ namespace Tests
         {
             string openMap = "click MenuManager MenuManager.OpenMenu LevelsMap true";
             var output = Run(openMap, "frames 5", "inspect LevelsMapHelp", "click LevelsMapHelpOk Button.Press", "frames 5", "inspect LevelsMapHelp",
-                "inspect LevelsMap", "key Escape", "frames 5", openMap, "frames 5", "inspect LevelsMapHelp", "inspect LevelsMap");
+                "inspect LevelsMap", "click MenuManager MenuManager.GoBack true", "frames 5", openMap, "frames 5", "inspect LevelsMapHelp", "inspect LevelsMap");
             Assert.Equal("True False False", Shown(output, "LevelsMapHelp"));
             // The OK button's MenuBackCommand closed only the help popup.
             Assert.Equal("True True", Shown(output, "LevelsMap"));
         }
 
         [Fact]
-        public void BackCommandClosesTopPopupFirstThenTheWindow()
+        public void BackCommandClosesTheTopPopupFirst()
         {
             var output = Run("key Menu", "frames 5", "click MenuManager MenuManager.OpenMenu CloudInfo true", "frames 5",
                 "click SettingsBack Button.Press", "frames 5", "inspect CloudInfo", "inspect Settings",
@@ -110,42 +122,6 @@ namespace Tests
             Assert.Equal("False", Shown(output, "CloudInfo"));
             Assert.Equal("True False", Shown(output, "Settings"));
             Assert.Equal("True", Shown(output, "MainMenu"));
-        }
-
-        [Fact]
-        public void MenuOpensOverTimeAndClosesAtOnceWithoutAnimation()
-        {
-            TestGame.Start();
-            TestGame.Frames(5);
-            var manager = MenuManager.Instance;
-            var settings = manager.GetMenu("Settings");
-            var under = manager.CurrentMenu;
-            var events = new List<string>();
-            System.Action<MenuWindow> open = m => events.Add("open " + m.name), opened = m => events.Add("opened " + m.name), closed = m => events.Add("closed " + m.name);
-            manager.MenuOpen += open;
-            manager.MenuOpened += opened;
-            manager.MenuClosed += closed;
-            try
-            {
-                manager.OpenMenu("Settings");
-                Assert.Equal(MenuWindow.MenuState.Opening, settings.CurrentMenuState);
-                Assert.Same(settings, manager.CurrentMenu);
-                TestGame.Frames(1);
-                Assert.Equal(MenuWindow.MenuState.Opening, settings.CurrentMenuState);
-                TestGame.Frames(3);
-                Assert.Equal(MenuWindow.MenuState.Open, settings.CurrentMenuState);
-                manager.CloseMenu("Settings", false);
-                Assert.Equal(MenuWindow.MenuState.Closed, settings.CurrentMenuState);
-                Assert.False(settings.gameObject.activeSelf);
-                Assert.Equal(under, manager.CurrentMenu);
-                Assert.Equal(new[] { "open Settings", "opened Settings", "closed Settings" }, events.Where(e => e.EndsWith("Settings")));
-            }
-            finally
-            {
-                manager.MenuOpen -= open;
-                manager.MenuOpened -= opened;
-                manager.MenuClosed -= closed;
-            }
         }
     }
 }

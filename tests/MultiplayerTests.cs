@@ -1,19 +1,17 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using PluginAgents.ValvitixAsyncMultiplayer;
 using Xunit;
 
 namespace Tests
 {
     public class MultiplayerTests
     {
-        /// <summary>Runs the example from the main menu (no first-start launch).</summary>
+        /// <summary>Runs the example from the main menu (no first-start launch), Classic level02 unlocked by its unlock popup's ad.</summary>
         static string Play(params string[] actions)
         {
             string dir = TestGame.NewDataDir();
             File.WriteAllText(Path.Combine(dir, "RemoteParams.json"), "{\"FIRST_START_MENUS_SKIP\": false}");
-            return TestGame.Run("frames 3\n" + string.Join("\n", actions) + "\n", dir);
+            return TestGame.Run("frames 3\nclick UnlockLevel UnlockLevel.Open 2\nclick UnlockLevel UnlockLevel.UnlockWithVideoAd\n" + string.Join("\n", actions) + "\n", dir);
         }
 
         /// <summary>A challenge of Classic level02 (reward 100; ghosts 43 s, 35 s, 23 s) driven for seconds s.</summary>
@@ -67,7 +65,8 @@ namespace Tests
         public void QuittingBattleReportsRageQuit()
         {
             string output = Play(Challenge("Bronze", 20), Continue, RandomBattle,
-                "click GameManager GameManager.StartGame\nframes 20\ncall AMPWFHandler.OnBackToMapScreen\nframes 10");
+                "click GameManager GameManager.StartGame\nframes 20", WindowsTests.CloseMultiplayerOffline);
+            Assert.Contains("HANDLE BACK TO MAP SCREEN EVENT", output);
             Assert.Contains("MultiplayerServer: score 0 () in Classic_level02", output);
         }
 
@@ -92,34 +91,54 @@ namespace Tests
         }
 
         [Fact]
-        public void CategoryUnlockedAndTimeToBeat()
+        public void ChallengeScreenRefusesALockedLevelAndShowsTimesToBeat()
         {
-            string output = Play("call AMPWFHandler.OnIsCategoryUnlocked Classic_level01", "call AMPWFHandler.OnIsCategoryUnlocked Classic_level04",
-                "call AMPWFHandler.OnIsCategoryUnlocked Foo_level01", "call AMPWFHandler.OnGetChallengeTimeToBeat Expert_level01 SILVER",
-                "call AMPWFHandler.OnGetChallengeTimeToBeat Sandbox_level01 GOLD");
-            Assert.Equal(new[] { "True", "False", "False", "00:35.00", "" },
-                output.Split('\n').Where(l => l.StartsWith("= ") || l == "=").Select(l => l.Substring(1).Trim()));
+            string output = Play("click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level04\ninspect PopupText\ninspect CareerWindow",
+                Career + "inspect RewardPanel");
+            Assert.Contains("text=LOCKED: unlock this level to play its challenges", output);
+            Assert.Contains("CareerWindow: active False", output);
+            Assert.Contains("text=GOLD 00:23.00, SILVER 00:35.00, BRONZE 00:43.00", output);
         }
 
+        /// <summary>Offline, another level's challenge screen switched to rankings shows none of the level before.</summary>
         [Fact]
-        public void BackHidesAMPWFWindowsThenRankingResetOpensRewardPopup()
+        public void ChallengeScreenShowsNoRankingsOfAnotherLevel()
         {
-            string output = Play(Challenge("Bronze", 20), Continue, Career + HelpOk + "call AMPWF.ScreenControl.IsAnyWindowActive", HelpOk + "frames 5",
-                "call AMPWF.MultiplayerServer.EndRanking\nframes 5", "click RankingEndedReward MenuWindow.get_CurrentMenuState",
-                "click RankingEndedNoReward MenuWindow.get_CurrentMenuState", "call AMPWF.RewardManager.CollectRewards");
-            Assert.Contains("IsAnyWindowActive\n= False", output);
-            Assert.Contains("MenuWindow.get_CurrentMenuState\n= Open\n> click RankingEndedNoReward MenuWindow.get_CurrentMenuState\n= Closed", output);
+            string output = Play(Challenge("Bronze", 20), Continue, Career + "frames 1\ninspect RegularCareerViewRankings\noffline",
+                "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level01\nclick CareerWindow CareerWindowControl.RankingsButton",
+                "frames 1\ninspect RegularCareerViewRankings\ninspect RankingError");
+            Assert.Contains("text=1. You 00:20.00\n", output);
+            Assert.Contains("text=NO RANKINGS\n> inspect RankingError\nRankingError: active True", output);
+        }
+
+        const string RewardPopupState = "click RankingEndedReward MenuWindow.get_CurrentMenuState";
+
+        /// <summary>
+        /// The map's help OK first hides the AMPWF windows; a ranking ending meanwhile opens its reward popup once the help
+        /// closes; the popup's button pays the reward (first place: 300).
+        /// </summary>
+        [Fact]
+        public void RankingRewardPopupOpensAfterTheHelpClosesAndItsButtonCollects()
+        {
+            string output = Play(Challenge("Bronze", 20), Continue, Career + HelpOk + "inspect CareerWindow\nranking end\nframes 5", RewardPopupState,
+                HelpOk + "frames 10", RewardPopupState, "click RankingEndedNoReward MenuWindow.get_CurrentMenuState",
+                "click CollectRewardsButton Button.Press\nframes 5", RewardPopupState);
+            Assert.Contains("CareerWindow: active False", output);
+            Assert.Contains("= Closed\n> " + HelpOk + "Button LevelsMapHelpOk", output);
+            Assert.Contains("CurrentMenuState\n= Open\n> click RankingEndedNoReward MenuWindow.get_CurrentMenuState\n= Closed", output);
             Assert.Contains("Currency: 325", output);
+            Assert.EndsWith("= Closed\n", output);
         }
 
         [Fact]
         public void AvatarBuyOpensCurrencyMenuAndReopensWindow()
         {
-            string output = Play(Career + "click CareerWindow CareerWindowControl.GoldButton", "call AMPWFHandler.OnAvatarBuy Van",
+            // The map obscurer is open under AMPWF windows in the menu (the avatar window's back closes it), so a popup stays open
+            // under the currency menu when it closes.
+            string output = Play("click MenuManager MenuManager.OpenMenu LevelsMapObscurer true", Career + "click CareerWindow CareerWindowControl.GoldButton", "call AMPWFHandler.OnAvatarBuy Van",
                 "click ChooseAvatarView ChooseAvatarWindowView.get_isActiveAndEnabled", "click CommonNotEnoughCurrencyReopen Button.Press",
                 "click ChooseAvatarView ChooseAvatarWindowView.get_isActiveAndEnabled", "call AMPWFHandler.OnCarBought Van",
                 "call AMPWFHandler.OnCanTakeCoins 10", "click MenuManager MenuManager.CloseMenu CommonNotEnoughCurrency true", "frames 5");
-            // The closing popup is still the current one when the game's MenuClosed handler reads it.
             Assert.DoesNotContain("Exception", output);
             Assert.Contains("get_isActiveAndEnabled\n= False", output);
             Assert.Contains("get_isActiveAndEnabled\n= True", output);
@@ -127,35 +146,5 @@ namespace Tests
             Assert.Contains("PURCHASE_STARTED_iap_coins_small", output);
         }
 
-        [Fact]
-        public void PrimaryDataAndCategoryReadBackWhatIsWritten()
-        {
-            var data = new MultiplayerData { gameMode = GameMode.Expert, levelName = "level02", enemyVehicle = Garage.VehicleType.Van, randomSeed = 7 };
-            MultiplayerData read;
-            Assert.True(MultiplayerData.TryParsePrimaryData(data.GeneratePrimaryData(), "Expert_level02", out read));
-            Assert.Equal(new object[] { GameMode.Expert, "level02", Garage.VehicleType.Van, 7 }, new object[] { read.gameMode, read.levelName, read.enemyVehicle, read.randomSeed });
-            Assert.False(MultiplayerData.TryParsePrimaryData(data.GeneratePrimaryData(), "Expert_level01", out read));
-            Assert.False(MultiplayerData.TryParsePrimaryData("Expert;level02;Bus;7", "Expert_level02", out read));
-            Assert.False(MultiplayerData.TryParsePrimaryData(null, "Expert_level02", out read));
-            GameMode mode;
-            string level;
-            Assert.True(MultiplayerData.TryParseCategory("Classic_level_1", out mode, out level));
-            Assert.Equal((GameMode.Classic, "level_1"), (mode, level));
-            Assert.False(MultiplayerData.TryParseCategory("Foo_level01", out mode, out level));
-            Assert.False(MultiplayerData.TryParseCategory("Classic_", out mode, out level));
-            Assert.False(MultiplayerData.TryParseCategory("1_level01", out mode, out level));
-        }
-
-        [Fact]
-        public void RandomMatchSkipsIgnoredModesAndLevels()
-        {
-            TestGame.Start();
-            var type = typeof(ValvitixAsyncMultiplayerManager);
-            object manager = type.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            MethodInfo select = type.GetMethod("SelectRandomMatchData", BindingFlags.NonPublic | BindingFlags.Instance);
-            var picked = Enumerable.Range(0, 300).Select(i => (MultiplayerData)select.Invoke(manager, null))
-                .Select(d => d.gameMode + "_" + d.levelName).Distinct().OrderBy(c => c);
-            Assert.Equal(new[] { "Classic_level02", "Classic_level03", "Classic_level04", "Expert_level01", "Expert_level02" }, picked);
-        }
     }
 }

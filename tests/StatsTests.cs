@@ -41,7 +41,8 @@ namespace Tests
             var output = TestGame.Run(Begin + Challenge("Bronze", "level01")
                 + "car speed 10\nframes 10\ncar direction 180\nframes 5\ncar direction 0\ncar wheels 0\nframes 3\ncar wheels 4\ncar speed 0\n"
                 + "click GameStateRecorder GameStateRecorder.Rewind\nframes 12\n" + Finish("Success")
-                + "call AMPWFHandler.OnReward 50\n" + Challenge("Bronze", "level02") + "car collide\n" + Finish("Failed"), dir);
+                + "click ResultWindow ResultWindowControl.ContinueButton\nframes 10\nranking end\nclick LevelsMapHelpOk Button.Press\nframes 10\n"
+                + "click CollectRewardsButton Button.Press\n" + Challenge("Bronze", "level02") + "car collide\n" + Finish("Failed"), dir);
             var stats = Saved(dir);
             var car = stats.GetProperty("VehicleStats")[0];
             Assert.Equal(13f, car.GetProperty("Distance").GetSingle(), 3);

@@ -31,45 +31,6 @@ namespace Tests
             return EngineHost.FindAny(name).activeInHierarchy;
         }
 
-        [Fact]
-        public void BattlesListRefreshCancelHighscoresOffline()
-        {
-            var screen = Screen();
-            var battles = screen.battleWindowControl;
-            var battle = MultiplayerServer.PlayRandomBattle("Classic_level04");
-            battles.Show();
-            TestGame.Frames(1);
-            Assert.Contains("Classic_level04 vs ?", Text("Battles"));
-
-            var number = PlayerProfile.currentBattles.ToList().FindIndex(b => b.id == battle.id) + 1;
-            battles.battleWindowView.CancelBattleButton(number);
-            Assert.Equal("Cancel battle?", Text("PopupText"));
-            screen.popupWindowControl.OkButton();
-            TestGame.Frames(1);
-            Assert.DoesNotContain(PlayerProfile.currentBattles, b => b.id == battle.id);
-
-            AMPWFManager.Instance.categoryToShowChallenges = "Classic_level03";
-            AMPWFHandler.ReportScore(1f / 20.5f, "00:20.50", null, null, "Classic_level03");
-            battles.HighscoresButton();
-            TestGame.Frames(1);
-            Assert.True(Shown("Highscores"));
-            Assert.Contains("You 00:20.50", Text("Highscores"));
-            Assert.False(Shown("LoadingWindow"));
-            battles.HighscoresButton();
-            TestGame.Frames(1);
-            Assert.True(Shown("Battles"));
-
-            TestGame.Do("offline");
-            battles.RefreshButton();
-            TestGame.Frames(1);
-            Assert.True(Shown("RequestError"));
-            battles.Hide();
-            battles.Show();
-            Assert.True(Shown("NoConnection"));
-            battles.BackButton();
-            Assert.False(Shown("BattleWindow"));
-        }
-
         /// <summary>A data dir where the example starts in the main menu.</summary>
         static string MenuStart()
         {
@@ -78,34 +39,65 @@ namespace Tests
             return data;
         }
 
+        /// <summary>From the main menu, Classic level02 unlocked by its unlock popup's ad.</summary>
         static string Run(params string[] actions)
         {
-            return TestGame.Run(string.Join("\n", actions), MenuStart());
+            return TestGame.Run("frames 2\nclick UnlockLevel UnlockLevel.Open 2\nclick UnlockLevel UnlockLevel.UnlockWithVideoAd\n" + string.Join("\n", actions), MenuStart());
         }
 
+        const string Career = "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02";
+
+        /// <summary>Offline, cancelling the listed battle offers to close multiplayer ("CloseMP"): back to the map.</summary>
+        internal const string CloseMultiplayerOffline = "click BattleWindow BattleWindowControl.Show\nframes 1\noffline\n"
+            + "click BattleWindow BattleWindowView.CancelBattleButton 1\nclick PopupWindow PopupWindowControl.BackButton\nframes 10\nonline";
+
         [Fact]
-        public void RandomBattleIsPlayedThenListed()
+        public void RandomBattleIsPlayedListedThenCancelled()
         {
-            var output = Run("frames 2", "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02",
+            var output = Run(Career,
                 "click CareerWindow CareerWindowControl.BackButton", "click BattleWindow BattleWindowControl.Show", "frames 2",
                 "click BattleWindow BattleWindowControl.StartBattleRandomButton", "frames 10", "click GameManager GameManager.StartGame",
                 "frames 3", "click GameManager GameManager.FinishGame Success", "frames 30", "click BattleWindow BattleWindowControl.Show",
                 "click BattleWindow BattleWindowControl.BackButton", "frames 10", "click BattleWindow BattleWindowControl.Show",
-                "frames 2", "inspect Battles");
+                "frames 2", "inspect Battles", "click BattleWindow BattleWindowView.CancelBattleButton 1", "inspect PopupText",
+                "click PopupWindow PopupWindowControl.OkButton", "frames 1", "inspect Battles");
             Assert.Contains("isChallenged = False, category = Classic_level02", output);
             Assert.Contains("MultiplayerServer: score", output);
             Assert.Contains("LOADING FINISHED menu", output.Substring(output.IndexOf("BackFromBattleScreen")));
             Assert.Contains("1. Classic_level02 vs ?, you 00:00.30: WAITING FOR OPPONENT", output);
+            Assert.Contains("text=Cancel battle?", output);
+            Assert.EndsWith("text=NO BATTLES\n", output);
+        }
+
+        /// <summary>A battle left before its start (multiplayer closed offline) stays the player's turn after a challenge run of its level.</summary>
+        [Fact]
+        public void ChallengeRunLeavesTheOpenBattleOfItsLevelAlone()
+        {
+            var output = Run(Career, "click CareerWindow CareerWindowControl.BackButton", "click MultiplayerMenuButton Button.Press",
+                "click BattleWindow BattleWindowControl.StartBattleRandomButton", "frames 10", CloseMultiplayerOffline,
+                Career, "click CareerWindow CareerWindowControl.BronzeButton", "click ChooseAvatarWindow ChooseAvatarWindowControl.PlayButton", "frames 10",
+                "click GameManager GameManager.StartGame", "frames 3", "click GameManager GameManager.FinishGame Success", "frames 30",
+                "click ResultWindow ResultWindowControl.ContinueButton", "frames 10", "click MultiplayerMenuButton Button.Press", "frames 2", "inspect Battles");
+            Assert.Contains("MultiplayerServer: score 3.3333333 (00:00.30) in Classic_level02", output);
+            Assert.Contains("Battles: active True\n  Text: text=1. Classic_level02 vs ?, you -: YOUR TURN", output);
         }
 
         [Fact]
-        public void RandomBattleUnshownThenChallengesAfterReload()
+        public void LoadingWindowBlocksTouchesInGameWhileHighscoresLoad()
         {
-            var output = Run("frames 2", "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02",
-                "click BattleWindow BattleWindowControl.StartBattleRandomButton", "frames 10", "call UnitySceneManager.LoadUnityScene menu", "frames 5",
-                "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level03", "frames 2");
-            Assert.Contains("LOADING FINISHED game", output);
-            Assert.DoesNotContain("at AMPWF.", output);
+            var output = Run("click MultiplayerMenuButton Button.Press", "frames 2", "click BattleWindow BattleWindowControl.HighscoresButton", "frames 2",
+                "inspect Highscores", "inspect LoadingWindow");
+            Assert.Contains("AMPWF Block Touches 1\nAMPWF Unblock Touches 0\n", output);
+            Assert.Contains("Highscores: active True", output);
+            Assert.Contains("LoadingWindow: active False", output);
+        }
+
+        [Fact]
+        public void OfflineBattleScreenShowsNoConnectionAndTheRequestError()
+        {
+            var output = Run("offline", "click MultiplayerMenuButton Button.Press", "frames 2", "inspect NoConnection", "inspect RequestError");
+            Assert.Contains("NoConnection: active True", output);
+            Assert.Contains("RequestError: active True", output);
         }
 
         [Fact]
@@ -113,7 +105,7 @@ namespace Tests
         {
             var data = MenuStart();
             TestGame.Run("frames 3\ncall AMPWFHandler.OnCarUpgraded Pickup\ncall AMPWFHandler.OnCarUpgraded Pickup\ncall AMPWFHandler.OnCarUpgraded Pickup", data);
-            var output = TestGame.Run("frames 3\nclick ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02\n"
+            var output = TestGame.Run("frames 3\nclick ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level01\n"
                 + "click CareerWindow CareerWindowControl.GoldButton\ninspect Stats", data);
             Assert.Contains("Pickup LEVEL 4: ACCELERATION 6, HANDLING 7, TOP SPEED 6", output);
         }
@@ -201,8 +193,8 @@ namespace Tests
         {
             var screen = Screen();
             var career = screen.careerWindowControl;
-            AMPWFHandler.ReportScore(0.1f, "00:10.00", null, null, "Classic_level02");
-            career.challengeModeScreenControl.Show("Classic_level02");
+            AMPWFHandler.ReportScore(0.1f, "00:10.00", null, null, "Classic_level01");
+            career.challengeModeScreenControl.Show("Classic_level01");
             TestGame.Frames(1);
             Assert.Contains("You 00:10.00", Text("RegularCareerViewRankings"));
             career.friendsTab.Click();
@@ -218,7 +210,7 @@ namespace Tests
             screen.chooseAvatarWindowControl.Hide();
 
             TestGame.Do("offline");
-            career.challengeModeScreenControl.Show("Classic_level02");
+            career.challengeModeScreenControl.Show("Classic_level01");
             Assert.True(Shown("Single"));
             Assert.False(Shown("MultiplayerButton"));
             career.Hide();
@@ -227,23 +219,9 @@ namespace Tests
         [Fact]
         public void ManualRankingsSwitchKeepsThePlayersPanel()
         {
-            var screen = Screen();
-            var career = screen.careerWindowControl;
-            if (!career.manualTabSwitch)
-            {
-                career.challengeModeScreenControl.Show("Classic_level01");
-                career.SinglePlayerButton();
-                career.Hide();
-                career.challengeModeScreenControl.Show("Classic_level01");
-                Assert.Equal(CareerWindowControl.LeaderboardWindowState.Ranking, career.leaderboardWindowState);
-                career.RankingsButton();
-            }
-            career.SinglePlayerButton();
-            career.Hide();
-            career.challengeModeScreenControl.Show("Classic_level01");
-            Assert.Equal(CareerWindowControl.LeaderboardWindowState.SinglePlayer, career.leaderboardWindowState);
-            Assert.True(Shown("Single"));
-            career.Hide();
+            var output = Run(Career, "inspect Single", "click CareerWindow CareerWindowControl.RankingsButton", "click CareerWindow CareerWindowControl.SinglePlayerButton",
+                "click CareerWindow CareerWindowControl.BackButton", Career, "inspect Single");
+            Assert.Equal("False True", MenusTests.Shown(output, "Single"));
         }
     }
 }

@@ -19,9 +19,13 @@ namespace AMPWF
             ScreenControl.Instance.battleWindowControl.RefreshBattles();
         }
 
+        /// <summary>
+        /// Multiplayer closes: back to the map screen.
+        /// </summary>
         public void LoadingPopupBackButton()
         {
             ScreenControl.Instance.HideAllWindows();
+            AMPWFHandler.OnBackToMapScreen();
         }
     }
 }

@@ -206,6 +206,7 @@ namespace AMPWF
             AudioManager.Instance.Play(Sound.Button);
             if (careerWindowView.rankingGameActive)
             {
+                challengeModeScreenControl.SetRefreshFlags();
                 AMPWFHandler.StartChallengeGame(true);
             }
             else

@@ -6,7 +6,7 @@ namespace AMPWF
 {
     /// <summary>
     /// Fetches the challenge screen's rankings: of its category, for the selected tab; again when
-    /// the category changed or a challenge was started since.
+    /// the category changed or a challenge or ranking game was started since.
     /// </summary>
     public class ChallengeModeScreenControl : MonoBehaviour
     {
@@ -16,15 +16,29 @@ namespace AMPWF
         List<Ranking> rankings = new List<Ranking>();
         bool refreshNeeded = true;
 
+        /// <summary>
+        /// A locked category is refused. Rankings still to fetch are not shown meanwhile: they are
+        /// another category's, or from before the player's last run.
+        /// </summary>
         public void Show(string category)
         {
+            if (!AMPWFHandler.OnIsCategoryUnlocked(category))
+            {
+                ScreenControl.Instance.popupWindowControl.Show("locked", "LOCKED: unlock this level to play its challenges");
+                return;
+            }
             refreshNeeded |= category != AMPWFManager.Instance.categoryToShowChallenges;
+            if (refreshNeeded)
+            {
+                rankings = new List<Ranking>();
+            }
             AMPWFManager.Instance.categoryToShowChallenges = category;
             var career = ScreenControl.Instance.careerWindowControl;
             career.Show(rankings, ChangeRanking);
             isHidden = !career.isActiveAndEnabled;
             if (refreshNeeded && !isHidden)
             {
+                list.Show(rankings);
                 RefreshRankings();
             }
         }
@@ -76,7 +90,11 @@ namespace AMPWF
             refreshNeeded = false;
             var request = AMPWFRequests.GetGlobalHighscores(GotRankings, AMPWFManager.Instance.categoryToShowChallenges, MultiplayerSettings.topScores,
                 filter == ChallengeRankingFilter.Country ? PlayerProfile.country : null);
-            request.RequestFailed += () => career.DisplayError(true);
+            request.RequestFailed += () =>
+            {
+                refreshNeeded = true;
+                career.DisplayError(true);
+            };
             request.RequestSucceeded += () => career.DisplayError(false);
             Client.Instance.requestQueue.Add(request);
         }

@@ -9,17 +9,17 @@ namespace AMPWF
     /// </summary>
     public static class RewardManager
     {
-        const string PrefKey = "AMPWFRewards";
+        const string prefKey = "AMPWFRewards";
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 
         static List<Reward> Load()
         {
-            return JsonSerializer.Deserialize<List<Reward>>(PlayerPrefs.GetString(PrefKey, "[]"), options);
+            return JsonSerializer.Deserialize<List<Reward>>(PlayerPrefs.GetString(prefKey, "[]"), options);
         }
 
         static void Save(List<Reward> rewards)
         {
-            PlayerPrefs.SetString(PrefKey, JsonSerializer.Serialize(rewards, options));
+            PlayerPrefs.SetString(prefKey, JsonSerializer.Serialize(rewards, options));
             PlayerPrefs.Save();
         }
 

@@ -14,7 +14,7 @@ namespace PluginAgents
     public class StatsTrackingController
     {
         private const string levelsMenuName = "Levels";
-        private const string endGameMenuName = "EndGameMenu";
+        private const string endGameMenuName = "EndGameMenuMulti"; // the end menu's name where it is opened and closed (LevelLoader, CustomPluginAgent)
         private const string settingsMenuName = "Settings";
         private const string storeMenuName = "Shop";
         private const string gameModeMenuName = "GameMode";

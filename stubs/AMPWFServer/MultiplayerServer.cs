@@ -13,14 +13,14 @@ namespace AMPWF
         static int lastBattleId;
 
         /// <summary>
-        /// The run is ranked in its category and completes the player's open battle there.
+        /// The run is ranked in its category; a battle's run completes the player's open battle there.
         /// </summary>
-        public static void ReportScore(string category, float score, string scoreText, string primaryData, byte[] additionalData)
+        public static void ReportScore(string category, float score, string scoreText, string primaryData, byte[] additionalData, bool battleRun)
         {
             Debug.Log("MultiplayerServer: score " + score + " (" + scoreText + ") in " + category);
             scores.Add(new Ranking { name = PlayerProfile.playerName, country = PlayerProfile.country, category = category, score = score, scoreText = scoreText, primaryData = primaryData, additionalData = additionalData });
             var battle = battles.FirstOrDefault(b => b.category == category && b.playerScore == null);
-            if (battle != null)
+            if (battle != null && battleRun)
             {
                 battle.playerScore = score;
                 battle.playerScoreText = scoreText;
@@ -49,8 +49,8 @@ namespace AMPWF
         }
 
         /// <summary>
-        /// Ends the ranking week: the player's place in each category's top three wins 300, 200 or
-        /// 100 coins; the rankings start again empty.
+        /// Host action `ranking end`: ends the ranking week; the player's place in each category's top
+        /// three wins 300, 200 or 100 coins; the rankings start again empty.
         /// </summary>
         public static void EndRanking()
         {

@@ -1,5 +1,6 @@
 // Stand-in for the ad network: a full-screen ad is shown and closed at once, ads need the network,
-// the more-games page opens and closes at once (nothing is shown).
+// the more-games page opens and closes at once (nothing is shown), a video ad's watching ends as
+// VideoAdRequest's ad ends.
 using System;
 using UnityEngine;
 
@@ -41,8 +42,9 @@ public static class AdManager
 		AMMoreGamesProvider.IsShowed = false;
 	}
 
-	public static void OnVideoAdWatchingSuccess()
+	internal static void OnVideoAdWatched(VideoAdRequest.AdEnd end)
 	{
-		if (VideoAdWatchingSuccess != null) VideoAdWatchingSuccess();
+		Action watched = end == VideoAdRequest.AdEnd.Completed ? VideoAdWatchingSuccess : end == VideoAdRequest.AdEnd.Cancelled ? VideoAdWatchingCancel : VideoAdWatchingFailure;
+		if (watched != null) watched();
 	}
 }

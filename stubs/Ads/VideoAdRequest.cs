@@ -1,5 +1,5 @@
-// Stand-in for rewarded video ads: available when the network is reachable; a shown ad starts and is watched to the end at once
-// (or, while the host holds ads, when the host finishes it).
+// Stand-in for rewarded video ads: available when the network is reachable; a shown ad starts and ends at once, watched to
+// its end unless the host chose another end for it (`ad held|completed|cancelled|failed`).
 using System;
 using UnityEngine;
 
@@ -11,28 +11,38 @@ public class VideoAdRequest
 		UNLOCK_LEVEL
 	}
 
+	/// <summary>
+	/// How a shown ad ends; a held one runs until the host ends it.
+	/// </summary>
+	public enum AdEnd
+	{
+		Held,
+		Completed,
+		Cancelled,
+		Failed
+	}
+
 	public static event Action<VideoAdVariant> VideoAdCycleStarted;
 	public static event Action<VideoAdVariant> VideoAdCycleCompleted;
 	public static event Action<VideoAdVariant> VideoAdCycleCanceled;
 	public static event Action<VideoAdVariant> VideoAdCycleFailed;
 
-	static bool hold;
-	static VideoAdVariant? held;
+	static AdEnd nextEnd = AdEnd.Completed;
+	static VideoAdVariant? running;
 
-	/// <summary>Host: while held, a shown ad keeps running until HostFinishAd.</summary>
-	public static void HostHoldAds(bool on)
+	/// <summary>
+	/// Host action `ad END`: ends the running ad so, or else the next ad shown (then ads complete again).
+	/// </summary>
+	public static void HostEndAd(AdEnd end)
 	{
-		hold = on;
-	}
-
-	/// <summary>Host: the held ad is watched to its end.</summary>
-	public static void HostFinishAd()
-	{
-		if (held == null) return;
-		VideoAdVariant variant = held.Value;
-		held = null;
-		AdManager.OnVideoAdWatchingSuccess();
-		if (VideoAdCycleCompleted != null) VideoAdCycleCompleted(variant);
+		if (running != null && end != AdEnd.Held)
+		{
+			End(end);
+		}
+		else
+		{
+			nextEnd = end;
+		}
 	}
 
 	public static bool IsVideoAdAvailable(VideoAdVariant variant)
@@ -43,8 +53,26 @@ public class VideoAdRequest
 	public static void ShowVideoAdOnly(VideoAdVariant variant)
 	{
 		Debug.Log("Ads: video ad " + variant);
-		held = variant;
+		running = variant;
 		if (VideoAdCycleStarted != null) VideoAdCycleStarted(variant);
-		if (!hold) HostFinishAd();
+		AdEnd end = nextEnd;
+		nextEnd = AdEnd.Completed;
+		if (end != AdEnd.Held)
+		{
+			End(end);
+		}
+	}
+
+	/// <summary>
+	/// The ad network's and the ad cycle's events of that end.
+	/// </summary>
+	static void End(AdEnd end)
+	{
+		VideoAdVariant variant = running.Value;
+		running = null;
+		Debug.Log("Ads: video ad " + end);
+		AdManager.OnVideoAdWatched(end);
+		Action<VideoAdVariant> cycle = end == AdEnd.Completed ? VideoAdCycleCompleted : end == AdEnd.Cancelled ? VideoAdCycleCanceled : VideoAdCycleFailed;
+		if (cycle != null) cycle(variant);
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 namespace AMPWF.LoadingScreen
 {
     /// <summary>
-    /// Shown while AMPWF waits for the server; touches are off meanwhile.
+    /// Shown while AMPWF waits for the server; touches are off meanwhile, in AMPWF and in the game.
     /// </summary>
     public class LoadingWindowControl : WindowControl
     {
@@ -14,13 +14,21 @@ namespace AMPWF.LoadingScreen
             Init();
             Show();
             loadingText.text = text;
-            MultiplayerState.touchesEnabled = false;
+            if (MultiplayerState.touchesEnabled)
+            {
+                MultiplayerState.touchesEnabled = false;
+                AMPWFHandler.OnDisableTouchesInGame();
+            }
         }
 
         public override void Hide()
         {
             base.Hide();
-            MultiplayerState.touchesEnabled = true;
+            if (!MultiplayerState.touchesEnabled)
+            {
+                MultiplayerState.touchesEnabled = true;
+                AMPWFHandler.OnEnableTouchesInGame();
+            }
         }
     }
 }
