@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -135,7 +134,8 @@ namespace Tests
         {
             // The map obscurer is open under AMPWF windows in the menu (the avatar window's back closes it), so a popup stays open
             // under the currency menu when it closes.
-            string output = Play("click MenuManager MenuManager.OpenMenu LevelsMapObscurer true", Career + "click CareerWindow CareerWindowControl.GoldButton", "call AMPWFHandler.OnAvatarBuy Van",
+            string output = Play("click MenuManager MenuManager.OpenMenu LevelsMapObscurer true", Career + "click CareerWindow CareerWindowControl.GoldButton",
+                "call AMPWFHandler.OnAvatarBuy Van",
                 "click ChooseAvatarView ChooseAvatarWindowView.get_isActiveAndEnabled", "click CommonNotEnoughCurrencyReopen Button.Press",
                 "click ChooseAvatarView ChooseAvatarWindowView.get_isActiveAndEnabled", "call AMPWFHandler.OnCarBought Van",
                 "call AMPWFHandler.OnCanTakeCoins 10", "click MenuManager MenuManager.CloseMenu CommonNotEnoughCurrency true", "frames 5");
