@@ -26,25 +26,25 @@ namespace Tests
         [Fact]
         public void LevelButtonPlaysTheLevelAsSinglePlayerOrOffersToUnlockIt()
         {
-            // A won Bronze challenge of level02 (reward 25), then the map's locked level04, its unlock ad, and
-            // the end screen's buttons: level03 in the same scenery (Harbor), then level01 (City).
-            string output = Play(TestGame.NewDataDir(), "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02",
+            // A won Bronze challenge of level01 (reward 25), then the map's locked level03, its unlock ad, and
+            // the end screen's buttons: level04 in the same scenery (Harbor), then level01 (City).
+            string output = Play(TestGame.NewDataDir(), "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level01",
                 "click CareerWindow CareerWindowControl.BronzeButton", "click ChooseAvatarWindow ChooseAvatarWindowControl.PlayButton", "frames 10",
                 Drive, "click ResultWindow ResultWindowControl.ContinueButton", "frames 10", "click MenuManager MenuManager.OpenMenu Levels true",
-                "click Button_level04 Button.Press", "frames 3", "inspect UnlockPopup", "inspect ChallengeBadge",
+                "click Button_level03 Button.Press", "frames 3", "inspect UnlockPopup", "inspect ChallengeBadge",
                 "click UnlockLevel UnlockLevel.UnlockWithVideoAd", "inspect ChallengeBadge", "frames 3", Drive,
-                "click Button_level03 Button.Press", "frames 3", Drive, "click Button_level01 Button.Press", "frames 3");
-            Assert.Contains("Analytics: UNLOCK_FOR_FREE_LEVEL {LevelID=4}", output);
+                "click Button_level04 Button.Press", "frames 3", Drive, "click Button_level01 Button.Press", "frames 3");
+            Assert.Contains("Analytics: UNLOCK_FOR_FREE_LEVEL {LevelID=3}", output);
             Assert.Equal("True", MenusTests.Shown(output, "UnlockPopup"));
-            Assert.True(output.IndexOf("Level loaded: Classic level04 (Harbor)") > output.IndexOf("> click UnlockLevel"));
+            Assert.True(output.IndexOf("Level loaded: Classic level03 (Harbor)") > output.IndexOf("> click UnlockLevel"));
             Assert.Equal("True False", MenusTests.Shown(output, "ChallengeBadge"));
-            Assert.Contains("GameMode_Level=Classic_level04, GameplayType=SinglePlayer}", output);
+            Assert.Contains("GameMode_Level=Classic_level03, GameplayType=SinglePlayer}", output);
             // Only the challenge paid and reported its score.
             Assert.Single(Regex.Matches(output, "^Currency: 25", RegexOptions.Multiline));
             Assert.Single(Regex.Matches(output, "MultiplayerServer: score"));
-            Assert.Contains("Level loaded: Classic level03 (Harbor)", output);
+            Assert.Contains("Level loaded: Classic level04 (Harbor)", output);
             Assert.Contains("Level loaded: Classic level01 (City)", output);
-            // Harbor to Harbor stays in the scene; the challenge, level04 and level01 load it.
+            // Harbor to Harbor stays in the scene; the challenge, level03 and level01 load it.
             Assert.Equal(3, Regex.Matches(output, "SCENE LOADING FINISHED game").Count);
         }
 
