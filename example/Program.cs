@@ -34,13 +34,24 @@ namespace Example
             var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0 || words[0].StartsWith("#")) return;
             Console.WriteLine("> " + line.Trim());
+            try
+            {
+                Execute(words);
+            }
+            catch (Exception e)
+            {
+                // A host line that can't be carried out (a wrong or missing argument) ends nothing.
+                Console.WriteLine("cannot do that: " + e.Message);
+            }
+        }
+
+        static void Execute(string[] words)
+        {
             switch (words[0])
             {
                 case "frames": EngineHost.RunFrames(int.Parse(words[1])); break;
                 case "key": EngineHost.ReleaseKey(Enum.Parse<KeyCode>(words[1])); EngineHost.RunFrames(1); break;
                 case "click": Click(words); break;
-                case "call": Call(words); break;
-                case "garage": Scenes.StoreCommand(words.Skip(1).ToArray()); break;
                 case "popup": PluginManager.AnswerPopup(string.Join(" ", words.Skip(1))); break;
                 case "ad": VideoAdRequest.HostEndAd(Enum.Parse<VideoAdRequest.AdEnd>(words[1], true)); break;
                 case "ranking" when words[1] == "end": AMPWF.MultiplayerServer.EndRanking(); break;
@@ -55,10 +66,17 @@ namespace Example
             }
         }
 
-        /// <summary>Calls a public method of a component by name, as a UI button's event does.</summary>
+        /// <summary>
+        /// Calls a public method of a component of a shown object by name, as a UI button's event does.
+        /// </summary>
         static void Click(string[] words)
         {
             var target = EngineHost.FindAny(words[1]);
+            if (target != null && !target.activeInHierarchy)
+            {
+                Console.WriteLine(words[1] + " is not shown");
+                return;
+            }
             var parts = words[2].Split('.');
             var component = target == null ? null : target.GetComponents<Component>().FirstOrDefault(c => IsA(c.GetType(), parts[0]));
             if (component == null)
@@ -69,24 +87,10 @@ namespace Example
             Invoke(component.GetType(), component, parts[1], words.Skip(3).ToArray());
         }
 
-        /// <summary>Calls a static method of a game type by name, as a UI button's event does.</summary>
-        static void Call(string[] words)
-        {
-            int dot = words[1].LastIndexOf('.');
-            var type = typeof(ApplicationInitialization).Assembly.GetTypes()
-                .FirstOrDefault(t => t.FullName == words[1].Substring(0, dot) || t.Name == words[1].Substring(0, dot));
-            if (type == null)
-            {
-                Console.WriteLine("no type " + words[1].Substring(0, dot));
-                return;
-            }
-            Invoke(type, null, words[1].Substring(dot + 1), words.Skip(2).ToArray());
-        }
-
         static void Invoke(Type type, object target, string name, string[] values)
         {
-            var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == values.Length);
+            var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(m => m.Name == name && !m.IsSpecialName && m.GetParameters().Length == values.Length);
             if (method == null)
             {
                 Console.WriteLine("no " + name + " with " + values.Length + " arguments on " + type.Name);
@@ -95,7 +99,7 @@ namespace Example
             var args = method.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
             try
             {
-                var result = method.Invoke(method.IsStatic ? null : target, args);
+                var result = method.Invoke(target, args);
                 if (method.ReturnType != typeof(void)) Console.WriteLine("= " + Show(result));
             }
             catch (TargetInvocationException e)

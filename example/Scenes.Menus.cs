@@ -21,7 +21,7 @@ namespace Example
         /// </summary>
         static GameObject MenuButton<T>(GameObject menu, string name) where T : ButtonCommand
         {
-            var button = MenuChild(menu, name);
+            var button = Child(menu, name);
             button.AddComponent<Button>();
             button.AddComponent<T>();
             return button;
@@ -32,7 +32,7 @@ namespace Example
         /// </summary>
         static GameObject SceneButton(GameObject menu, string name, System.Action action)
         {
-            var button = MenuChild(menu, name);
+            var button = Child(menu, name);
             button.AddComponent<Button>().Pressed += b => action();
             return button;
         }
@@ -47,17 +47,10 @@ namespace Example
             SceneButton(menu, "MoreGamesButton", AdManager.OpenMoreGames);
         }
 
-        static GameObject MenuChild(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            return child;
-        }
-
         static void Menus(GameObject root, string startMenuName)
         {
-            MenuChild(root, "MenuManager").AddComponent<MenuManager>().startMenuName = startMenuName;
-            MenuChild(root, "BackButtonHandler").AddComponent<BackButtonHandler>();
+            Child(root, "MenuManager").AddComponent<MenuManager>().startMenuName = startMenuName;
+            Child(root, "BackButtonHandler").AddComponent<BackButtonHandler>();
             Menu(root, "Loading");
             // The menu key opens Settings over any menu: a popup, which back closes.
             MenuButton<MenuBackCommand>(Menu(root, "Settings", true), "SettingsBack");
@@ -82,7 +75,7 @@ namespace Example
             ok.GetComponent<SetPrefIntCommand>().pref = PrefNamesInt.WasLevelsMapHelpShown;
             ok.GetComponent<SetPrefIntCommand>().intValue = 1;
             ok.AddComponent<MenuBackCommand>();
-            var trigger = MenuChild(root, "LevelsMapHelpTrigger").AddComponent<ShowMenuIfPref>();
+            var trigger = Child(root, "LevelsMapHelpTrigger").AddComponent<ShowMenuIfPref>();
             trigger.triggerMenuName = "LevelsMap";
             trigger.menuToShowName = "LevelsMapHelp";
             trigger.pref = PrefNamesInt.WasLevelsMapHelpShown;

@@ -42,13 +42,6 @@ namespace Example
             show.stateWithAchievement = state;
         }
 
-        static GameObject Child(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            return child;
-        }
-
         /// <summary>
         /// The player's car prefab (GameManager spawns it each run), an obstacle, drift points,
         /// and a badge shown once the clean-driver achievement is completed.
@@ -66,7 +59,7 @@ namespace Example
         }
 
         /// <summary>
-        /// The player's vehicle: body, four wheels, and its stats meter (milestones every 100 m, logged).
+        /// The player's vehicle: body, four wheels, and its stats meter (milestones every 100 m).
         /// </summary>
         static GameObject CarPrefab()
         {
@@ -78,18 +71,7 @@ namespace Example
             }
             car.AddComponent<Car>();
             car.AddComponent<VehicleStatsMeter>().distanceNotificationThreshold = 100f;
-            car.AddComponent<MilestoneLog>();
             return car;
-        }
-
-        class MilestoneLog : MonoBehaviour
-        {
-            void Start()
-            {
-                var meter = GetComponent<VehicleStatsMeter>();
-                meter.DistanceThresholdReached += d => Debug.Log("Distance milestone: " + d);
-                meter.ReverseDistanceThresholdReached += d => Debug.Log("Reverse distance milestone: " + d);
-            }
         }
 
         /// <summary>

@@ -22,6 +22,11 @@ namespace Example
             Child<ShowElementWithGarageVehicleMaxUpgradeLevel>(garage, "TruckMaxLevelBadge").vehicleType = VehicleType.Truck;
             Child<ShowElementWithCurrentGarageVehicleBought>(garage, "CurrentVehicleBought");
             Child<ShowElementWithGarageVehicleBought>(garage, "VanBought").vehicleType = VehicleType.Van;
+            // The vehicle selector: a button a vehicle.
+            foreach (VehicleType type in Enum.GetValues(typeof(VehicleType)))
+            {
+                SceneButton(garage, "Select" + type, () => GarageConfigDataManager.Instance.Config.CurrentVehicleType = type);
+            }
 
             // The currency menus opened over the avatar window: their button buys, then brings the window back.
             foreach (string name in new[] { CurrencyMenus.CommonEnoughCurrencyMenuName, CurrencyMenus.CommonNotEnoughCurrencyMenuName })
@@ -29,26 +34,6 @@ namespace Example
                 MenuButton<ReopenAMPWFChooseAvatarScreen>(Menu(root, name, true), name + "Buy").GetComponent<Button>().Pressed += b => CurrencyMenus.Buy();
             }
             Child<OpenCloudPopupAfterFirstPurchase>(root, "CloudPopupAfterFirstPurchase");
-        }
-
-        static void StoreGame(GameObject root)
-        {
-        }
-
-        /// <summary>
-        /// Host line `garage VEHICLE`: what the garage's vehicle selector does.
-        /// </summary>
-        public static void StoreCommand(string[] words)
-        {
-            GarageConfigDataManager.Instance.Config.CurrentVehicleType = Enum.Parse<VehicleType>(words[0]);
-        }
-
-        /// <summary>
-        /// A child of parent with a T (awake at once when parent is active, else when it opens).
-        /// </summary>
-        static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            return MenuChild(parent, name).AddComponent<T>();
         }
     }
 }

@@ -35,13 +35,27 @@ namespace Example
             var root = new GameObject("GameScene");
             root.SetActive(false);
             MenusGame(root);
-            StoreGame(root);
             LevelsGame(root);
             StatsGame(root);
             MultiplayerGame(root);
             WindowsGame(root);
             AnalyticsGame(root);
             root.SetActive(true);
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform);
+            return child;
+        }
+
+        /// <summary>
+        /// A child of parent with a T (awake at once when parent is active, else when it opens).
+        /// </summary>
+        static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            return Child(parent, name).AddComponent<T>();
         }
     }
 }

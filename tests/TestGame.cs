@@ -14,7 +14,17 @@ namespace Tests
     /// </summary>
     public static class TestGame
     {
+        /// <summary>
+        /// This run's data folders, removed when the tests end.
+        /// </summary>
+        static readonly string root = Path.Combine(Path.GetTempPath(), "parking-tests", Guid.NewGuid().ToString("N"));
+
         static bool started;
+
+        static TestGame()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(root, true);
+        }
 
         public static void Start()
         {
@@ -27,8 +37,21 @@ namespace Tests
 
         public static string NewDataDir()
         {
-            var dir = Path.Combine(Path.GetTempPath(), "parking-tests", Guid.NewGuid().ToString("N"));
+            var dir = Path.Combine(root, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>
+        /// A new data folder where the game starts in the main menu (the first start's direct launch
+        /// off), with these coins saved and these remote parameters (",\"NAME\": VALUE...").
+        /// </summary>
+        public static string MenuStart(int coins = 0, string remoteParams = "")
+        {
+            var dir = NewDataDir();
+            File.WriteAllText(Path.Combine(dir, "RemoteParams.json"), "{\"FIRST_START_MENUS_SKIP\": false" + remoteParams + "}");
+            Directory.CreateDirectory(Path.Combine(dir, "Store"));
+            File.WriteAllText(Path.Combine(dir, "Store", "StoreData"), "{\"CurrencyCount\":" + coins + "}");
             return dir;
         }
 

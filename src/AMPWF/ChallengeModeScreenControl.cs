@@ -27,6 +27,8 @@ namespace AMPWF
                 ScreenControl.Instance.popupWindowControl.Show("locked", "LOCKED: unlock this level to play its challenges");
                 return;
             }
+            // The map is obscured under the challenge screen and the windows it opens (back closes both).
+            MenuManager.Instance.OpenMenu("LevelsMapObscurer");
             refreshNeeded |= category != AMPWFManager.Instance.categoryToShowChallenges;
             if (refreshNeeded)
             {
