@@ -123,7 +123,9 @@ namespace Example
             return type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type);
         }
 
-        /// <summary>Prints whether the object is active and its components' public fields, as an inspector would.</summary>
+        /// <summary>
+        /// Prints whether the object is active and its components' public fields, as an inspector would.
+        /// </summary>
         static void Inspect(string name)
         {
             var target = EngineHost.FindAny(name);

@@ -10,16 +10,15 @@ namespace AMPWF
     public static class RewardManager
     {
         const string prefKey = "AMPWFRewards";
-        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 
         static List<Reward> Load()
         {
-            return JsonSerializer.Deserialize<List<Reward>>(PlayerPrefs.GetString(prefKey, "[]"), options);
+            return JsonSerializer.Deserialize<List<Reward>>(PlayerPrefs.GetString(prefKey, "[]"), DataManagement.DocsDataManager.JsonOptions);
         }
 
         static void Save(List<Reward> rewards)
         {
-            PlayerPrefs.SetString(prefKey, JsonSerializer.Serialize(rewards, options));
+            PlayerPrefs.SetString(prefKey, JsonSerializer.Serialize(rewards, DataManagement.DocsDataManager.JsonOptions));
             PlayerPrefs.Save();
         }
 

@@ -34,7 +34,9 @@ public static class AdManager
 		if (FullscreenAdEnded != null) FullscreenAdEnded();
 	}
 
-	/// <summary>The more-games button.</summary>
+	/// <summary>
+	/// The more-games button.
+	/// </summary>
 	public static void OpenMoreGames()
 	{
 		AMMoreGamesProvider.IsShowed = true;

@@ -29,13 +29,17 @@ public static class PluginManager
 		Debug.Log("Popup: " + title + " - " + text + " [" + string.Join("|", buttons) + "]");
 	}
 
-	/// <summary>Host: the user presses the open popup's button with this text.</summary>
+	/// <summary>
+	/// Host: the user presses the open popup's button with this text.
+	/// </summary>
 	public static void AnswerPopup(string answer)
 	{
 		if (PopupButtonClickEvent != null) PopupButtonClickEvent(answer);
 	}
 
-	/// <summary>Host: the app goes to the background (true) or comes back (false).</summary>
+	/// <summary>
+	/// Host: the app goes to the background (true) or comes back (false).
+	/// </summary>
 	public static void SetBackground(bool background)
 	{
 		if (background)

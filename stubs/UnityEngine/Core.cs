@@ -189,7 +189,9 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
-        /// <summary>A registered prefab, or a text asset read from the game's Resources folder; null when neither exists.</summary>
+        /// <summary>
+        /// A registered prefab, or a text asset read from the game's Resources folder; null when neither exists.
+        /// </summary>
         public static Object Load(string path)
         {
             if (loaded.TryGetValue(path, out var asset)) return asset;
@@ -297,7 +299,9 @@ namespace UnityEngine
 
     public static class StaticBatchingUtility
     {
-        /// <summary>Nothing is rendered here, so there is nothing to batch.</summary>
+        /// <summary>
+        /// Nothing is rendered here, so there is nothing to batch.
+        /// </summary>
         public static void Combine(GameObject staticBatchRoot)
         {
         }
@@ -332,7 +336,9 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
-        /// <summary>Loads at the start of the next frame: every root object not kept is destroyed, then the scene is built.</summary>
+        /// <summary>
+        /// Loads at the start of the next frame: every root object not kept is destroyed, then the scene is built.
+        /// </summary>
         public static void LoadScene(string sceneName)
         {
             pending = sceneName;

@@ -58,7 +58,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs the routine until its next wait; endOfFrame is true in the end-of-frame pass.</summary>
+        /// <summary>
+        /// Runs the routine until its next wait; endOfFrame is true in the end-of-frame pass.
+        /// </summary>
         internal void Step(bool endOfFrame)
         {
             if (done || Waiting(endOfFrame) || (!endOfFrame && lastFrame == Time.frameCount)) return;

@@ -36,13 +36,17 @@ namespace UnityEngine
             Application.internetReachability = reachability;
         }
 
-        /// <summary>Sends OnApplicationPause to every live behaviour.</summary>
+        /// <summary>
+        /// Sends OnApplicationPause to every live behaviour.
+        /// </summary>
         public static void SetPaused(bool paused)
         {
             foreach (var mb in Live()) mb.Send("OnApplicationPause", paused);
         }
 
-        /// <summary>Every scene object, active or not, with this name (prefab assets left out).</summary>
+        /// <summary>
+        /// Every scene object, active or not, with this name (prefab assets left out).
+        /// </summary>
         public static GameObject FindAny(string name)
         {
             return SceneObjects().FirstOrDefault(g => g.name == name);

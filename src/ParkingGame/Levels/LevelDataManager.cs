@@ -27,7 +27,7 @@ namespace ParkingGame.Levels
 		public string[] GetLevelList(GameMode mode)
 		{
 			string[] levels;
-			this.levelLists.TryGetValue(mode, out levels);
+			levelLists.TryGetValue(mode, out levels);
 			return levels;
 		}
 	}

@@ -54,7 +54,7 @@ namespace ParkingGame.Scoring
 		/// </summary>
 		public void SaveScore(GameMode mode, GameDifficulty difficulty, VehicleType vehicle, int levelIndex, IScore score)
 		{
-			List<LevelScoreData> scores = this.LoadModeScores(mode, difficulty, vehicle);
+			List<LevelScoreData> scores = LoadModeScores(mode, difficulty, vehicle);
 			LevelScoreData data = scores[levelIndex];
 			data.ScoreBest = Math.Max(data.ScoreBest, score.finalScore);
 			data.StarCount = Math.Max(data.StarCount, score.StarCount);
@@ -66,10 +66,10 @@ namespace ParkingGame.Scoring
 			{
 				data.LevelState = LevelState.NOT_DONE;
 			}
-			this.Save(mode, difficulty, vehicle, scores);
+			Save(mode, difficulty, vehicle, scores);
 			if (score.StarCount > 0 && levelIndex + 1 < scores.Count)
 			{
-				this.UnlockLevel(mode, difficulty, vehicle, levelIndex + 1);
+				UnlockLevel(mode, difficulty, vehicle, levelIndex + 1);
 			}
 		}
 
@@ -78,12 +78,12 @@ namespace ParkingGame.Scoring
 		/// </summary>
 		public void UnlockLevel(GameMode mode, GameDifficulty difficulty, VehicleType vehicle, int levelIndex)
 		{
-			List<LevelScoreData> scores = this.LoadModeScores(mode, difficulty, vehicle);
+			List<LevelScoreData> scores = LoadModeScores(mode, difficulty, vehicle);
 			if (scores[levelIndex].LevelState == LevelState.Locked)
 			{
 				scores[levelIndex].LevelState = LevelState.Unlocked;
-				this.Save(mode, difficulty, vehicle, scores);
-				this.OnLevelUnlocked(mode, difficulty, vehicle, levelIndex);
+				Save(mode, difficulty, vehicle, scores);
+				OnLevelUnlocked(mode, difficulty, vehicle, levelIndex);
 			}
 		}
 
@@ -99,9 +99,9 @@ namespace ParkingGame.Scoring
 
 		private void OnLevelUnlocked(GameMode mode, GameDifficulty difficulty, VehicleType vehicle, int levelIndex)
 		{
-			if (this.LevelUnlocked != null)
+			if (LevelUnlocked != null)
 			{
-				this.LevelUnlocked(mode, difficulty, vehicle, levelIndex);
+				LevelUnlocked(mode, difficulty, vehicle, levelIndex);
 			}
 		}
 	}
