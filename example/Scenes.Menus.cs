@@ -65,7 +65,7 @@ namespace Example
             SocialButtons(main);
             SceneButton(main, "MultiplayerMenuButton", PluginAgents.ValvitixAsyncMultiplayer.ValvitixAsyncMultiplayerManager.StartMultiplayerGame);
             Menu(root, "Levels");
-            Menu(root, "LevelsMap");
+            MenuButton<MenuBackCommand>(Menu(root, "LevelsMap"), "LevelsMapBack");
             Menu(root, "LevelsMapObscurer", true);
             Menu(root, "CloudInfo", true);
 
@@ -84,9 +84,11 @@ namespace Example
         static void MenusGame(GameObject root)
         {
             Menus(root, null);
-            // The game-mode menu (a restart in another mode) opens from the pause menu, the store from the end screen.
+            // The game-mode menu (a restart in another mode) opens from the pause menu, the store from the end screen;
+            // the pause menu also leaves the level for the menu.
             var pause = Menu(root, "PauseMenu");
             MenuButton<MenuBackCommand>(pause, "PauseBack");
+            SceneButton(pause, "HomeButton", () => ParkingGame.Levels.LevelLoader.LoadLevel(UnitySceneManager.MenuSceneName));
             SceneButton(pause, "GameModeButton", () => MenuManager.Instance.OpenMenu("GameMode"));
             Menu(root, "BackgroundMenu", true);
             var end = Menu(root, "EndGameMenuMulti");
