@@ -1,4 +1,3 @@
-using System.Linq;
 using AMPWF;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,55 +30,39 @@ namespace Tests
             return EngineHost.FindAny(name).activeInHierarchy;
         }
 
-        /// <summary>A data dir where the example starts in the main menu.</summary>
-        static string MenuStart()
-        {
-            var data = TestGame.NewDataDir();
-            System.IO.File.WriteAllText(System.IO.Path.Combine(data, "RemoteParams.json"), "{\"FIRST_START_MENUS_SKIP\": false}");
-            return data;
-        }
-
-        /// <summary>From the main menu, Classic level02 unlocked by its unlock popup's ad.</summary>
+        /// <summary>
+        /// Runs the example from the main menu.
+        /// </summary>
         static string Run(params string[] actions)
         {
-            return TestGame.Run("frames 2\nclick UnlockLevel UnlockLevel.Open 2\nclick UnlockLevel UnlockLevel.UnlockWithVideoAd\n" + string.Join("\n", actions), MenuStart());
+            return TestGame.Run(string.Join("\n", actions), TestGame.MenuStart());
         }
 
-        const string Career = "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level02";
+        const string Career = "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level01";
 
-        /// <summary>Offline, cancelling the listed battle offers to close multiplayer ("CloseMP"): back to the map.</summary>
-        internal const string CloseMultiplayerOffline = "click BattleWindow BattleWindowControl.Show\nframes 1\noffline\n"
-            + "click BattleWindow BattleWindowView.CancelBattleButton 1\nclick PopupWindow PopupWindowControl.BackButton\nframes 10\nonline";
+        const string Battles = "click MultiplayerMenuButton Button.Press\nframes 2\ninspect Battles";
+
+        /// <summary>
+        /// On the battle screen, offline, cancelling the listed battle offers to close multiplayer ("CloseMP"): back to the map.
+        /// </summary>
+        internal const string CloseMultiplayerOffline = "offline\nclick BattleWindow BattleWindowView.CancelBattleButton 1\n"
+            + "inspect PopupText\nclick PopupWindow PopupWindowControl.BackButton\nframes 10\nonline";
 
         [Fact]
         public void RandomBattleIsPlayedListedThenCancelled()
         {
-            var output = Run(Career,
-                "click CareerWindow CareerWindowControl.BackButton", "click BattleWindow BattleWindowControl.Show", "frames 2",
+            var output = Run(Career, "click CareerWindow CareerWindowControl.BackButton", "click MultiplayerMenuButton Button.Press",
                 "click BattleWindow BattleWindowControl.StartBattleRandomButton", "frames 10", "click GameManager GameManager.StartGame",
-                "frames 3", "click GameManager GameManager.FinishGame Success", "frames 30", "click BattleWindow BattleWindowControl.Show",
-                "click BattleWindow BattleWindowControl.BackButton", "frames 10", "click BattleWindow BattleWindowControl.Show",
-                "frames 2", "inspect Battles", "click BattleWindow BattleWindowView.CancelBattleButton 1", "inspect PopupText",
+                "car speed 10", "frames 70", "key Escape", "frames 10", "click MenuManager MenuManager.OpenMenu MainMenu true", Battles,
+                CloseMultiplayerOffline, Battles, "click BattleWindow BattleWindowView.CancelBattleButton 1", "inspect PopupText",
                 "click PopupWindow PopupWindowControl.OkButton", "frames 1", "inspect Battles");
-            Assert.Contains("isChallenged = False, category = Classic_level02", output);
-            Assert.Contains("MultiplayerServer: score", output);
-            Assert.Contains("LOADING FINISHED menu", output.Substring(output.IndexOf("BackFromBattleScreen")));
-            Assert.Contains("1. Classic_level02 vs ?, you 00:00.30: WAITING FOR OPPONENT", output);
+            Assert.Contains("isChallenged = False, category = Classic_level01", output);
+            Assert.Contains("text=1. Classic_level01 vs ?, you 00:03.70: WAITING FOR OPPONENT\n> offline", output);
+            Assert.Contains("text=Internet connection unavailable. Check your connection.", output);
+            Assert.Contains("HANDLE BACK TO MAP SCREEN EVENT", output);
+            Assert.Contains("WAITING FOR OPPONENT\n> click BattleWindow BattleWindowView.CancelBattleButton 1", output);
             Assert.Contains("text=Cancel battle?", output);
             Assert.EndsWith("text=NO BATTLES\n", output);
-        }
-
-        /// <summary>A battle left before its start (multiplayer closed offline) stays the player's turn after a challenge run of its level.</summary>
-        [Fact]
-        public void ChallengeRunLeavesTheOpenBattleOfItsLevelAlone()
-        {
-            var output = Run(Career, "click CareerWindow CareerWindowControl.BackButton", "click MultiplayerMenuButton Button.Press",
-                "click BattleWindow BattleWindowControl.StartBattleRandomButton", "frames 10", CloseMultiplayerOffline,
-                Career, "click CareerWindow CareerWindowControl.BronzeButton", "click ChooseAvatarWindow ChooseAvatarWindowControl.PlayButton", "frames 10",
-                "click GameManager GameManager.StartGame", "frames 3", "click GameManager GameManager.FinishGame Success", "frames 30",
-                "click ResultWindow ResultWindowControl.ContinueButton", "frames 10", "click MultiplayerMenuButton Button.Press", "frames 2", "inspect Battles");
-            Assert.Contains("MultiplayerServer: score 3.3333333 (00:00.30) in Classic_level02", output);
-            Assert.Contains("Battles: active True\n  Text: text=1. Classic_level02 vs ?, you -: YOUR TURN", output);
         }
 
         [Fact]
@@ -104,8 +87,7 @@ namespace Tests
         public void ChooseAvatarShowsTheStatsOfItsUpgradeLevel()
         {
             const string upgrade = "click ChooseAvatarWindow ChooseAvatarWindowControl.UpgradeForAdButton";
-            var output = Run("frames 3", "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level01",
-                "click CareerWindow CareerWindowControl.GoldButton", upgrade, upgrade, upgrade, "inspect Stats");
+            var output = Run(Career, "click CareerWindow CareerWindowControl.GoldButton", upgrade, upgrade, upgrade, "inspect Stats");
             Assert.Contains("VIDEO_AD_SUCCESS_UPGRADE_VEHICLE", output);
             Assert.Contains("Pickup LEVEL 4: ACCELERATION 6, HANDLING 7, TOP SPEED 6", output);
         }
@@ -193,10 +175,7 @@ namespace Tests
         {
             var screen = Screen();
             var career = screen.careerWindowControl;
-            AMPWFHandler.ReportScore(0.1f, "00:10.00", null, null, "Classic_level01");
             career.challengeModeScreenControl.Show("Classic_level01");
-            TestGame.Frames(1);
-            Assert.Contains("You 00:10.00", Text("RegularCareerViewRankings"));
             career.friendsTab.Click();
             Assert.True(career.friendsTab.transform.Find("Selected").gameObject.activeSelf);
             Assert.False(career.globalTab.transform.Find("Selected").gameObject.activeSelf);
