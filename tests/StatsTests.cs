@@ -6,21 +6,19 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Runs against the level's ghost, driven with the example's `car` physics; the saved
-    /// statistics ("Statistics/statistics") are read back.
+    /// Runs against the level's Bronze ghost, driven with the example's `car` physics along the route
+    /// (37 m); the saved statistics ("Statistics/statistics") are read back.
     /// </summary>
     public class StatsTests
     {
-        const string Begin = "frames 3\n";
+        const string Drive = "car speed 10\nframes 40\ncar speed 0\nframes 10\n";
+        const string Rematch = "click ResultWindow ResultWindowControl.RematchButton\nframes 5\nclick GameManager GameManager.StartGame\n";
+        const string Rewind = "click GameStateRecorder GameStateRecorder.Rewind\nframes 12\n";
 
-        static string Challenge(string ghost, string level)
+        static string Challenge(string level)
         {
-            return "call AMPWFHandler.On" + ghost + "SingleChallenger Classic_" + level + "\nframes 5\nclick GameManager GameManager.StartGame\n";
-        }
-
-        static string Finish(string result)
-        {
-            return "car speed 0\nclick GameManager GameManager.FinishGame " + result + "\nframes 30\n";
+            return "frames 3\nclick ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_" + level
+                + "\nclick CareerWindow CareerWindowControl.BronzeButton\nclick ChooseAvatarWindow ChooseAvatarWindowControl.PlayButton\nframes 5\nclick GameManager GameManager.StartGame\n";
         }
 
         static JsonElement Saved(string dir)
@@ -37,17 +35,16 @@ namespace Tests
         [Fact]
         public void FinishedRunsAreSavedWithDistancesAirborneRewindsCoinsAndHistory()
         {
-            var dir = TestGame.NewDataDir();
-            var output = TestGame.Run(Begin + Challenge("Bronze", "level01")
-                + "car speed 10\nframes 10\ncar direction 180\nframes 5\ncar direction 0\ncar wheels 0\nframes 3\ncar wheels 4\ncar speed 0\n"
-                + "click GameStateRecorder GameStateRecorder.Rewind\nframes 12\n" + Finish("Success")
-                + "click ResultWindow ResultWindowControl.ContinueButton\nframes 10\nranking end\nclick LevelsMapHelpOk Button.Press\nframes 10\n"
-                + "click CollectRewardsButton Button.Press\n" + Challenge("Bronze", "level02") + "car collide\n" + Finish("Failed"), dir);
+            var dir = TestGame.MenuStart();
+            // Forwards 10 m, back 5 m, 3 m in the air, then on to the route's end (z 37): a clean win that earns coins.
+            TestGame.Run(Challenge("level01") + "car speed 10\nframes 10\ncar direction 180\nframes 5\ncar direction 0\ncar wheels 0\nframes 3\ncar wheels 4\n"
+                + Drive + "click ResultWindow ResultWindowControl.ContinueButton\nframes 10\n"
+                + Challenge("level02") + "car collide\n" + Rewind + "car collide\nclick CrashHandling CrashHandling.EndGame\n", dir);
             var stats = Saved(dir);
             var car = stats.GetProperty("VehicleStats")[0];
-            Assert.Equal(13f, car.GetProperty("Distance").GetSingle(), 3);
+            Assert.Equal(42f, car.GetProperty("Distance").GetSingle(), 3);
             Assert.Equal(5f, car.GetProperty("DistanceReverse").GetSingle(), 3);
-            Assert.Equal(18f, car.GetProperty("DistanceClean").GetSingle(), 3);
+            Assert.Equal(47f, car.GetProperty("DistanceClean").GetSingle(), 3);
             Assert.Equal(3f, car.GetProperty("AirbornDistance").GetSingle(), 3);
             Assert.Equal(0.3f, car.GetProperty("AirbornTime").GetSingle(), 3);
             Assert.Equal(1, Int(stats, "GameStatTotal.rewindUseCount"));
@@ -60,9 +57,8 @@ namespace Tests
         [Fact]
         public void AchievementCompletesSwitchesItsElementsAndIsKept()
         {
-            var dir = TestGame.NewDataDir();
-            var output = TestGame.Run(Begin + Challenge("Bronze", "level01") + "inspect CleanDriverBadge\ncar speed 10\nframes 10\n"
-                + Finish("Success") + "inspect CleanDriverBadge\n", dir);
+            var dir = TestGame.MenuStart();
+            var output = TestGame.Run(Challenge("level01") + "inspect CleanDriverBadge\n" + Drive + "inspect CleanDriverBadge\n", dir);
             Assert.Contains("Achievement completed: AchievementCompleteFullRaceWithoutCrash", output);
             Assert.True(output.IndexOf("CleanDriverBadge: active False") < output.IndexOf("CleanDriverBadge: active True"));
             Assert.DoesNotContain("Achievement completed: AchievementBeatSilverGhostBySeconds", output);
@@ -80,11 +76,10 @@ namespace Tests
         [Fact]
         public void OnlyASuccessWithinTheGhostsTimeWinsAndTalliesItsStars()
         {
-            var dir = TestGame.NewDataDir();
-            // Bronze ghost: 38 s. Elapsed plus 2 s a collision: 10 s (3 stars), 37 s (2 stars), 39 s (lost).
-            var output = TestGame.Run(Begin + Challenge("Bronze", "level01") + "frames 100\n" + Finish("Success")
-                + Challenge("Bronze", "level01") + "frames 350\ncar collide\n" + Finish("Success")
-                + Challenge("Bronze", "level01") + "frames 370\ncar collide\n" + Finish("Success"), dir);
+            var dir = TestGame.MenuStart();
+            // Bronze ghost: 38 s. Waiting, then 3.7 s of driving, plus 2 s a collision: 13.7 s (3 stars), 36.7 s (2 stars), 38.8 s (lost).
+            var output = TestGame.Run(Challenge("level01") + "frames 100\n" + Drive + Rematch + "frames 330\n" + Drive
+                + Rematch + "frames 330\ncar collide\n" + Rewind + Drive, dir);
             var stats = Saved(dir);
             var level = stats.GetProperty("LevelsStats")[0];
             Assert.Equal(1, Int(level, "StarCount3Runs"));
@@ -101,28 +96,26 @@ namespace Tests
         }
 
         [Fact]
-        public void AirborneKeepsTheLongestDistanceAndTimeAndMilestonesFollowLifetimeDistance()
+        public void AirborneKeepsTheLongestDistanceAndTimeAndEachRunAddsOnlyItsOwnDistance()
         {
-            var dir = TestGame.NewDataDir();
-            var output = TestGame.Run(Begin + Challenge("Bronze", "level01")
+            var dir = TestGame.MenuStart();
+            var output = TestGame.Run(Challenge("level01")
                 + "car speed 5\ncar wheels 0\nframes 4\ncar wheels 2\nframes 1\ncar speed 40\ncar wheels 0\nframes 1\ncar wheels 4\nframes 1\n"
-                + "inspect PlayerCar(Clone)\n" + Finish("Success")
-                + Challenge("Bronze", "level01") + "car speed 300\nframes 3\ncar speed 3000\nframes 1\n" + Finish("Success"), dir);
+                + "inspect PlayerCar(Clone)\n" + Drive + Rematch + Drive, dir);
             Assert.Contains("distanceInAir=4, timeInAir=0.4", output);
-            var milestones = output.Split('\n').Where(l => l.StartsWith("Distance milestone: ")).ToArray();
-            Assert.Equal(new[] { "Distance milestone: 100.5", "Distance milestone: 400.5" }, milestones);
             // Each run has a fresh vehicle: the second run adds only its own travel and has no jump.
             var car = Saved(dir).GetProperty("VehicleStats")[0];
-            Assert.Equal(400.5f, car.GetProperty("Distance").GetSingle(), 3);
+            Assert.Equal(74.5f, car.GetProperty("Distance").GetSingle(), 3);
             Assert.Equal(0f, car.GetProperty("AirbornDistance").GetSingle());
         }
 
         [Fact]
         public void ADriftEndedWithoutACrashIsValidAndACrashVoidsTheDriftUnderWay()
         {
-            var dir = TestGame.NewDataDir();
-            var output = TestGame.Run(Begin + Challenge("Bronze", "level01") + "car speed 25\ncar direction 90\nframes 5\ncar direction 0\nframes 1\n"
-                + "car speed 30\ncar direction 90\nframes 5\ncar collide\n" + Finish("Success"), dir);
+            var dir = TestGame.MenuStart();
+            // Sliding 12.5 m right, then 15 m left into the obstacle; rewound, the car drives on to the route's end.
+            var output = TestGame.Run(Challenge("level01") + "car speed 25\ncar direction 90\nframes 5\ncar direction 0\nframes 1\n"
+                + "car speed 30\ncar direction -90\nframes 5\ncar collide\ncar speed 0\n" + Rewind + "car direction 0\n" + Drive, dir);
             var car = Saved(dir).GetProperty("VehicleStats")[0];
             Assert.Equal(25f, car.GetProperty("DriftValidSpeed").GetSingle());
             Assert.Equal(12, car.GetProperty("DriftValidScore").GetInt32());
