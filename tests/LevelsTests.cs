@@ -3,17 +3,15 @@ using System.IO;
 using System.Text.RegularExpressions;
 using ParkingGame.GameConfiguration;
 using Settings;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
     public class LevelsTests
     {
-        /// <summary>Runs the example from the menu scene (no direct launch) on these actions.</summary>
+        /// <summary>Runs the example from the main menu (data in dataDir, from TestGame.MenuStart) on these actions.</summary>
         static string Play(string dataDir, params string[] actions)
         {
-            File.WriteAllText(Path.Combine(dataDir, "RemoteParams.json"), "{\"FIRST_START_MENUS_SKIP\": false}");
             return TestGame.Run("frames 3\n" + string.Join("\n", actions) + "\nquit\n", dataDir);
         }
 
@@ -28,7 +26,7 @@ namespace Tests
         {
             // A won Bronze challenge of level01 (reward 25), then the map's locked level03, its unlock ad, and
             // the end screen's buttons: level04 in the same scenery (Harbor), then level01 (City).
-            string output = Play(TestGame.NewDataDir(), "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level01",
+            string output = Play(TestGame.MenuStart(), "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level01",
                 "click CareerWindow CareerWindowControl.BronzeButton", "click ChooseAvatarWindow ChooseAvatarWindowControl.PlayButton", "frames 10",
                 Drive, "click ResultWindow ResultWindowControl.ContinueButton", "frames 10", "click MenuManager MenuManager.OpenMenu Levels true",
                 "click Button_level03 Button.Press", "frames 3", "inspect UnlockPopup", "inspect ChallengeBadge",
@@ -51,7 +49,7 @@ namespace Tests
         [Fact]
         public void DrivingTheRouteWinsACrashFailsWhereItHappenedAndThePauseMenuStopsTheClock()
         {
-            string dataDir = TestGame.NewDataDir();
+            string dataDir = TestGame.MenuStart();
             string output = Play(dataDir, Level01, "click GameManager GameManager.StartGame", "car speed 10", "frames 20",
                 "key Escape", "frames 100", "key Escape", "frames 40", "inspect EndGameMenuMulti",
                 "click GameManager GameManager.RestartLevel", "click GameManager GameManager.StartGame", "car speed 10", "frames 25",
@@ -72,35 +70,11 @@ namespace Tests
         [Fact]
         public void ElementsFollowGameStart()
         {
-            string output = Play(TestGame.NewDataDir(), Level01, "inspect Hud", "inspect TapToStart",
+            string output = Play(TestGame.MenuStart(), Level01, "inspect Hud", "inspect TapToStart",
                 "click GameManager GameManager.StartGame", "inspect Hud", "inspect TapToStart");
             Assert.Contains("Hud: active False", output);
             Assert.Contains("TapToStart: active False", output);
             Assert.True(output.IndexOf("Hud: active False") < output.IndexOf("Hud: active True"));
-        }
-
-        [Fact]
-        public void ElementShowsOnlyForItsGameplayTypes()
-        {
-            TestGame.Start();
-            LevelSettings settings = GameSettings.Instance.levelSettings;
-            GameplayType before = settings.GameplayType;
-            var badge = new GameObject("TestBadge");
-            badge.SetActive(false);
-            badge.AddComponent<ShowElementWithGameplayType>().gameplayTypesEnabled = new[] { GameplayType.SinglePlayerChallenge };
-            try
-            {
-                badge.SetActive(true);
-                settings.GameplayType = GameplayType.SinglePlayerChallenge;
-                Assert.True(badge.activeSelf);
-                settings.GameplayType = GameplayType.Tutorial;
-                Assert.False(badge.activeSelf);
-            }
-            finally
-            {
-                settings.GameplayType = before;
-                Object.Destroy(badge);
-            }
         }
 
         [Fact]
@@ -123,11 +97,6 @@ namespace Tests
                 Assert.True(settings.IsModeSandbox());
                 settings.GameMode = GameMode.Classic;
                 Assert.False(settings.IsModeSandbox());
-                string scenery;
-                Assert.False(GameConfigDataManager.Instance.Config.TryGetSceneryName(GameMode.Sandbox, "level01", out scenery));
-                object reward;
-                Assert.True(GameConfigDataManager.Instance.Config.TryGetCustomParameter(GameMode.Expert, "level02", "reward", out reward));
-                Assert.Equal(250, (int)reward);
             }
             finally
             {

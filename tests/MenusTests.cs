@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -9,12 +8,10 @@ namespace Tests
     {
         const string ExitPopup = "Popup: Exit Game";
 
-        /// <summary>Runs the example from the menu scene (the first-start skip to a level turned off).</summary>
+        /// <summary>Runs the example from the main menu on these actions.</summary>
         static string Run(params string[] actions)
         {
-            var dir = TestGame.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "RemoteParams.json"), "{\"FIRST_START_MENUS_SKIP\": false}");
-            return TestGame.Run(string.Join("\n", actions) + "\n", dir);
+            return TestGame.Run(string.Join("\n", actions) + "\n", TestGame.MenuStart());
         }
 
         /// <summary>What each `inspect NAME` printed, in order: "True False ...".</summary>
@@ -32,13 +29,18 @@ namespace Tests
 
         static readonly string[] Playing = { "click MenuManager MenuManager.OpenMenu Levels true\nclick Button_level01 Button.Press", "frames 3", "click GameManager GameManager.StartGame", "frames 2" };
 
+        /// <summary>The menu key opens Settings over the menu; back, or a back button under the top popup, closes only that popup.</summary>
         [Fact]
-        public void BackWithAPopupOpenClosesOnlyThatPopup()
+        public void MenuKeyOpensSettingsAndBackOrItsButtonClosesTheTopPopupFirst()
         {
-            var output = Run("key Menu", "frames 5", "click MenuManager MenuManager.OpenMenu CloudInfo true", "frames 5",
-                "key Escape", "frames 5", "inspect CloudInfo", "inspect Settings");
-            Assert.Equal("False", Shown(output, "CloudInfo"));
-            Assert.Equal("True", Shown(output, "Settings"));
+            const string cloud = "click MenuManager MenuManager.OpenMenu CloudInfo true\nframes 5";
+            var output = Run("key Menu", "frames 5", cloud, "key Escape", "frames 5", "inspect CloudInfo", "inspect Settings", cloud,
+                "click SettingsBack Button.Press", "frames 5", "inspect CloudInfo", "inspect Settings",
+                "click SettingsBack Button.Press", "frames 5", "inspect Settings", "inspect MainMenu");
+            Assert.Contains("Analytics: MAIN_MENU_OPTIONS", output);
+            Assert.Equal("False False", Shown(output, "CloudInfo"));
+            Assert.Equal("True True False", Shown(output, "Settings"));
+            Assert.Equal("True", Shown(output, "MainMenu"));
             Assert.Equal(0, Count(output, ExitPopup));
         }
 
@@ -53,16 +55,6 @@ namespace Tests
         }
 
         [Fact]
-        public void MenuKeyOpensSettingsOverTheMenuAndBackClosesIt()
-        {
-            var output = Run("key Menu", "frames 5", "inspect Settings", "key Escape", "frames 5", "inspect Settings", "inspect MainMenu");
-            Assert.Contains("Analytics: MAIN_MENU_OPTIONS", output);
-            Assert.Equal("True False", Shown(output, "Settings"));
-            Assert.Equal("True", Shown(output, "MainMenu"));
-            Assert.Equal(0, Count(output, ExitPopup));
-        }
-
-        [Fact]
         public void BackOpensAndClosesPauseMenuInGameAndMenuKeyOnlyOpensIt()
         {
             var output = Run(Playing.Concat(new[] { "key Escape", "frames 5", "inspect PauseMenu", "key Menu", "frames 5", "inspect PauseMenu",
@@ -73,17 +65,18 @@ namespace Tests
 
         /// <summary>
         /// The game-mode menu opens over the pause menu, which back returns to. The end screen is a window: its events carry the
-        /// level; back from it, or from the shop over it, goes to the menu.
+        /// level; its locked level's unlock plays that level; back from the shop over it goes to the menu.
         /// </summary>
         [Fact]
         public void GameModeAndEndScreenEventsThenOneBackToTheMenu()
         {
+            const string win = "car speed 10\nframes 70";
             var output = Run(Playing.Concat(new[] { "key Escape", "frames 5", "click GameModeButton Button.Press", "frames 5", "key Escape", "frames 5",
-                "inspect PauseMenu", "key Escape", "frames 5", "inspect PauseMenu", "click GameManager GameManager.FinishGame Success", "frames 30",
-                "click ShareButton Button.Press", "click UnlockLevel UnlockLevel.Open 3", Unlock, "click ShopButton Button.Press", "key Escape", "frames 5",
+                "inspect PauseMenu", "key Escape", "frames 5", "inspect PauseMenu", win, "click ShareButton Button.Press", "click Button_level03 Button.Press",
+                Unlock, "frames 3", "click GameManager GameManager.StartGame", win, "click ShopButton Button.Press", "key Escape", "frames 5",
                 "inspect LevelsMap" }).ToArray());
             foreach (string e in new[] { "RESTART_GAME_MODE_OPENED {GameMode=Classic", "END_SCREEN_SHARE_LEVEL {LevelIndex=1}", "END_SCREEN_NEXT_LEVEL {LevelID=3}",
-                "VIDEO_AD_SKIP_LEVEL {GameMode=Classic", "END_SCREEN_STORE_LEVEL {LevelIndex=1}", "BACK_TO_MAIN_MENU_SUCCESS_LEVEL" })
+                "VIDEO_AD_SKIP_LEVEL {GameMode=Classic", "END_SCREEN_STORE_LEVEL {LevelIndex=3}", "BACK_TO_MAIN_MENU_SUCCESS_LEVEL" })
             {
                 Assert.Contains("Analytics: " + e, output);
             }
@@ -91,15 +84,18 @@ namespace Tests
             Assert.Equal("True", Shown(output, "LevelsMap"));
         }
 
+        /// <summary>Over the unlock popup back asks to exit, but not while its ad is held.</summary>
         [Fact]
         public void HeldAdIgnoresBackUntilCancelledAndAFailedAdUnlocksNothing()
         {
-            var output = Run("key Menu", "frames 5", "ad held", Unlock, "key Escape", "frames 5", "inspect Settings", "ad cancelled",
-                "key Escape", "frames 5", "inspect Settings", "ad failed", Unlock);
-            Assert.Equal("True False", Shown(output, "Settings"));
+            var output = Run("click MenuManager MenuManager.OpenMenu Levels true\nclick Button_level02 Button.Press", "ad held", Unlock, "key Escape",
+                "ad cancelled", "key Escape", "popup NO", "ad failed", Unlock);
+            Assert.Equal(1, Count(output, ExitPopup));
+            Assert.True(output.IndexOf(ExitPopup) > output.IndexOf("> ad cancelled"));
             Assert.Contains("Analytics: VIDEO_AD_CANCEL_UNLOCK_LEVEL", output);
             Assert.Contains("Analytics: VIDEO_AD_FAIL_UNLOCK_LEVEL", output);
             Assert.DoesNotContain("VIDEO_AD_SUCCESS", output);
+            Assert.DoesNotContain("Level loaded", output);
         }
 
         [Fact]
@@ -111,17 +107,6 @@ namespace Tests
             Assert.Equal("True False False", Shown(output, "LevelsMapHelp"));
             // The OK button's MenuBackCommand closed only the help popup.
             Assert.Equal("True True", Shown(output, "LevelsMap"));
-        }
-
-        [Fact]
-        public void BackCommandClosesTheTopPopupFirst()
-        {
-            var output = Run("key Menu", "frames 5", "click MenuManager MenuManager.OpenMenu CloudInfo true", "frames 5",
-                "click SettingsBack Button.Press", "frames 5", "inspect CloudInfo", "inspect Settings",
-                "click SettingsBack Button.Press", "frames 5", "inspect Settings", "inspect MainMenu");
-            Assert.Equal("False", Shown(output, "CloudInfo"));
-            Assert.Equal("True False", Shown(output, "Settings"));
-            Assert.Equal("True", Shown(output, "MainMenu"));
         }
     }
 }
