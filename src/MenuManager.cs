@@ -133,12 +133,13 @@ public class MenuManager : MonoBehaviour
         else
         {
             WindowsCycle.Remove(menu);
-            if (CurrentMenu != null)
-            {
-                CurrentMenu.Close(animate);
-                WindowsCycle.Add(CurrentMenu);
-            }
+            MenuWindow covered = CurrentMenu;
             CurrentMenu = menu;
+            if (covered != null)
+            {
+                WindowsCycle.Add(covered);
+                covered.Close(animate);
+            }
         }
         Show(menu, animate);
     }
@@ -154,17 +155,20 @@ public class MenuManager : MonoBehaviour
 
     /// <summary>
     /// Closing the current menu shows the last window of the cycle. A popup stays the current popup
-    /// until it has closed.
+    /// until it has closed; a window's MenuClosed comes when the current menu has changed.
     /// </summary>
     public void CloseMenu(MenuWindow menu, bool animate = true)
     {
         if (menu == CurrentMenu)
         {
-            menu.Close(animate);
             CurrentMenu = WindowsCycle.LastOrDefault();
             if (CurrentMenu != null)
             {
                 WindowsCycle.RemoveAt(WindowsCycle.Count - 1);
+            }
+            menu.Close(animate);
+            if (CurrentMenu != null)
+            {
                 Show(CurrentMenu, animate);
             }
         }

@@ -59,9 +59,16 @@ public class MenuWindow : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A closed menu built shown (so that its other components start) is hidden once they have.
+    /// </summary>
     private void FinishTransition()
     {
-        if (CurrentMenuState == MenuState.Opening)
+        if (CurrentMenuState == MenuState.Closed)
+        {
+            gameObject.SetActive(false);
+        }
+        else if (CurrentMenuState == MenuState.Opening)
         {
             CurrentMenuState = MenuState.Open;
             MenuManager.Instance.OnMenuOpened(this);

@@ -213,7 +213,8 @@ namespace ParkingGame.Gameplay
 		}
 
 		/// <summary>
-		/// The level's time stands still from the moment the pause menu starts opening until it has closed.
+		/// The level's time stands still from the moment the pause menu starts opening until it has closed
+		/// with no menu over the level (a menu opened from it keeps the level paused).
 		/// </summary>
 		private void HandleMenuOpen(MenuWindow menu)
 		{
@@ -225,7 +226,7 @@ namespace ParkingGame.Gameplay
 
 		private void HandleMenuClosed(MenuWindow menu)
 		{
-			if (menu.name == pauseMenuName)
+			if (menu.name == pauseMenuName && MenuManager.Instance.CurrentMenu == null)
 			{
 				PauseLevel(false);
 			}
