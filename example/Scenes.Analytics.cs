@@ -17,16 +17,16 @@ namespace Example
         }
 
         /// <summary>
-        /// As in the menu, plus the level's route (four waypoints 10 m apart ahead of the car) and
+        /// As in the menu, plus the level's route (eight waypoints 5 m apart ahead of the car) and
         /// the button that postpones the crash video ad.
         /// </summary>
         static void AnalyticsGame(GameObject root)
         {
             AnalyticsMenu(root);
             var route = Child(root, "Waypoints");
-            for (int i = 1; i <= 4; i++)
+            for (int i = 1; i <= 8; i++)
             {
-                Child(route, "Waypoint" + i).transform.position = new Vector3(0f, 0f, 10f * i);
+                Child(route, "Waypoint" + i).transform.position = new Vector3(0f, 0f, 5f * i);
             }
             route.AddComponent<WaypointManager>();
             var postpone = Child(root, "PostponeVideoAd");

@@ -117,9 +117,10 @@ namespace Tests
         [InlineData(10, "FIRST")]
         [InlineData(20, "SECOND")]
         [InlineData(30, "THIRD")]
+        [InlineData(34, "FOURTH")]
         public void FailProgressIsReportedByQuarter(int frames, string quarter)
         {
-            // Waypoints at 10, 20, 30, 40 m: a crash after 10 m has reached 1 of 4 (a quarter, still the first).
+            // Waypoints every 5 m to 40 m, each reached within 3 m: a crash after 10 m has reached 2 of 8 (a quarter, still the first).
             string output = Play(null, Start, "car speed 10", "frames " + frames, Crash);
             Assert.Contains("Analytics: FAILED_IN_" + quarter + "_QUARTER_LEVEL {LevelIndex=1}", output);
         }

@@ -60,7 +60,7 @@ namespace Tests
             // The crash at 25 m (2 s penalty) waits in the continue popup; the route stops there.
             Assert.Contains("ContinuePopup: active True", output);
             Assert.Contains("Game finished: Failed time 4.50 stars 0 score 0", output);
-            Assert.Contains("Analytics: FAILED_IN_SECOND_QUARTER_LEVEL {LevelIndex=1}", output);
+            Assert.Contains("Analytics: FAILED_IN_THIRD_QUARTER_LEVEL {LevelIndex=1}", output);
             // The failed run keeps the best score; the win unlocked level02.
             string scores = File.ReadAllText(Path.Combine(dataDir, "Scores", "Classic_Normal_Pickup"));
             Assert.Contains("{\"LevelName\":\"level01\",\"LevelState\":\"Done\",\"StarCount\":3,\"ScoreBest\":3963}", scores);

@@ -47,17 +47,28 @@ namespace Tests
             Assert.Contains("LevelsMap: active False", output);
         }
 
+        /// <summary>
+        /// A reported Bronze run, then from the main menu a random battle against it, started.
+        /// </summary>
+        static readonly string RandomBattle = Challenge("Bronze", 20) + "\n" + Continue + "\n" + HelpOk + "frames 5\nclick LevelsMapBack Button.Press\nframes 5\n"
+            + "click MultiplayerMenuButton Button.Press\nclick BattleWindow BattleWindowControl.StartBattleRandomButton\nframes 10\nclick GameManager GameManager.StartGame";
+
         [Fact]
         public void BattleRacesReportedGhostAndReportsScoreFromTime()
         {
-            string output = Play(Challenge("Bronze", 20), Continue, HelpOk + "frames 5\nclick MenuManager MenuManager.GoBack true\nframes 5",
-                "click MultiplayerMenuButton Button.Press\nclick BattleWindow BattleWindowControl.StartBattleRandomButton\nframes 10",
-                "click GameManager GameManager.StartGame\ncar speed 10\nframes 20\ncar speed 0\ncar collide",
+            string output = Play(RandomBattle, "car speed 10\nframes 20\ncar speed 0\ncar collide",
                 "click GameStateRecorder GameStateRecorder.Rewind\nframes 10\ncar speed 10\nframes 30");
             Assert.Contains("primaryData = Classic;level01;Pickup;", output);
             Assert.Contains("RECEIVED GHOST TIME: 00:20.00", output);
             // 3.7 s driven plus the crash's 2 s penalty: score 1/5.7.
             Assert.Contains("MultiplayerServer: score 0.1754386 (00:05.70) in Classic_level01", output);
+        }
+
+        [Fact]
+        public void LeavingABattleForTheMenuReportsARageQuit()
+        {
+            string output = Play(RandomBattle, "car speed 5\nframes 5\nkey Escape\nframes 5\nclick HomeButton Button.Press\nframes 5");
+            Assert.Contains("MultiplayerServer: score 0 () in Classic_level01", output);
         }
 
         [Fact]
