@@ -1,4 +1,6 @@
 using System.IO;
+using Billing;
+using IAP;
 using Xunit;
 
 namespace Tests
@@ -59,13 +61,24 @@ namespace Tests
             Assert.Contains("CloudInfo: active True", output);
         }
 
+        /// <summary>
+        /// In this process, where the test itself answers the billing store: unpaid, then paid.
+        /// </summary>
         [Fact]
-        public void GarageCoinPackPurchaseStaysUnpaid()
+        public void GarageCoinPackIsBoughtOnlyWhenPaid()
         {
-            string output = TestGame.Run(OpenGarage + "click BuyCoinsButton Button.Press\nquit\n", TestGame.MenuStart());
-            Assert.Contains("Analytics: PURCHASE_STARTED_iap_coins_small", output);
-            Assert.Contains("Purchase of iap_coins_small not paid", output);
-            Assert.DoesNotContain("Currency: ", output);
+            TestGame.StartInMenu();
+            StoreManager.Instance.SetCurrencyCount(0);
+            TestGame.Do("click MenuManager MenuManager.OpenMenu Garage true");
+            TestGame.Frames(1);
+            string unpaid = TestGame.Do("click BuyCoinsButton Button.Press");
+            PlatformStore.SetPaid("iap_coins_small");
+            string paid = TestGame.Do("click BuyCoinsButton Button.Press");
+            Assert.Contains("Analytics: PURCHASE_STARTED_iap_coins_small", unpaid);
+            Assert.Contains("Purchase of iap_coins_small not paid", unpaid);
+            Assert.DoesNotContain("Currency: ", unpaid);
+            Assert.Contains("Analytics: PURCHASE_FINISHED_iap_coins_small", paid);
+            Assert.Equal(500, StoreManager.Instance.CurrencyCount);
         }
 
         [Fact]

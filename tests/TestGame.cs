@@ -35,6 +35,19 @@ namespace Tests
             Frames(2);
         }
 
+        /// <summary>
+        /// The game in this process, in its menu scene.
+        /// </summary>
+        public static void StartInMenu()
+        {
+            Start();
+            if (UnitySceneManager.CurrentSceneEquals(UnitySceneManager.GameSceneName))
+            {
+                UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
+                Frames(2);
+            }
+        }
+
         public static string NewDataDir()
         {
             var dir = Path.Combine(root, Guid.NewGuid().ToString("N"));

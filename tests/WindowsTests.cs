@@ -9,12 +9,7 @@ namespace Tests
     {
         static ScreenControl Screen()
         {
-            TestGame.Start();
-            if (UnitySceneManager.CurrentSceneEquals(UnitySceneManager.GameSceneName))
-            {
-                UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
-                TestGame.Frames(2);
-            }
+            TestGame.StartInMenu();
             EngineHost.SetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
             ScreenControl.Instance.HideAllWindows();
             return ScreenControl.Instance;
