@@ -87,6 +87,25 @@ namespace Tests
             Assert.Contains("Pickup LEVEL 4: ACCELERATION 6, HANDLING 7, TOP SPEED 6", output);
         }
 
+        /// <summary>
+        /// An open battle on the server (one never played, as after the app was killed) is left the
+        /// player's turn by a challenge run of its level.
+        /// </summary>
+        [Fact]
+        public void ChallengeRunLeavesTheOpenBattleOfItsLevelAlone()
+        {
+            Screen();
+            var battle = MultiplayerServer.PlayRandomBattle("Classic_level01");
+            foreach (var action in new[] { "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level01",
+                "click CareerWindow CareerWindowControl.BronzeButton", "click ChooseAvatarWindow ChooseAvatarWindowControl.PlayButton", "frames 10",
+                "click GameManager GameManager.StartGame", "car speed 10", "frames 40", "car speed 0", "frames 30" })
+            {
+                TestGame.Do(action);
+            }
+            Assert.Contains(MultiplayerServer.GetHighscores("Classic_level01", null), r => r.scoreText == "00:03.70");
+            Assert.Null(battle.playerScore);
+        }
+
         [Fact]
         public void BackFromBackgroundRefreshesOnlyAShownWindow()
         {
