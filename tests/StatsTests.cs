@@ -48,8 +48,7 @@ namespace Tests
             Assert.Equal(3f, car.GetProperty("AirbornDistance").GetSingle(), 3);
             Assert.Equal(0.3f, car.GetProperty("AirbornTime").GetSingle(), 3);
             Assert.Equal(1, Int(stats, "GameStatTotal.rewindUseCount"));
-            // Unity's serializer skips GameStatTotals' auto-properties: they start again on each run.
-            Assert.False(stats.GetProperty("GameStatTotal").TryGetProperty("CurrencyEarned", out _));
+            Assert.Equal(25, Int(stats, "GameStatTotal.CurrencyEarned"));
             Assert.Equal(new[] { "level01", "level02" }, stats.GetProperty("LevelHistory").EnumerateArray().Select(h => h.GetProperty("LevelName").GetString()));
             Assert.Equal(1, Int(stats.GetProperty("LevelsStats")[1], "FailsCount"));
         }
@@ -71,6 +70,20 @@ namespace Tests
             Assert.Contains("text=PASS A MISSION WITHOUT CRASHING", output);
             Assert.Contains("AchievementCompleteFullRaceWithoutCrashDone: active True", output);
             Assert.Contains("AchievementEarn50000CashDone: active False", output);
+        }
+
+        [Fact]
+        public void CoinsEarnedOverRunsAreKeptAndCompleteTheCashAchievement()
+        {
+            var dir = TestGame.MenuStart();
+            Directory.CreateDirectory(Path.Combine(dir, "Statistics"));
+            File.WriteAllText(Path.Combine(dir, "Statistics", "statistics"), "{\"GameStatTotal\":{\"CurrencyEarned\":49990}}");
+            // The win pays 25 coins after its run is checked; the next run's finish checks the kept total.
+            TestGame.Run(Challenge("level01") + Drive, dir);
+            var output = TestGame.Run(Challenge("level01") + Drive + "click ResultWindow ResultWindowControl.ContinueButton\nframes 10\n"
+                + "click MenuManager MenuManager.OpenMenu Achievements true\nframes 5\ninspect AchievementEarn50000CashDone\n", dir);
+            Assert.Contains("Achievement completed: AchievementEarn50000Cash", output);
+            Assert.Contains("AchievementEarn50000CashDone: active True", output);
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace DataManagement
 	{
 		/// <summary>
 		/// The game's one JSON format: fields included, enums by name; a [System.Serializable] class
-		/// keeps only its fields, as Unity's serializer does.
+		/// keeps only its fields, as Unity's serializer does, and the properties marked [JsonInclude].
 		/// </summary>
 		public static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions
 		{
@@ -30,7 +30,7 @@ namespace DataManagement
 			{
 				for (int i = typeInfo.Properties.Count - 1; i >= 0; i--)
 				{
-					if (typeInfo.Properties[i].AttributeProvider is PropertyInfo)
+					if (typeInfo.Properties[i].AttributeProvider is PropertyInfo property && !property.IsDefined(typeof(JsonIncludeAttribute), false))
 					{
 						typeInfo.Properties.RemoveAt(i);
 					}

@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Serialization;
 using UnityEngine;
 
 namespace ParkingGame.Statistics
@@ -22,18 +23,17 @@ namespace ParkingGame.Statistics
         public int rewindUseCount;
         public bool isWinRace;
 
-        /// <summary>
-        /// Unity's serializer skips auto-properties, so these three totals are not saved with the
-        /// fields above.
-        /// </summary>
+        [JsonInclude]
         public int Collisions {
             get;
             set;
         }
+        [JsonInclude]
         public int GamesFinished {
             get;
             set;
         }
+        [JsonInclude]
         public int CurrencyEarned {
             get;
             set;
