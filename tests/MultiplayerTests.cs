@@ -10,7 +10,7 @@ namespace Tests
             return TestGame.Run("frames 3\n" + string.Join("\n", actions) + "\n", TestGame.MenuStart());
         }
 
-        /// <summary>A challenge of Classic level01 (reward 100; ghosts 38 s, 30 s, 18 s): its 37 m route driven in s seconds.</summary>
+        /// <summary>A challenge of Classic level01 (reward 100; ghosts 45 s, 30 s, 18 s): its 37 m route driven in s seconds.</summary>
         static string Challenge(string type, int seconds)
         {
             return Career + "click CareerWindow CareerWindowControl." + type +
@@ -28,7 +28,7 @@ namespace Tests
             string output = Play(Challenge("Bronze", 20));
             Assert.Contains("MultiplayerServer: score 0.05 (00:20.00) in Classic_level01", output);
             Assert.Contains("Currency: 25", output);
-            Assert.Contains("text=level01: you 00:20.00, Bronze Challenge 00:38.00, reward 25", output);
+            Assert.Contains("text=level01: you 00:20.00, Bronze Challenge 00:45.00, reward 25", output);
         }
 
         /// <summary>A lost challenge, then its rematch crashed and ended, pay nothing; the upgrade offer goes to the menu without the map.</summary>
@@ -78,7 +78,7 @@ namespace Tests
             string output = Play(Challenge("Bronze", 50), Continue, Challenge("Gold", 10), Continue, Challenge("Bronze", 10));
             Assert.Contains("reward 0", output.Substring(0, output.IndexOf("Gold Challenge")));
             Assert.Contains("Gold Challenge 00:18.00, reward 75", output);
-            Assert.Contains("Bronze Challenge 00:38.00, reward 0", output.Substring(output.LastIndexOf("inspect ResultDetails")));
+            Assert.Contains("Bronze Challenge 00:45.00, reward 0", output.Substring(output.LastIndexOf("inspect ResultDetails")));
         }
 
         [Fact]
@@ -88,7 +88,7 @@ namespace Tests
                 "click PopupWindow PopupWindowControl.OkButton", Career + "inspect RewardPanel");
             Assert.Contains("text=LOCKED: unlock this level to play its challenges", output);
             Assert.Contains("CareerWindow: active False", output);
-            Assert.Contains("text=GOLD 00:18.00, SILVER 00:30.00, BRONZE 00:38.00", output);
+            Assert.Contains("text=GOLD 00:18.00, SILVER 00:30.00, BRONZE 00:45.00", output);
         }
 
         /// <summary>Offline, another level's challenge screen switched to rankings shows none of the level before.</summary>

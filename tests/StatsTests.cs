@@ -90,9 +90,9 @@ namespace Tests
         public void OnlyASuccessWithinTheGhostsTimeWinsAndTalliesItsStars()
         {
             var dir = TestGame.MenuStart();
-            // Bronze ghost: 38 s. Waiting, then 3.7 s of driving, plus 2 s a collision: 13.7 s (3 stars), 36.7 s (2 stars), 38.8 s (lost).
+            // Bronze ghost: 45 s. Waiting, then 3.7 s of driving, plus 2 s a collision: 13.7 s (3 stars), 36.7 s (2 stars), 45.8 s (lost).
             var output = TestGame.Run(Challenge("level01") + "frames 100\n" + Drive + Rematch + "frames 330\n" + Drive
-                + Rematch + "frames 330\ncar collide\n" + Rewind + Drive, dir);
+                + Rematch + "frames 400\ncar collide\n" + Rewind + Drive, dir);
             var stats = Saved(dir);
             var level = stats.GetProperty("LevelsStats")[0];
             Assert.Equal(1, Int(level, "StarCount3Runs"));
@@ -106,6 +106,20 @@ namespace Tests
             Assert.Equal(1, Int(stats, "GameStatTotal.levels2Stars"));
             Assert.Equal(3, stats.GetProperty("LevelHistory").GetArrayLength());
             Assert.Contains("Achievement completed: AchievementBeatBronzeGhostBySeconds", output);
+        }
+
+        [Fact]
+        public void TwentyOneStarWinsAgainstTheBronzeGhostCompleteTheBronzeMedalAchievement()
+        {
+            var dir = TestGame.MenuStart();
+            // 41.2 s: over level01's 2-star limit (40 s), within its Bronze ghost's time (45 s).
+            const string OneStar = "frames 375\n" + Drive;
+            var output = TestGame.Run(Challenge("level01") + OneStar + string.Concat(Enumerable.Repeat(Rematch + OneStar, 19))
+                + "click ResultWindow ResultWindowControl.ContinueButton\nframes 10\n"
+                + "click MenuManager MenuManager.OpenMenu Achievements true\nframes 5\ninspect AchievementCollect20BronzeMedalsDone\n", dir);
+            Assert.Equal(20, Int(Saved(dir), "GameStatTotal.runs1Star"));
+            Assert.Contains("Achievement completed: AchievementCollect20BronzeMedals", output);
+            Assert.Contains("AchievementCollect20BronzeMedalsDone: active True", output);
         }
 
         [Fact]
