@@ -1,3 +1,5 @@
+using System.Linq;
+using ParkingGame.GameConfiguration;
 using ParkingGame.Gameplay;
 using ParkingGame.Levels;
 using UnityEngine;
@@ -33,17 +35,19 @@ namespace Example
         }
 
         /// <summary>
-        /// One button a level of the Classic mode in that menu: it chooses the level (SetLevelNameCommand),
-        /// then plays it (PlayLevelCommand).
+        /// One button a level name of the modes' level lists in that menu, shown while the chosen mode has that level:
+        /// it chooses the level (SetLevelNameCommand), then plays it (PlayLevelCommand).
         /// </summary>
         static GameObject LevelButtons(GameObject root, string menuName)
         {
             var menu = root.transform.Find("MenuManager").Find(menuName).gameObject;
-            foreach (string level in new[] { "level01", "level02", "level03", "level04" })
+            GameMode[] modes = GameConfigDataManager.Instance.Config.GameModeOrder;
+            foreach (string level in modes.SelectMany(LevelDataManager.Instance.GetLevelList).Distinct())
             {
                 var button = MenuButton<SetLevelNameCommand>(menu, "Button_" + level);
                 button.GetComponent<SetLevelNameCommand>().levelName = level;
                 button.AddComponent<PlayLevelCommand>();
+                button.AddComponent<ShowElementWithGameMode>().gameModesEnabled = modes.Where(m => LevelDataManager.Instance.GetLevelList(m).Contains(level)).ToArray();
             }
             return menu;
         }

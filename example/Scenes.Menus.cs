@@ -1,3 +1,5 @@
+using ParkingGame.GameConfiguration;
+using ParkingGame.Levels;
 using UnityEngine;
 
 namespace Example
@@ -64,6 +66,11 @@ namespace Example
             var main = Menu(root, "MainMenu");
             SocialButtons(main);
             SceneButton(main, "MultiplayerMenuButton", PluginAgents.ValvitixAsyncMultiplayer.ValvitixAsyncMultiplayerManager.StartMultiplayerGame);
+            // A button a mode: the level list opens at once over the main menu, then the mode is chosen (logged as its play button).
+            foreach (GameMode mode in GameConfigDataManager.Instance.Config.GameModeOrder)
+            {
+                SceneButton(main, "Play" + mode, () => MenuManager.Instance.OpenMenu("Levels", false)).AddComponent<SetGameModeCommand>().gameMode = mode;
+            }
             Menu(root, "Levels");
             MenuButton<MenuBackCommand>(Menu(root, "LevelsMap"), "LevelsMapBack");
             Menu(root, "LevelsMapObscurer", true);
@@ -90,6 +97,15 @@ namespace Example
             MenuButton<MenuBackCommand>(pause, "PauseBack");
             SceneButton(pause, "HomeButton", () => ParkingGame.Levels.LevelLoader.LoadLevel(UnitySceneManager.MenuSceneName));
             SceneButton(pause, "GameModeButton", () => MenuManager.Instance.OpenMenu("GameMode"));
+            // Its buttons restart in a mode: they choose the mode and its first level, then play it.
+            var gameMode = root.transform.Find("MenuManager").Find("GameMode").gameObject;
+            foreach (GameMode mode in GameConfigDataManager.Instance.Config.GameModeOrder)
+            {
+                var play = MenuButton<SetGameModeCommand>(gameMode, "Play" + mode);
+                play.GetComponent<SetGameModeCommand>().gameMode = mode;
+                play.AddComponent<SetLevelNameCommand>().levelName = LevelDataManager.Instance.GetLevelList(mode)[0];
+                play.AddComponent<PlayLevelCommand>();
+            }
             Menu(root, "BackgroundMenu", true);
             var end = Menu(root, "EndGameMenuMulti");
             SocialButtons(end);

@@ -84,6 +84,25 @@ namespace Tests
             Assert.Equal("True", Shown(output, "LevelsMap"));
         }
 
+        /// <summary>
+        /// A main menu's mode button chooses the mode for the level list; the game-mode menu restarts in a mode, whose levels the
+        /// end screen then offers.
+        /// </summary>
+        [Fact]
+        public void ModeButtonsChooseTheModeOfTheLevelsOffered()
+        {
+            var output = Run("click PlayExpert Button.Press", "inspect Button_level03", "click Button_level01 Button.Press", "frames 3",
+                "click GameManager GameManager.StartGame", "key Escape", "frames 5", "click GameModeButton Button.Press", "frames 5",
+                "click PlayClassic Button.Press", "frames 5", "click GameManager GameManager.StartGame", "car speed 10", "frames 70",
+                "inspect Button_level03", "click Button_level03 Button.Press");
+            Assert.Contains("Analytics: PLAY_BUTTON_EXPERT", output);
+            Assert.Equal("False True", Shown(output, "Button_level03"));
+            Assert.True(output.IndexOf("Level loaded: Classic level01 (City)") > output.IndexOf("Level loaded: Expert level01 (Desert)"));
+            Assert.Contains("Game finished: Success", output);
+            Assert.Contains("Analytics: END_SCREEN_NEXT_LEVEL {LevelID=3}", output);
+            Assert.DoesNotContain("Exception", output);
+        }
+
         /// <summary>Over the unlock popup back asks to exit, but not while its ad is held.</summary>
         [Fact]
         public void HeldAdIgnoresBackUntilCancelledAndAFailedAdUnlocksNothing()

@@ -92,6 +92,8 @@ namespace ParkingGame.Gameplay
 		{
 			MenuManager.Instance.MenuOpen -= HandleMenuOpen;
 			MenuManager.Instance.MenuClosed -= HandleMenuClosed;
+			// A scene left from the pause menu closes none of its menus: the next one's time runs.
+			PauseLevel(false);
 		}
 
 		void Update()
