@@ -8,19 +8,20 @@ namespace Example
     {
         static void StoreMenu(GameObject root)
         {
-            // The garage: level and upgrade price of the current vehicle, its upgrade and coin-pack buttons.
+            // The garage: level of the current vehicle and, shown only while it is bought, its upgrade price, upgrade and
+            // coin-pack buttons.
             var garage = Menu(root, "Garage");
             var level = Child<ShowCurrentGarageVehicleUpgradeLevel>(garage, "GarageLevelLabel");
             level.gameObject.AddComponent<Label>();
             level.prefix = "Level ";
             level.diff = 1;
-            Child<Label>(garage, "UpgradePriceLabel").gameObject.AddComponent<SetCurrentGarageVehicleUpgradePriceOnLabel>();
-            MenuButton<UpgradeCurrentGarageVehicleCommand>(garage, "UpgradeButton").AddComponent<SetCurrentGarageVehicleUpgradePriceOnUseCurrencyCommand>();
-            MenuButton<CurrencyConditionFulfilledWithIAPCurrencyPack>(garage, "BuyCoinsButton")
+            var bought = Child<ShowElementWithCurrentGarageVehicleBought>(garage, "CurrentVehicleBought").gameObject;
+            Child<Label>(bought, "UpgradePriceLabel").gameObject.AddComponent<SetCurrentGarageVehicleUpgradePriceOnLabel>();
+            MenuButton<UpgradeCurrentGarageVehicleCommand>(bought, "UpgradeButton").AddComponent<SetCurrentGarageVehicleUpgradePriceOnUseCurrencyCommand>();
+            MenuButton<CurrencyConditionFulfilledWithIAPCurrencyPack>(bought, "BuyCoinsButton")
                 .AddComponent<SetCurrentGarageVehicleUpgradePriceOnCurrencyConditionFulfilledWithIAPCurrencyPack>();
             Child<ShowElementWithCurrentGarageVehicleMaxUpgradeLevel>(garage, "MaxLevelBadge").stateWithMaxUpgrade = true;
             Child<ShowElementWithGarageVehicleMaxUpgradeLevel>(garage, "TruckMaxLevelBadge").vehicleType = VehicleType.Truck;
-            Child<ShowElementWithCurrentGarageVehicleBought>(garage, "CurrentVehicleBought");
             Child<ShowElementWithGarageVehicleBought>(garage, "VanBought").vehicleType = VehicleType.Van;
             // The vehicle selector: a button a vehicle.
             foreach (VehicleType type in Enum.GetValues(typeof(VehicleType)))

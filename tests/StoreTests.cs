@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Billing;
 using IAP;
 using Xunit;
@@ -20,36 +21,52 @@ namespace Tests
         [Fact]
         public void GarageUpgradePaysTheNextLevelOnlyWithEnoughCoinsAndIsKept()
         {
-            string dir = TestGame.MenuStart(1000);
-            string first = TestGame.Run(OpenGarage + "click SelectVan Button.Press\ninspect UpgradePriceLabel\n" + Upgrade
+            string dir = TestGame.MenuStart(550);
+            string first = TestGame.Run(OpenGarage + "inspect UpgradePriceLabel\n" + Upgrade
                 + "inspect UpgradeButton\ninspect BuyCoinsButton\ninspect GarageLevelLabel\n" + Upgrade + Upgrade + "inspect GarageLevelLabel\nquit\n", dir);
-            Assert.Contains("Text=150", first);
-            Assert.Contains("Currency: 850", first);
-            Assert.Contains("UpgradeCurrentGarageVehicleCommand: currencyAmount=300", first);
-            Assert.Contains("CurrencyConditionFulfilledWithIAPCurrencyPack: currencyAmount=300", first);
+            Assert.Contains("Text=100", first);
+            Assert.Contains("Currency: 450", first);
+            Assert.Contains("UpgradeCurrentGarageVehicleCommand: currencyAmount=200", first);
+            Assert.Contains("CurrencyConditionFulfilledWithIAPCurrencyPack: currencyAmount=200", first);
             Assert.Contains("Text=Level 2", first);
-            // 550 coins left: too few for the next 600.
+            // 250 coins left: too few for the next 400.
             string tooFew = first.Substring(first.LastIndexOf("> click UpgradeButton"));
-            Assert.Contains("Currency: 550", first);
+            Assert.Contains("Currency: 250", first);
             Assert.DoesNotContain("Currency: ", tooFew);
             Assert.Contains("Text=Level 3", tooFew);
 
             string second = TestGame.Run(OpenGarage + "inspect GarageLevelLabel\ninspect UpgradePriceLabel\nquit\n", dir);
-            Assert.Contains("Store initialized, currency: 550", second);
+            Assert.Contains("Store initialized, currency: 250", second);
             Assert.Contains("Text=Level 3", second);
-            Assert.Contains("Text=600", second);
+            Assert.Contains("Text=400", second);
         }
 
         [Fact]
         public void CurrentVehicleElementsFollowTheChosenVehicleAndItsLevel()
         {
-            string output = TestGame.Run(OpenGarage + "click SelectVan Button.Press\ninspect CurrentVehicleBought\ninspect MaxLevelBadge\n" + Upgrade + Upgrade + Upgrade
-                + "inspect MaxLevelBadge\n" + Upgrade + "inspect GarageLevelLabel\nclick SelectPickup Button.Press\ninspect CurrentVehicleBought\ninspect MaxLevelBadge\nquit\n", TestGame.MenuStart(1100));
-            Assert.Equal("False True", MenusTests.Shown(output, "CurrentVehicleBought"));
+            string output = TestGame.Run(OpenGarage + "inspect CurrentVehicleBought\ninspect MaxLevelBadge\n" + Upgrade + Upgrade + Upgrade
+                + "inspect MaxLevelBadge\n" + Upgrade + "inspect GarageLevelLabel\nclick SelectVan Button.Press\ninspect CurrentVehicleBought\ninspect MaxLevelBadge\nquit\n", TestGame.MenuStart(750));
+            Assert.Equal("True False", MenusTests.Shown(output, "CurrentVehicleBought"));
             Assert.Equal("False True False", MenusTests.Shown(output, "MaxLevelBadge"));
             // At the top level the upgrade costs nothing and is refused.
             Assert.StartsWith("Currency: 50\n", output.Substring(output.LastIndexOf("Currency: ")));
             Assert.Contains("Text=Level 4", output);
+        }
+
+        /// <summary>
+        /// The upgrade controls are shown only for a bought current vehicle.
+        /// </summary>
+        [Fact]
+        public void GarageUpgradesOnlyABoughtVehicle()
+        {
+            string output = TestGame.Run(OpenGarage + "click SelectTruck Button.Press\ninspect UpgradeButton\ninspect BuyCoinsButton\n" + Upgrade
+                + "inspect GarageLevelLabel\nclick SelectPickup Button.Press\ninspect UpgradeButton\n" + Upgrade + "quit\n", TestGame.MenuStart(1000));
+            Assert.Equal("False True", MenusTests.Shown(output, "UpgradeButton"));
+            Assert.Equal("False", MenusTests.Shown(output, "BuyCoinsButton"));
+            Assert.Contains("UpgradeButton is not shown", output);
+            Assert.Contains("Text=Level 1", output);
+            Assert.Single(Regex.Matches(output, "^Currency: ", RegexOptions.Multiline));
+            Assert.Contains("Currency: 900", output);
         }
 
         [Fact]
