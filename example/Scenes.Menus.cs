@@ -1,3 +1,4 @@
+using System.Linq;
 using ParkingGame.GameConfiguration;
 using ParkingGame.Levels;
 using UnityEngine;
@@ -57,7 +58,12 @@ namespace Example
             // The menu key opens Settings over any menu: a popup, which back closes.
             MenuButton<MenuBackCommand>(Menu(root, "Settings", true), "SettingsBack");
             Menu(root, "GameMode");
-            Menu(root, "Shop");
+            // The store: unlimited chances and the currency packs, a button each.
+            var shop = Menu(root, "Shop");
+            foreach (IAP.IAPItemID item in IAP.IAPStoreData.currencyPacks.Keys.Prepend(IAP.IAPItemID.iap_unlimited_chances))
+            {
+                MenuButton<PurchaseIAPCommand>(shop, "Button_" + item).GetComponent<PurchaseIAPCommand>().itemID = item;
+            }
         }
 
         static void MenusMenu(GameObject root)

@@ -98,6 +98,26 @@ namespace Tests
             Assert.Equal(500, StoreManager.Instance.CurrencyCount);
         }
 
+        /// <summary>
+        /// In this process: the Shop's unlimited chances answer unpaid; its coin pack, paid by the test, adds its coins.
+        /// </summary>
+        [Fact]
+        public void ShopOffersUnlimitedChancesAndCoinPacksThroughTheStore()
+        {
+            TestGame.StartInMenu();
+            TestGame.Do("click MenuManager MenuManager.OpenMenu Shop true");
+            TestGame.Frames(1);
+            string chances = TestGame.Do("click Button_iap_unlimited_chances Button.Press");
+            int coins = StoreManager.Instance.CurrencyCount;
+            PlatformStore.SetPaid("iap_coins_medium");
+            string pack = TestGame.Do("click Button_iap_coins_medium Button.Press");
+            Assert.Contains("Analytics: PURCHASE_STARTED_iap_unlimited_chances", chances);
+            Assert.Contains("Purchase of iap_unlimited_chances not paid", chances);
+            Assert.DoesNotContain("PURCHASE_FINISHED", chances);
+            Assert.Contains("Analytics: PURCHASE_FINISHED_iap_coins_medium", pack);
+            Assert.Equal(coins + 1500, StoreManager.Instance.CurrencyCount);
+        }
+
         [Fact]
         public void AvatarWindowBuysAndUpgradesOnlyForTheirPriceAndPlaysOnlyWhatIsOwned()
         {
