@@ -1,3 +1,6 @@
+using System.Linq;
+using ParkingGame.GameConfiguration;
+using ParkingGame.Levels;
 using UnityEngine;
 
 namespace Example
@@ -55,7 +58,12 @@ namespace Example
             // The menu key opens Settings over any menu: a popup, which back closes.
             MenuButton<MenuBackCommand>(Menu(root, "Settings", true), "SettingsBack");
             Menu(root, "GameMode");
-            Menu(root, "Shop");
+            // The store: unlimited chances and the currency packs, a button each.
+            var shop = Menu(root, "Shop");
+            foreach (IAP.IAPItemID item in IAP.IAPStoreData.currencyPacks.Keys.Prepend(IAP.IAPItemID.iap_unlimited_chances))
+            {
+                MenuButton<PurchaseIAPCommand>(shop, "Button_" + item).GetComponent<PurchaseIAPCommand>().itemID = item;
+            }
         }
 
         static void MenusMenu(GameObject root)
@@ -64,6 +72,11 @@ namespace Example
             var main = Menu(root, "MainMenu");
             SocialButtons(main);
             SceneButton(main, "MultiplayerMenuButton", PluginAgents.ValvitixAsyncMultiplayer.ValvitixAsyncMultiplayerManager.StartMultiplayerGame);
+            // A button a mode: the level list opens at once over the main menu, then the mode is chosen (logged as its play button).
+            foreach (GameMode mode in GameConfigDataManager.Instance.Config.GameModeOrder)
+            {
+                SceneButton(main, "Play" + mode, () => MenuManager.Instance.OpenMenu("Levels", false)).AddComponent<SetGameModeCommand>().gameMode = mode;
+            }
             Menu(root, "Levels");
             MenuButton<MenuBackCommand>(Menu(root, "LevelsMap"), "LevelsMapBack");
             Menu(root, "LevelsMapObscurer", true);
@@ -90,6 +103,15 @@ namespace Example
             MenuButton<MenuBackCommand>(pause, "PauseBack");
             SceneButton(pause, "HomeButton", () => ParkingGame.Levels.LevelLoader.LoadLevel(UnitySceneManager.MenuSceneName));
             SceneButton(pause, "GameModeButton", () => MenuManager.Instance.OpenMenu("GameMode"));
+            // Its buttons restart in a mode: they choose the mode and its first level, then play it.
+            var gameMode = root.transform.Find("MenuManager").Find("GameMode").gameObject;
+            foreach (GameMode mode in GameConfigDataManager.Instance.Config.GameModeOrder)
+            {
+                var play = MenuButton<SetGameModeCommand>(gameMode, "Play" + mode);
+                play.GetComponent<SetGameModeCommand>().gameMode = mode;
+                play.AddComponent<SetLevelNameCommand>().levelName = LevelDataManager.Instance.GetLevelList(mode)[0];
+                play.AddComponent<PlayLevelCommand>();
+            }
             Menu(root, "BackgroundMenu", true);
             var end = Menu(root, "EndGameMenuMulti");
             SocialButtons(end);
