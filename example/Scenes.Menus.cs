@@ -67,7 +67,7 @@ namespace Example
             Menu(root, "Levels");
             MenuButton<MenuBackCommand>(Menu(root, "LevelsMap"), "LevelsMapBack");
             Menu(root, "LevelsMapObscurer", true);
-            Menu(root, "CloudInfo", true);
+            MenuButton<MenuBackCommand>(Menu(root, "CloudInfo", true), "CloudInfoOk");
 
             // The map's help shows each time the map opens until its OK button is pressed.
             var help = Menu(root, "LevelsMapHelp", true);

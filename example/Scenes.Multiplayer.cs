@@ -25,8 +25,8 @@ namespace Example
         static void MultiplayerGame(GameObject root)
         {
             Child<GhostManager>(root, "GhostManager");
-            // The rate popup opened over the result window can bring it back.
-            MenuButton<ReopenAMPWFResultWindowScreen>(MenuOf(root, "RatePopup"), "RatePopupReopen");
+            // The rate popup opened over the result window closes, then brings it back.
+            MenuButton<MenuBackCommand>(MenuOf(root, "RatePopup"), "RatePopupReopen").AddComponent<ReopenAMPWFResultWindowScreen>();
         }
 
         static GameObject MenuOf(GameObject root, string name)

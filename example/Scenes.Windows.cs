@@ -66,11 +66,12 @@ namespace Example
 
             var avatar = screen.chooseAvatarWindowControl = Child<ChooseAvatarWindowControl>(ampwf, "ChooseAvatarWindow");
             avatar.takesFullControl = false;
-            avatar.chooseAvatarWindowView = Child<ChooseAvatarWindowView>(avatar.gameObject, "ChooseAvatarView");
+            // A window's view is its own object: hidden under a menu, the window is not active.
+            avatar.chooseAvatarWindowView = avatar.gameObject.AddComponent<ChooseAvatarWindowView>();
             Texts(avatar.chooseAvatarWindowView.gameObject, "TopLine", "TimeToBeat", "Stats", "RentPopup");
 
             var result = screen.resultWindowControl = Child<ResultWindowControl>(ampwf, "ResultWindow");
-            result.resultWindowView = Child<ResultWindowView>(result.gameObject, "ResultView");
+            result.resultWindowView = result.gameObject.AddComponent<ResultWindowView>();
             Texts(result.resultWindowView.gameObject, "ResultTitle", "ResultDetails");
             Child(result.resultWindowView.gameObject, "UpgradeProposition");
 

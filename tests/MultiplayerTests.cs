@@ -102,6 +102,25 @@ namespace Tests
             Assert.Contains("text=NO RANKINGS\n> inspect RankingError\nRankingError: active True", output);
         }
 
+        /// <summary>Each time the challenge screen opens it shows the level's rankings as the server has them.</summary>
+        [Fact]
+        public void ChallengeScreenShowsTheServersRankingsEachTimeItOpens()
+        {
+            string output = Play(Challenge("Bronze", 20), Continue, HelpOk + Career + "frames 1\ninspect RegularCareerViewRankings",
+                "key Escape\nframes 5\nranking end\nframes 5", Career + "frames 1\ninspect RegularCareerViewRankings");
+            Assert.Contains("text=1. You 00:20.00\n", output);
+            Assert.EndsWith("text=NO RANKINGS\n", output);
+        }
+
+        [Fact]
+        public void RatePopupButtonClosesItAndShowsTheResultAgain()
+        {
+            string output = TestGame.Run(Challenge("Bronze", 10) + "\ninspect ResultWindow\nclick RatePopupReopen Button.Press\nframes 5\ninspect RatePopup\ninspect ResultWindow\n",
+                TestGame.MenuStart(0, ", \"SUCCESS_LEVELS_RATE_POPUP\": [1]"));
+            Assert.Equal("False True", MenusTests.Shown(output, "ResultWindow"));
+            Assert.Contains("RatePopup: active False", output);
+        }
+
         /// <summary>
         /// A ranking ending while the map's help is open opens its reward popup once the help closes; the popup's button pays
         /// the reward (first place: 300) and closes it.

@@ -103,13 +103,13 @@ namespace Tests
         [Fact]
         public void BetterCarPopupBuysInTheCurrencyMenusOrRentsForAnAd()
         {
-            const string viewShown = "inspect ChooseAvatarView\n";
+            const string viewShown = "inspect ChooseAvatarWindow\n";
             string output = TestGame.Run(AvatarWindow + Window("SelectAvatar Van") + Window("PlayButton") + Window("RentPopupBuyForCoinsButton") + viewShown
                 + "click CommonEnoughCurrencyBuy Button.Press\nframes 5\n" + viewShown + "inspect Stats\n" + Window("SelectAvatar Truck") + Window("PlayButton")
                 + Window("RentPopupBuyForCoinsButton") + "click CommonNotEnoughCurrencyBuy Button.Press\nframes 5\ninspect Stats\n" + Window("PlayButton")
                 + Window("RentPopupRentForAdButton") + Window("PlayButton") + "frames 10\nclick GameManager GameManager.StartGame\nquit\n", TestGame.MenuStart(1000));
             Assert.Contains("GET_BETTER_CAR_ACCEPTED_IAP {CurrentVehicle=Van}", output);
-            Assert.Equal("False True", MenusTests.Shown(output, "ChooseAvatarView"));
+            Assert.Equal("False True", MenusTests.Shown(output, "ChooseAvatarWindow"));
             Assert.Contains("Currency: 0\nAnalytics: PURCHASE_FINISHED_iap_vehicle_van", output);
             Assert.Contains("Van LEVEL 1", output);
             Assert.Contains("Purchase of iap_coins_large not paid", output);

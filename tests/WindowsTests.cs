@@ -209,6 +209,19 @@ namespace Tests
             career.Hide();
         }
 
+        /// <summary>
+        /// The cloud popup, opened by the first coins spent in review, closes by its OK button and brings the avatar window back.
+        /// </summary>
+        [Fact]
+        public void CloudInfoOkBringsTheAvatarWindowBack()
+        {
+            var output = TestGame.Run(string.Join("\n", Career, "click CareerWindow CareerWindowControl.GoldButton",
+                "click ChooseAvatarWindow ChooseAvatarWindowControl.UpgradeForCoinsButton", "frames 1", "inspect ChooseAvatarWindow",
+                "click CloudInfoOk Button.Press", "frames 5", "inspect CloudInfo", "inspect ChooseAvatarWindow"), TestGame.MenuStart(1000, ", \"IN_REVIEW\": true"));
+            Assert.Equal("False True", MenusTests.Shown(output, "ChooseAvatarWindow"));
+            Assert.Contains("CloudInfo: active False", output);
+        }
+
         [Fact]
         public void ManualRankingsSwitchKeepsThePlayersPanel()
         {

@@ -206,7 +206,6 @@ namespace AMPWF
             AudioManager.Instance.Play(Sound.Button);
             if (careerWindowView.rankingGameActive)
             {
-                challengeModeScreenControl.SetRefreshFlags();
                 AMPWFHandler.StartChallengeGame(true);
             }
             else

@@ -5,8 +5,8 @@ using UnityEngine;
 namespace AMPWF
 {
     /// <summary>
-    /// Fetches the challenge screen's rankings: of its category, for the selected tab; again when
-    /// the category changed or a challenge or ranking game was started since.
+    /// Fetches the challenge screen's rankings: of its category, for the selected tab, each time the
+    /// screen opens.
     /// </summary>
     public class ChallengeModeScreenControl : MonoBehaviour
     {
@@ -17,8 +17,8 @@ namespace AMPWF
         bool refreshNeeded = true;
 
         /// <summary>
-        /// A locked category is refused. Rankings still to fetch are not shown meanwhile: they are
-        /// another category's, or from before the player's last run.
+        /// A locked category is refused. Until the fetch answers, rankings of another category, or from
+        /// before a challenge started since, are not shown.
         /// </summary>
         public void Show(string category)
         {
@@ -38,7 +38,7 @@ namespace AMPWF
             var career = ScreenControl.Instance.careerWindowControl;
             career.Show(rankings, ChangeRanking);
             isHidden = !career.isActiveAndEnabled;
-            if (refreshNeeded && !isHidden)
+            if (!isHidden)
             {
                 list.Show(rankings);
                 RefreshRankings();
