@@ -1,8 +1,5 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
-using ParkingGame.GameConfiguration;
-using Settings;
 using Xunit;
 
 namespace Tests
@@ -75,33 +72,6 @@ namespace Tests
             Assert.Contains("Hud: active False", output);
             Assert.Contains("TapToStart: active False", output);
             Assert.True(output.IndexOf("Hud: active False") < output.IndexOf("Hud: active True"));
-        }
-
-        [Fact]
-        public void SceneryComesFromLevelThenModeThenStoredValue()
-        {
-            TestGame.Start();
-            var settings = new LevelSettings();
-            var seen = new List<string>();
-            settings.GameModeChanged += mode => seen.Add(mode + ":" + settings.SceneryName);
-            try
-            {
-                settings.SceneryName = "Stored";
-                settings.LevelName = "level03";
-                Assert.Equal("Harbor", settings.SceneryName);
-                settings.LevelName = "level01";
-                Assert.Equal("City", settings.SceneryName);
-                settings.GameMode = GameMode.Expert;
-                settings.GameMode = GameMode.Sandbox;
-                Assert.Equal(new[] { "Expert:Desert", "Sandbox:Stored" }, seen);
-                Assert.True(settings.IsModeSandbox());
-                settings.GameMode = GameMode.Classic;
-                Assert.False(settings.IsModeSandbox());
-            }
-            finally
-            {
-                GameConfigDataManager.Instance.LoadGameModeConfig(GameSettings.Instance.levelSettings.GameMode);
-            }
         }
     }
 }

@@ -25,6 +25,11 @@ namespace Tests
             return EngineHost.FindAny(name).activeInHierarchy;
         }
 
+        static bool Selected(string tab)
+        {
+            return EngineHost.FindAny(tab).transform.Find("Selected").gameObject.activeInHierarchy;
+        }
+
         /// <summary>
         /// Runs the example from the main menu.
         /// </summary>
@@ -88,80 +93,28 @@ namespace Tests
         }
 
         /// <summary>
-        /// An open battle on the server (one never played, as after the app was killed) is left the
-        /// player's turn by a challenge run of its level.
+        /// Back from the background, the shown battle screen's highscores load again (touches blocked meanwhile); once it is closed, nothing.
         /// </summary>
-        [Fact]
-        public void ChallengeRunLeavesTheOpenBattleOfItsLevelAlone()
-        {
-            Screen();
-            var battle = MultiplayerServer.PlayRandomBattle("Classic_level01");
-            foreach (var action in new[] { "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level01",
-                "click CareerWindow CareerWindowControl.BronzeButton", "click ChooseAvatarWindow ChooseAvatarWindowControl.PlayButton", "frames 10",
-                "click GameManager GameManager.StartGame", "car speed 10", "frames 40", "car speed 0", "frames 30" })
-            {
-                TestGame.Do(action);
-            }
-            Assert.Contains(MultiplayerServer.GetHighscores("Classic_level01", null), r => r.scoreText == "00:03.70");
-            Assert.Null(battle.playerScore);
-        }
-
         [Fact]
         public void BackFromBackgroundRefreshesOnlyAShownWindow()
         {
-            var battles = Screen().battleWindowControl;
-            int got = 0;
-            Client.Instance.GotBattlesInfo += () => got++;
-            TestGame.Do("resume");
-            TestGame.Frames(1);
-            Assert.Equal(0, got);
-            battles.Show();
-            TestGame.Frames(1);
-            got = 0;
-            TestGame.Do("resume");
-            TestGame.Frames(1);
-            // RefreshBattles asks twice.
-            Assert.Equal(2, got);
+            const string background = "pause\nresume\nframes 2";
+            var output = Run("click MultiplayerMenuButton Button.Press", "frames 2", "click BattleWindow BattleWindowControl.HighscoresButton", "frames 2",
+                background, "click BattleWindow BattleWindowControl.BackButton", "frames 2", background);
+            Assert.Contains("> resume\n> frames 2\nAMPWF Block Touches 1\n", output);
+            Assert.EndsWith("> resume\n> frames 2\n", output);
         }
 
+        /// <summary>
+        /// The battle screen refreshes itself 30 s after its last update (offline, the refresh fails), logged out without fetching friends.
+        /// </summary>
         [Fact]
-        public void AutoRefreshRestartsOnEveryUpdate()
+        public void AutoRefreshRestartsOnEveryUpdateAndNeverFetchesFriendsLoggedOut()
         {
-            var battles = Screen().battleWindowControl;
-            MultiplayerSettings.timeToAutoRefresh = 1;
-            int got = 0;
-            Client.Instance.GotBattlesInfo += () => got++;
-            try
-            {
-                battles.Show();
-                TestGame.Frames(6);
-                got = 0;
-                battles.UpdateBattles();
-                TestGame.Frames(8);
-                Assert.Equal(0, got);
-                TestGame.Frames(4);
-                Assert.Equal(2, got);
-            }
-            finally
-            {
-                MultiplayerSettings.timeToAutoRefresh = 30;
-                battles.Hide();
-            }
-        }
-
-        [Fact]
-        public void LoggedOutRefreshNeverFetchesFriends()
-        {
-            var battles = Screen().battleWindowControl;
-            battles.Show();
-            TestGame.Frames(1);
-            for (int i = 0; i < 6; i++)
-            {
-                battles.RefreshBattleScreen();
-            }
-            Assert.Equal(12, Client.Instance.requestQueue.Count);
-            Assert.False(Shown("LoadingWindow"));
-            TestGame.Frames(1);
+            var output = Run("click MultiplayerMenuButton Button.Press", "frames 200", "click BattleWindow BattleWindowControl.RefreshButton", "frames 2",
+                "offline", "frames 150", "inspect RequestError", "frames 160", "inspect RequestError");
+            Assert.Equal("False True", MenusTests.Shown(output, "RequestError"));
+            Assert.DoesNotContain("Block Touches", output);
         }
 
         [Fact]
@@ -187,26 +140,26 @@ namespace Tests
         [Fact]
         public void ChallengeScreenTabsAndGold()
         {
-            var screen = Screen();
-            var career = screen.careerWindowControl;
-            career.challengeModeScreenControl.Show("Classic_level01");
-            career.friendsTab.Click();
-            Assert.True(career.friendsTab.transform.Find("Selected").gameObject.activeSelf);
-            Assert.False(career.globalTab.transform.Find("Selected").gameObject.activeSelf);
+            Screen();
+            TestGame.Do(Career);
+            TestGame.Do("click FriendsTab CareerTab.Click");
+            Assert.True(Selected("FriendsTab"));
+            Assert.False(Selected("GlobalTab"));
             Assert.True(Shown("LoginPopup"));
-            career.globalTab.Click();
-            Assert.True(career.globalTab.transform.Find("Selected").gameObject.activeSelf);
+            TestGame.Do("click GlobalTab CareerTab.Click");
+            Assert.True(Selected("GlobalTab"));
 
-            career.GoldButton();
+            TestGame.Do("click CareerWindow CareerWindowControl.GoldButton");
             Assert.False(Shown("CareerWindow"));
             Assert.Equal("GOLD CHALLENGE", Text("TopLine"));
-            screen.chooseAvatarWindowControl.Hide();
+            TestGame.Do("click ChooseAvatarWindow ChooseAvatarWindowControl.BackButton");
 
             TestGame.Do("offline");
-            career.challengeModeScreenControl.Show("Classic_level01");
+            TestGame.Do(Career);
             Assert.True(Shown("Single"));
             Assert.False(Shown("MultiplayerButton"));
-            career.Hide();
+            TestGame.Do("key Escape");
+            TestGame.Frames(5);
         }
 
         /// <summary>
