@@ -222,14 +222,9 @@ namespace UnityEngine
 
     public static partial class Random
     {
-        static int seed_ = Environment.TickCount;
-        static System.Random random = new System.Random(seed_);
+        public static int seed { get; } = Environment.TickCount;
 
-        public static int seed
-        {
-            get { return seed_; }
-            set { seed_ = value; random = new System.Random(value); }
-        }
+        static readonly System.Random random = new System.Random(seed);
 
         public static int Range(int min, int max)
         {

@@ -100,7 +100,7 @@ namespace UnityEngine
     public partial class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelf_ = true;
+        internal bool selfActive = true;
         internal bool kept;
         internal bool asset;
 
@@ -116,14 +116,9 @@ namespace UnityEngine
             EngineHost.objects.Add(this);
         }
 
-        public bool activeSelf
-        {
-            get { return activeSelf_; }
-        }
-
         public bool activeInHierarchy
         {
-            get { return !destroyed && activeSelf_ && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+            get { return !destroyed && selfActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
 
         internal GameObject Root
@@ -133,10 +128,10 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (activeSelf_ == value) return;
+            if (selfActive == value) return;
             var behaviours = Behaviours(true);
             var wasActive = behaviours.Select(b => b.gameObject.activeInHierarchy).ToArray();
-            activeSelf_ = value;
+            selfActive = value;
             for (int i = 0; i < behaviours.Length; i++)
             {
                 bool now = behaviours[i].gameObject.activeInHierarchy;
@@ -221,7 +216,7 @@ namespace UnityEngine
         GameObject CloneTree(Dictionary<Object, Object> map, Transform parent)
         {
             var clone = new GameObject(name);
-            clone.activeSelf_ = activeSelf_;
+            clone.selfActive = selfActive;
             clone.transform.localPosition = transform.localPosition;
             clone.transform.localScale = transform.localScale;
             if (parent != null) clone.transform.SetParent(parent);
