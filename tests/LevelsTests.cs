@@ -68,6 +68,15 @@ namespace Tests
         }
 
         [Fact]
+        public void LeavingTheLevelFromThePauseMenuLeavesTheTimeRunning()
+        {
+            string output = Play(TestGame.MenuStart(), Level01, "click GameManager GameManager.StartGame", "key Escape", "frames 5",
+                "click HomeButton Button.Press", "frames 10", Level01, Drive, "inspect EndGameMenuMulti");
+            Assert.Contains("Game finished: Success time 3.70", output);
+            Assert.Contains("EndGameMenuMulti: active True", output);
+        }
+
+        [Fact]
         public void ElementsFollowGameStart()
         {
             string output = Play(TestGame.MenuStart(), Level01, "inspect Hud", "inspect TapToStart",

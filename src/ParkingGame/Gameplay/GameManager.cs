@@ -92,6 +92,7 @@ namespace ParkingGame.Gameplay
 		{
 			MenuManager.Instance.MenuOpen -= HandleMenuOpen;
 			MenuManager.Instance.MenuClosed -= HandleMenuClosed;
+			PauseLevel(false);
 		}
 
 		void Update()
@@ -214,7 +215,7 @@ namespace ParkingGame.Gameplay
 
 		/// <summary>
 		/// The level's time stands still from the moment the pause menu starts opening until it has closed
-		/// with no menu over the level (a menu opened from it keeps the level paused).
+		/// with no menu over the level (a menu opened from it keeps the level paused) or the level is left.
 		/// </summary>
 		private void HandleMenuOpen(MenuWindow menu)
 		{
