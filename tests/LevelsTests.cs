@@ -53,12 +53,12 @@ namespace Tests
             string output = Play(dataDir, Level01, "click GameManager GameManager.StartGame", "car speed 10", "frames 20",
                 "key Escape", "frames 100", "key Escape", "frames 40", "inspect EndGameMenuMulti",
                 "click GameManager GameManager.RestartLevel", "click GameManager GameManager.StartGame", "car speed 10", "frames 25",
-                "car collide", "frames 20", "inspect ContinuePopup", "click CrashHandling CrashHandling.EndGame", "frames 12");
+                "car collide", "frames 20", "inspect ContinuePopup", "click CrashHandling CrashHandling.EndGame", "frames 12", "inspect ContinuePopup");
             // 37 m driven at 10 m/s; the 10 s in the pause menu add nothing.
             Assert.Single(Regex.Matches(output, "Game finished: Success time 3.70 stars 3 score 3963"));
             Assert.Contains("EndGameMenuMulti: active True", output);
-            // The crash at 25 m (2 s penalty) waits in the continue popup; the route stops there.
-            Assert.Contains("ContinuePopup: active True", output);
+            // The crash at 25 m (2 s penalty) waits in the continue popup, which its End closes; the route stops there.
+            Assert.Equal("True False", MenusTests.Shown(output, "ContinuePopup"));
             Assert.Contains("Game finished: Failed time 4.50 stars 0 score 0", output);
             Assert.Contains("Analytics: FAILED_IN_THIRD_QUARTER_LEVEL {LevelIndex=1}", output);
             // The failed run keeps the best score; the win unlocked level02.

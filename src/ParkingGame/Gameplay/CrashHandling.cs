@@ -34,6 +34,7 @@ namespace ParkingGame.Gameplay
 		public void EndGame()
 		{
 			IsHandlingCrash = false;
+			MenuManager.Instance.CloseMenu(continueMenuName);
 			GameManager.Instance.FinishGame(GameResult.Failed);
 		}
 
