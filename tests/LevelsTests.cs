@@ -77,6 +77,15 @@ namespace Tests
         }
 
         [Fact]
+        public void BackAndMenuKeysDuringARewindFailTheLevelOnce()
+        {
+            string dataDir = TestGame.MenuStart();
+            Play(dataDir, Level01, "click GameManager GameManager.StartGame", "car collide", "frames 3", "click GameStateRecorder GameStateRecorder.Rewind",
+                "frames 2", "key Escape", "frames 2", "key Escape", "key Menu");
+            Assert.Contains("\"FailsCount\":1}", File.ReadAllText(Path.Combine(dataDir, "Statistics", "statistics")));
+        }
+
+        [Fact]
         public void ElementsFollowGameStart()
         {
             string output = Play(TestGame.MenuStart(), Level01, "inspect Hud", "inspect TapToStart",

@@ -31,11 +31,17 @@ namespace ParkingGame.Gameplay
 			MenuManager.Instance.OpenMenu(continueMenuName);
 		}
 
+		/// <summary>
+		/// Fails the level of the crash being handled; a run that has ended is not ended again.
+		/// </summary>
 		public void EndGame()
 		{
-			IsHandlingCrash = false;
-			MenuManager.Instance.CloseMenu(continueMenuName);
-			GameManager.Instance.FinishGame(GameResult.Failed);
+			if (IsHandlingCrash)
+			{
+				IsHandlingCrash = false;
+				MenuManager.Instance.CloseMenu(continueMenuName);
+				GameManager.Instance.FinishGame(GameResult.Failed);
+			}
 		}
 
 		private void HandleRecorderStateChanged(GameStateRecorder.RecorderState state)
