@@ -71,6 +71,18 @@ namespace Tests
             Assert.Contains("MultiplayerServer: score 0 () in Classic_level01", output);
         }
 
+        /// <summary>A Van rented for a challenge drives that game only: after it, a level of the level list is driven with the Pickup.</summary>
+        [Fact]
+        public void RentedCarDrivesOnlyItsGame()
+        {
+            const string avatar = "click ChooseAvatarWindow ChooseAvatarWindowControl.";
+            string output = Play(Career + "click CareerWindow CareerWindowControl.GoldButton", avatar + "SelectAvatar Van", avatar + "RentForAdButton",
+                avatar + "PlayButton\nframes 10\nclick GameManager GameManager.StartGame\nkey Escape\nframes 5\nclick HomeButton Button.Press\nframes 10",
+                HelpOk + "click MenuManager MenuManager.OpenMenu Levels true\nclick Button_level01 Button.Press\nframes 3\nclick GameManager GameManager.StartGame");
+            Assert.Contains("Vehicle=Van, Level=1, GameMode_Level=Classic_level01, GameplayType=SinglePlayerChallenge_Gold}", output);
+            Assert.Contains("Vehicle=Pickup, Level=1, GameMode_Level=Classic_level01, GameplayType=SinglePlayer}", output);
+        }
+
         [Fact]
         public void RewardTiersPayOnlyStarsNotYetEarned()
         {

@@ -56,7 +56,8 @@ namespace AMPWF
         }
 
         /// <summary>
-        /// A rented avatar drives this one game; the avatar driven before it stays the current one.
+        /// A rented avatar drives this one game; the avatar driven before it stays the current one, and
+        /// its vehicle is the game's again once the game is left for the menu.
         /// </summary>
         public void PlayButton()
         {
@@ -68,12 +69,23 @@ namespace AMPWF
                 return;
             }
             string ownedAvatar = AMPWFHandler.currentAvatar;
+            Garage.VehicleType ownedVehicle = Settings.GameSettings.Instance.levelSettings.VehicleType;
             AMPWFHandler.currentAvatar = selectedAvatar;
             MultiplayerState.singlePlayerGameAction();
             if (!avatar.purchased)
             {
                 AMPWFHandler.currentAvatar = ownedAvatar;
                 rentedAvatar = null;
+                Action<string> giveBackVehicle = null;
+                giveBackVehicle = scene =>
+                {
+                    if (scene == UnitySceneManager.MenuSceneName)
+                    {
+                        UnitySceneManager.LoadSceneFinished -= giveBackVehicle;
+                        Settings.GameSettings.Instance.levelSettings.VehicleType = ownedVehicle;
+                    }
+                };
+                UnitySceneManager.LoadSceneFinished += giveBackVehicle;
             }
         }
 
