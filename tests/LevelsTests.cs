@@ -86,6 +86,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ARunsResultCannotBeClickedIn()
+        {
+            string output = Play(TestGame.MenuStart(), Level01, "click GameManager GameManager.StartGame", "click GameManager GameManager.FinishGame Success",
+                "frames 30", "inspect EndGameMenuMulti");
+            Assert.DoesNotContain("Game finished", output);
+            Assert.Contains("EndGameMenuMulti: active False", output);
+        }
+
+        [Fact]
         public void ElementsFollowGameStart()
         {
             string output = Play(TestGame.MenuStart(), Level01, "inspect Hud", "inspect TapToStart",

@@ -146,7 +146,7 @@ namespace ParkingGame.Gameplay
 		/// <summary>
 		/// Ends the run: the score is saved, then the end animation leads to the end screen.
 		/// </summary>
-		public void FinishGame(GameResult result)
+		internal void FinishGame(GameResult result)
 		{
 			GameResult = result;
 			GameState = GameState.EndGameAnimation;
