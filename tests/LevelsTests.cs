@@ -50,18 +50,45 @@ namespace Tests
             string output = Play(dataDir, Level01, "click GameManager GameManager.StartGame", "car speed 10", "frames 20",
                 "key Escape", "frames 100", "key Escape", "frames 40", "inspect EndGameMenuMulti",
                 "click GameManager GameManager.RestartLevel", "click GameManager GameManager.StartGame", "car speed 10", "frames 25",
-                "car collide", "frames 20", "inspect ContinuePopup", "click CrashHandling CrashHandling.EndGame", "frames 12");
+                "car collide", "frames 20", "inspect ContinuePopup", "click CrashHandling CrashHandling.EndGame", "frames 12", "inspect ContinuePopup");
             // 37 m driven at 10 m/s; the 10 s in the pause menu add nothing.
             Assert.Single(Regex.Matches(output, "Game finished: Success time 3.70 stars 3 score 3963"));
             Assert.Contains("EndGameMenuMulti: active True", output);
-            // The crash at 25 m (2 s penalty) waits in the continue popup; the route stops there.
-            Assert.Contains("ContinuePopup: active True", output);
+            // The crash at 25 m (2 s penalty) waits in the continue popup, which its End closes; the route stops there.
+            Assert.Equal("True False", MenusTests.Shown(output, "ContinuePopup"));
             Assert.Contains("Game finished: Failed time 4.50 stars 0 score 0", output);
             Assert.Contains("Analytics: FAILED_IN_THIRD_QUARTER_LEVEL {LevelIndex=1}", output);
             // The failed run keeps the best score; the win unlocked level02.
             string scores = File.ReadAllText(Path.Combine(dataDir, "Scores", "Classic_Normal_Pickup"));
             Assert.Contains("{\"LevelName\":\"level01\",\"LevelState\":\"Done\",\"StarCount\":3,\"ScoreBest\":3963}", scores);
             Assert.Contains("{\"LevelName\":\"level02\",\"LevelState\":\"Unlocked\",", scores);
+        }
+
+        [Fact]
+        public void LeavingTheLevelFromThePauseMenuLeavesTheTimeRunning()
+        {
+            string output = Play(TestGame.MenuStart(), Level01, "click GameManager GameManager.StartGame", "key Escape", "frames 5",
+                "click HomeButton Button.Press", "frames 10", Level01, Drive, "inspect EndGameMenuMulti");
+            Assert.Contains("Game finished: Success time 3.70", output);
+            Assert.Contains("EndGameMenuMulti: active True", output);
+        }
+
+        [Fact]
+        public void BackAndMenuKeysDuringARewindFailTheLevelOnce()
+        {
+            string dataDir = TestGame.MenuStart();
+            Play(dataDir, Level01, "click GameManager GameManager.StartGame", "car collide", "frames 3", "click GameStateRecorder GameStateRecorder.Rewind",
+                "frames 2", "key Escape", "frames 2", "key Escape", "key Menu");
+            Assert.Contains("\"FailsCount\":1}", File.ReadAllText(Path.Combine(dataDir, "Statistics", "statistics")));
+        }
+
+        [Fact]
+        public void ARunsResultCannotBeClickedIn()
+        {
+            string output = Play(TestGame.MenuStart(), Level01, "click GameManager GameManager.StartGame", "click GameManager GameManager.FinishGame Success",
+                "frames 30", "inspect EndGameMenuMulti");
+            Assert.DoesNotContain("Game finished", output);
+            Assert.Contains("EndGameMenuMulti: active False", output);
         }
 
         [Fact]

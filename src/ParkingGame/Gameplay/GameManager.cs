@@ -92,7 +92,6 @@ namespace ParkingGame.Gameplay
 		{
 			MenuManager.Instance.MenuOpen -= HandleMenuOpen;
 			MenuManager.Instance.MenuClosed -= HandleMenuClosed;
-			// A scene left from the pause menu closes none of its menus: the next one's time runs.
 			PauseLevel(false);
 		}
 
@@ -147,7 +146,7 @@ namespace ParkingGame.Gameplay
 		/// <summary>
 		/// Ends the run: the score is saved, then the end animation leads to the end screen.
 		/// </summary>
-		public void FinishGame(GameResult result)
+		internal void FinishGame(GameResult result)
 		{
 			GameResult = result;
 			GameState = GameState.EndGameAnimation;
@@ -216,7 +215,7 @@ namespace ParkingGame.Gameplay
 
 		/// <summary>
 		/// The level's time stands still from the moment the pause menu starts opening until it has closed
-		/// with no menu over the level (a menu opened from it keeps the level paused).
+		/// with no menu over the level (a menu opened from it keeps the level paused) or the level is left.
 		/// </summary>
 		private void HandleMenuOpen(MenuWindow menu)
 		{
