@@ -24,7 +24,12 @@ namespace Example
 
         static void MultiplayerGame(GameObject root)
         {
-            Child<GhostManager>(root, "GhostManager");
+            // As the scene's inspector sets it for a plain level: it races the level's shipped ghost
+            // (challenges and battles set their own flags when the game scene comes up).
+            var ghosts = Child<GhostManager>(root, "GhostManager");
+            ghosts.recordOnStart = true;
+            ghosts.playOnStart = true;
+            ghosts.loadGhostAssetOnStart = true;
             // The rate popup opened over the result window closes, then brings it back.
             MenuButton<MenuBackCommand>(MenuOf(root, "RatePopup"), "RatePopupReopen").AddComponent<ReopenAMPWFResultWindowScreen>();
         }

@@ -124,13 +124,17 @@ namespace Tests
             Assert.EndsWith("text=NO RANKINGS\n", output);
         }
 
+        /// <summary>Over a challenge's result, then over the end screen of level02 won from the level list.</summary>
         [Fact]
         public void RatePopupButtonClosesItAndShowsTheResultAgain()
         {
-            string output = TestGame.Run(Challenge("Bronze", 10) + "\ninspect ResultWindow\nclick RatePopupReopen Button.Press\nframes 5\ninspect RatePopup\ninspect ResultWindow\n",
-                TestGame.MenuStart(0, ", \"SUCCESS_LEVELS_RATE_POPUP\": [1]"));
-            Assert.Equal("False True", MenusTests.Shown(output, "ResultWindow"));
-            Assert.Contains("RatePopup: active False", output);
+            const string Reopen = "\ninspect ResultWindow\nclick RatePopupReopen Button.Press\nframes 5\ninspect RatePopup\ninspect ResultWindow\n";
+            string output = TestGame.Run(Challenge("Bronze", 10) + Reopen + Continue + "\nclick MenuManager MenuManager.OpenMenu Levels true\nclick Button_level02 Button.Press\nframes 3\n"
+                + "click GameManager GameManager.StartGame\ncar speed 10\nframes 70\ninspect RatePopup" + Reopen + "inspect EndGameMenuMulti\n",
+                TestGame.MenuStart(0, ", \"SUCCESS_LEVELS_RATE_POPUP\": [1, 2]"));
+            Assert.Equal("False True False False", MenusTests.Shown(output, "ResultWindow"));
+            Assert.Equal("False True False", MenusTests.Shown(output, "RatePopup"));
+            Assert.Contains("EndGameMenuMulti: active True", output);
         }
 
         /// <summary>

@@ -87,6 +87,18 @@ namespace Tests
         }
 
         [Fact]
+        public void APlainLevelRacesItsGhostAndItsWinIsSaved()
+        {
+            var dir = TestGame.MenuStart();
+            var output = TestGame.Run("frames 3\nclick PlayClassic Button.Press\nclick Button_level01 Button.Press\nframes 3\nclick GameManager GameManager.StartGame\n" + Drive, dir);
+            Assert.Contains("Ghost loaded: Pickup 00:45.00", output);
+            var stats = Saved(dir);
+            Assert.Equal(0, Int(stats.GetProperty("LevelsStats")[0], "FailsCount"));
+            Assert.Equal(1, Int(stats, "GameStatTotal.runs3Stars"));
+            Assert.Equal(37f, stats.GetProperty("VehicleStats")[0].GetProperty("Distance").GetSingle(), 3);
+        }
+
+        [Fact]
         public void OnlyASuccessWithinTheGhostsTimeWinsAndTalliesItsStars()
         {
             var dir = TestGame.MenuStart();

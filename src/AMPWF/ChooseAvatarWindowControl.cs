@@ -28,7 +28,6 @@ namespace AMPWF
             Init();
             Show();
             selectedAvatar = AMPWFHandler.currentAvatar;
-            chooseAvatarWindowView.ResumeAndShow();
             chooseAvatarWindowView.ShowRentPopup(null);
             chooseAvatarWindowView.ShowChallenge(topLineString, singlePlayer ? AMPWFHandler.OnGetChallengeTimeToBeat(category.id, topLineString) : string.Empty);
             UpdateStats(selectedAvatar);

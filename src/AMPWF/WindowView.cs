@@ -15,14 +15,24 @@ namespace AMPWF
 
         public DoesOverrideWindowControlTakingControl doesOverrideWindowControlTakingControl;
 
+        bool paused;
+
         public void PauseAndHide()
         {
+            paused = gameObject.activeInHierarchy;
             gameObject.SetActive(false);
         }
 
+        /// <summary>
+        /// Brings back only a window that PauseAndHide hid while it was shown.
+        /// </summary>
         public void ResumeAndShow()
         {
-            gameObject.SetActive(true);
+            if (paused)
+            {
+                gameObject.SetActive(true);
+            }
+            paused = false;
         }
 
         protected void ShowChild(string name, bool active)

@@ -14,7 +14,6 @@ namespace AMPWF.ResultWindow
             if (Show())
             {
                 category = result.category;
-                resultWindowView.ResumeAndShow();
                 resultWindowView.Show(result);
                 if (result.roundWinner == Result.Winner.Opponent)
                 {
