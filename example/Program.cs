@@ -67,7 +67,8 @@ namespace Example
         }
 
         /// <summary>
-        /// Calls a public method of a component of a shown object by name, as a UI button's event does.
+        /// Calls a public method by name that the game's code (not the engine) gives a component of a shown
+        /// object, as a UI button's event does.
         /// </summary>
         static void Click(string[] words)
         {
@@ -90,7 +91,7 @@ namespace Example
         static void Invoke(Type type, object target, string name, string[] values)
         {
             var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == name && !m.IsSpecialName && m.GetParameters().Length == values.Length);
+                .FirstOrDefault(m => m.Name == name && !m.IsSpecialName && m.GetParameters().Length == values.Length && m.DeclaringType.Assembly != typeof(Component).Assembly);
             if (method == null)
             {
                 Console.WriteLine("no " + name + " with " + values.Length + " arguments on " + type.Name);

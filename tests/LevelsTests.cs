@@ -82,13 +82,21 @@ namespace Tests
             Assert.Contains("\"FailsCount\":1}", File.ReadAllText(Path.Combine(dataDir, "Statistics", "statistics")));
         }
 
+        /// <summary>
+        /// A result, a crash, a second start or an upgrade typed in: only the car, the tap and the game's own handlers reach them.
+        /// </summary>
         [Fact]
         public void ARunsResultCannotBeClickedIn()
         {
-            string output = Play(TestGame.MenuStart(), Level01, "click GameManager GameManager.StartGame", "click GameManager GameManager.FinishGame Success",
-                "frames 30", "inspect EndGameMenuMulti");
-            Assert.DoesNotContain("Game finished", output);
+            string output = Play(TestGame.MenuStart(), "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level01",
+                "click CareerWindow CareerWindowControl.BronzeButton", "click ChooseAvatarWindow Component.SendMessage Upgrade Pickup", "inspect Stats",
+                "click ChooseAvatarWindow ChooseAvatarWindowControl.BackButton", Level01, "click GameManager GameManager.StartGame",
+                "click GameManager GameManager.FinishGame Success", "inspect EndGameMenuMulti", "car speed 10\nframes 40\ncar speed 0\nframes 30",
+                "click CrashHandling CrashHandling.HandleCrash", "click CrashHandling CrashHandling.EndGame", Drive, "car collide", "click CrashHandling CrashHandling.EndGame");
             Assert.Contains("EndGameMenuMulti: active False", output);
+            Assert.Single(Regex.Matches(output, "Game finished"));
+            Assert.Single(Regex.Matches(output, "Analytics: STARTED"));
+            Assert.DoesNotMatch("CRASHED|LEVEL 2", output);
         }
 
         [Fact]

@@ -24,7 +24,10 @@ namespace ParkingGame.Gameplay
 			GameStateRecorder.Instance.StateChanged += HandleRecorderStateChanged;
 		}
 
-		public void HandleCrash()
+		/// <summary>
+		/// The car's hit on an obstacle while playing (GameManager).
+		/// </summary>
+		internal void HandleCrash()
 		{
 			IsHandlingCrash = true;
 			GameManager.Instance.GameState = GameState.CheckingContinue;

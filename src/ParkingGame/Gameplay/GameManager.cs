@@ -135,10 +135,14 @@ namespace ParkingGame.Gameplay
 		}
 
 		/// <summary>
-		/// The player starts driving.
+		/// The player's tap starts driving, only while the loaded level waits for it.
 		/// </summary>
 		public void StartGame()
 		{
+			if (GameState != GameState.None)
+			{
+				return;
+			}
 			GameState = GameState.Playing;
 			OnGameStarted();
 		}
