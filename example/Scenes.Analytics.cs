@@ -7,13 +7,16 @@ namespace Example
     public static partial class Scenes
     {
         /// <summary>
-        /// The touch observer and the unlock-level popup (with the object that offers it).
+        /// The touch observer and the unlock-level popup, with its unlock button (the object that offers
+        /// it, built shown, still Closed, so that its Awake runs) and its back button.
         /// </summary>
         static void AnalyticsMenu(GameObject root)
         {
             Child(root, "DragObserver").AddComponent<DragObserver>();
-            Child(root, "UnlockLevel").AddComponent<UnlockLevel>();
-            Menu(root, "UnlockPopup", true);
+            var popup = Menu(root, "UnlockPopup", true);
+            popup.SetActive(true);
+            Child(popup, "UnlockLevel").AddComponent<UnlockLevel>();
+            MenuButton<MenuBackCommand>(popup, "UnlockPopupBack");
         }
 
         /// <summary>

@@ -117,6 +117,26 @@ namespace Tests
             Assert.DoesNotContain("Level loaded", output);
         }
 
+        /// <summary>Back leaves the unlock popup open; its own back button closes it, and back then asks to exit.</summary>
+        [Fact]
+        public void UnlockPopupBackButtonClosesIt()
+        {
+            var output = Run("click PlayExpert Button.Press", "frames 2", "click Button_level02 Button.Press", "frames 10", "key Escape", "popup NO",
+                "inspect UnlockPopup", "click UnlockPopupBack Button.Press", "frames 5", "inspect UnlockPopup", "key Escape");
+            Assert.Equal("True False", Shown(output, "UnlockPopup"));
+            Assert.Equal(2, Count(output, ExitPopup));
+        }
+
+        /// <summary>The unlock button sits in the unlock popup: with no popup open it can't be pressed, and back still answers.</summary>
+        [Fact]
+        public void UnlockButtonIsShownOnlyInItsPopup()
+        {
+            var output = Run(Unlock, "frames 3", "key Escape");
+            Assert.Contains("UnlockLevel is not shown", output);
+            Assert.DoesNotContain("Exception", output);
+            Assert.Equal(1, Count(output, ExitPopup));
+        }
+
         [Fact]
         public void PrefSetByOkButtonStopsHelpFromShowingOnTheMap()
         {
