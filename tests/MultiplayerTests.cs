@@ -64,6 +64,15 @@ namespace Tests
             Assert.Contains("MultiplayerServer: score 0.1754386 (00:05.70) in Classic_level01", output);
         }
 
+        /// <summary>On a new install, before any challenge screen, a random battle plays the level the settings hold.</summary>
+        [Fact]
+        public void RandomBattleOnANewInstallPlaysTheSettingsLevel()
+        {
+            string output = Play("click MultiplayerMenuButton Button.Press\nframes 3\nclick BattleWindow BattleWindowControl.StartNewBattleButton",
+                "click BattleWindow BattleWindowControl.StartBattleRandomButton\nframes 10\nclick GameManager GameManager.StartGame\ncar speed 10\nframes 70");
+            Assert.Contains("MultiplayerServer: score 0.27027026 (00:03.70) in Classic_level01", output);
+        }
+
         [Fact]
         public void LeavingABattleForTheMenuReportsARageQuit()
         {
@@ -91,6 +100,16 @@ namespace Tests
             Assert.Contains("reward 0", output.Substring(0, output.IndexOf("Gold Challenge")));
             Assert.Contains("Gold Challenge 00:18.00, reward 75", output);
             Assert.Contains("Bronze Challenge 00:45.00, reward 0", output.Substring(output.LastIndexOf("inspect ResultDetails")));
+        }
+
+        /// <summary>The career window's own back closes the map's obscurer too, as the avatar window's does: the map's back then leaves the map.</summary>
+        [Fact]
+        public void CareerWindowsBackClosesTheMapsObscurer()
+        {
+            string output = Play("click MenuManager MenuManager.OpenMenu LevelsMap true\nframes 5\n" + HelpOk + Career + "frames 3\nclick CareerWindow CareerWindowControl.BackButton",
+                "frames 5\ninspect LevelsMapObscurer\nclick LevelsMapBack Button.Press\nframes 5\ninspect LevelsMap");
+            Assert.Contains("LevelsMapObscurer: active False", output);
+            Assert.Contains("LevelsMap: active False", output);
         }
 
         [Fact]

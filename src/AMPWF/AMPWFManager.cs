@@ -4,7 +4,16 @@ namespace AMPWF
     {
         public static readonly AMPWFManager Instance = new AMPWFManager();
 
-        public string categoryToShowChallenges;
+        string category;
+
+        /// <summary>
+        /// Set by the map's challenge screen; until then, the category of the level the game's settings hold.
+        /// </summary>
+        public string categoryToShowChallenges
+        {
+            get { return category ?? Settings.GameSettings.Instance.levelSettings.GameMode + "_" + Settings.GameSettings.Instance.levelSettings.LevelName; }
+            set { category = value; }
+        }
 
         public FBHandler fbHandler
         {
