@@ -110,13 +110,17 @@ public static class AMPWFHandler
     /// </summary>
     public static void StartChallengeGame(bool rankingGame)
     {
-        HideChallengeScreen();
+        ScreenControl.Instance.careerWindowControl.Hide();
         PlayChallenge(!rankingGame, false, null, null, null, null, null, AMPWFManager.Instance.categoryToShowChallenges);
     }
 
+    /// <summary>
+    /// The career window's back: it closes with the map's obscurer under it, as the avatar window's back does.
+    /// </summary>
     public static void HideChallengeScreen()
     {
         ScreenControl.Instance.careerWindowControl.Hide();
+        MenuManager.Instance.CloseMenu("LevelsMapObscurer");
     }
 
     public static void ReportScore(float score, string scoreText, string primaryData, byte[] secondaryData, string category)

@@ -217,7 +217,7 @@ namespace AMPWF
         public void BackButton()
         {
             AudioManager.Instance.Play(Sound.Button);
-            AMPWFHandler.OnChooseAvatarBackButtonPressed();
+            AMPWFHandler.HideChallengeScreen();
         }
 
         public void GlobalButton()
