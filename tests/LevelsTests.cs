@@ -90,8 +90,8 @@ namespace Tests
         {
             string output = Play(TestGame.MenuStart(), "click ChallengeModeScreenControl ChallengeModeScreenControl.Show Classic_level01",
                 "click CareerWindow CareerWindowControl.BronzeButton", "click ChooseAvatarWindow Component.SendMessage Upgrade Pickup", "inspect Stats",
-                "click ChooseAvatarWindow ChooseAvatarWindowControl.BackButton", Level01, "click GameManager GameManager.StartGame",
-                "click GameManager GameManager.FinishGame Success", "inspect EndGameMenuMulti", "car speed 10\nframes 40\ncar speed 0\nframes 30",
+                "click ChooseAvatarWindow ChooseAvatarWindowControl.BackButton", Level01,
+                "click GameManager GameManager.FinishGame Success", "inspect EndGameMenuMulti", Drive,
                 "click CrashHandling CrashHandling.HandleCrash", "click CrashHandling CrashHandling.EndGame", Drive, "car collide", "click CrashHandling CrashHandling.EndGame");
             Assert.Contains("EndGameMenuMulti: active False", output);
             Assert.Single(Regex.Matches(output, "Game finished"));
