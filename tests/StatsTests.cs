@@ -86,16 +86,19 @@ namespace Tests
             Assert.Contains("AchievementEarn50000CashDone: active True", output);
         }
 
+        /// <summary>After a Gold challenge, a plain level from the list races its Bronze ghost (45 s): 24.7 s is a won race.</summary>
         [Fact]
         public void APlainLevelRacesItsGhostAndItsWinIsSaved()
         {
             var dir = TestGame.MenuStart();
-            var output = TestGame.Run("frames 3\nclick PlayClassic Button.Press\nclick Button_level01 Button.Press\nframes 3\nclick GameManager GameManager.StartGame\n" + Drive, dir);
+            var output = TestGame.Run(Challenge("level01").Replace("Bronze", "Gold") + Drive + "click ResultWindow ResultWindowControl.ContinueButton\nframes 10\n"
+                + "click MenuManager MenuManager.OpenMenu Levels true\nclick Button_level01 Button.Press\nframes 3\nclick GameManager GameManager.StartGame\n"
+                + "car speed 1.5\nframes 260\ncar speed 0\nframes 10\n", dir);
+            Assert.Contains("Ghost loaded: Pickup 00:18.00", output);
             Assert.Contains("Ghost loaded: Pickup 00:45.00", output);
             var stats = Saved(dir);
             Assert.Equal(0, Int(stats.GetProperty("LevelsStats")[0], "FailsCount"));
-            Assert.Equal(1, Int(stats, "GameStatTotal.runs3Stars"));
-            Assert.Equal(37f, stats.GetProperty("VehicleStats")[0].GetProperty("Distance").GetSingle(), 3);
+            Assert.Equal(1, Int(stats.GetProperty("LevelsStats")[0], "StarCount2Runs"));
         }
 
         [Fact]

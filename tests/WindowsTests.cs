@@ -163,16 +163,20 @@ namespace Tests
         }
 
         /// <summary>
-        /// The cloud popup, opened by the first coins spent in review, closes by its OK button and brings the avatar window back.
+        /// The cloud popup, opened by the first coins spent in review, closes by its OK button and brings back the avatar window
+        /// that the vehicle's purchase had already hidden, and the bought vehicle plays the challenge.
         /// </summary>
         [Fact]
         public void CloudInfoOkBringsTheAvatarWindowBack()
         {
-            var output = TestGame.Run(string.Join("\n", Career, "click CareerWindow CareerWindowControl.GoldButton",
-                "click ChooseAvatarWindow ChooseAvatarWindowControl.UpgradeForCoinsButton", "frames 1", "inspect ChooseAvatarWindow",
-                "click CloudInfoOk Button.Press", "frames 5", "inspect CloudInfo", "inspect ChooseAvatarWindow"), TestGame.MenuStart(1000, ", \"IN_REVIEW\": true"));
+            const string avatar = "click ChooseAvatarWindow ChooseAvatarWindowControl.";
+            var output = TestGame.Run(string.Join("\n", Career, "click CareerWindow CareerWindowControl.GoldButton", avatar + "SelectAvatar Van",
+                avatar + "PlayButton", avatar + "RentPopupBuyForCoinsButton", "click CommonEnoughCurrencyBuy Button.Press", "frames 1", "inspect ChooseAvatarWindow",
+                "click CloudInfoOk Button.Press", "frames 5", "inspect CloudInfo", "inspect ChooseAvatarWindow", avatar + "PlayButton", "frames 5",
+                "click GameManager GameManager.StartGame"), TestGame.MenuStart(1000, ", \"IN_REVIEW\": true"));
             Assert.Equal("False True", MenusTests.Shown(output, "ChooseAvatarWindow"));
             Assert.Contains("CloudInfo: active False", output);
+            Assert.Contains("Vehicle=Van, Level=1, GameMode_Level=Classic_level01, GameplayType=SinglePlayerChallenge_Gold}", output);
         }
 
         [Fact]

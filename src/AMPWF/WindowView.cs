@@ -15,24 +15,29 @@ namespace AMPWF
 
         public DoesOverrideWindowControlTakingControl doesOverrideWindowControlTakingControl;
 
-        bool paused;
+        int pauses;
+        bool shownWhenPaused;
 
         public void PauseAndHide()
         {
-            paused = gameObject.activeInHierarchy;
+            if (pauses == 0)
+            {
+                shownWhenPaused = gameObject.activeInHierarchy;
+            }
+            pauses++;
             gameObject.SetActive(false);
         }
 
         /// <summary>
-        /// Brings back only a window that PauseAndHide hid while it was shown.
+        /// Brings back a window that was shown when the first PauseAndHide hid it, once each
+        /// PauseAndHide has had its ResumeAndShow.
         /// </summary>
         public void ResumeAndShow()
         {
-            if (paused)
+            if (pauses > 0 && --pauses == 0 && shownWhenPaused)
             {
                 gameObject.SetActive(true);
             }
-            paused = false;
         }
 
         protected void ShowChild(string name, bool active)

@@ -87,12 +87,14 @@ namespace ValvitixGhost
         }
 
         /// <summary>
-        /// "ghost_&lt;GameMode&gt;_&lt;Level&gt;_&lt;challenge type&gt;" of the level being played.
+        /// "ghost_&lt;GameMode&gt;_&lt;Level&gt;_&lt;challenge type&gt;" of the level being played; a level
+        /// that is not a challenge races its Bronze ghost, whatever challenge was played before.
         /// </summary>
         static string GhostFileName()
         {
             LevelSettings settings = GameSettings.Instance.levelSettings;
-            return "ghost_" + settings.GameMode + "_" + settings.LevelName + "_" + settings.SinglePlayerChallengeType;
+            SinglePlayerChallangeType type = settings.GameplayType == GameplayType.SinglePlayerChallenge ? settings.SinglePlayerChallengeType : SinglePlayerChallangeType.Bronze;
+            return "ghost_" + settings.GameMode + "_" + settings.LevelName + "_" + type;
         }
 
         void HandleGameStarted()
