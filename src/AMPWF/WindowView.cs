@@ -20,17 +20,19 @@ namespace AMPWF
 
         public void PauseAndHide()
         {
-            if (pauses == 0)
+            // A shown window starts a new pause; hiding it again while paused adds one to resume.
+            if (gameObject.activeInHierarchy || pauses == 0)
             {
                 shownWhenPaused = gameObject.activeInHierarchy;
+                pauses = 0;
             }
             pauses++;
             gameObject.SetActive(false);
         }
 
         /// <summary>
-        /// Brings back a window that was shown when the first PauseAndHide hid it, once each
-        /// PauseAndHide has had its ResumeAndShow.
+        /// Brings back a window that was shown when PauseAndHide first hid it, once each
+        /// PauseAndHide since then has had its ResumeAndShow.
         /// </summary>
         public void ResumeAndShow()
         {
