@@ -21,6 +21,7 @@ public class PostponeVideoAdCommand : ButtonCommand
     void HandleGameStarted()
     {
         ParkingGame.Gameplay.GameManager.Instance.GameFinished -= HandleGameFinished;
+        ParkingGame.Gameplay.GameManager.Instance.GameRestart -= HandleGameRestartShowVideoAd;
         UnsubscribeAdsEventsListeners();
     }
 

@@ -34,6 +34,7 @@ public class ShowElementAfterGameStarted : MonoBehaviour
 
 	void OnDestroy()
 	{
+		GameManager.InstanceInit -= GameManager_InstanceInit;
 		if(GameManager.Instance != null)
 		{
 			GameManager.Instance.GameStarted -= SetState;

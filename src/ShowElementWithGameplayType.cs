@@ -33,10 +33,10 @@ public class ShowElementWithGameplayType : MonoBehaviour {
             }
         }
 
-        if (show && !gameObject.activeInHierarchy) {
+        if (show && !gameObject.activeSelf) {
             gameObject.SetActive(true);
         }
-        else if (!show && gameObject.activeInHierarchy) {
+        else if (!show && gameObject.activeSelf) {
             gameObject.SetActive(false);
         }
     }

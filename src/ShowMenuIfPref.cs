@@ -11,6 +11,11 @@ public class ShowMenuIfPref : MonoBehaviour
 		MenuManager.Instance.MenuOpened += HandleMenuOpened;
 	}
 
+	void OnDestroy ()
+	{
+		MenuManager.Instance.MenuOpened -= HandleMenuOpened;
+	}
+
 	void HandleMenuOpened (MenuWindow obj)
 	{
 		if(obj.name.Equals(triggerMenuName))

@@ -42,7 +42,7 @@ namespace Tests
             Assert.Equal(1, Count(output, "Analytics: RESTARTED"));
             Assert.Equal(1, Count(output, "Analytics: CRASHED"));
             Assert.Contains("Analytics: BACK_TO_MAIN_MENU_FAIL_LEVEL {LevelNumber=1}", output);
-            Assert.Contains("Analytics: TRIES_SKIPPED_LEVEL {LevelIndex=1, TriesCount=1}", output);
+            Assert.Contains("Analytics: TRIES_SKIPPED_LEVEL {LevelIndex=1, TriesCount=2}", output);
         }
 
         [Fact]

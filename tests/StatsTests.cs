@@ -116,9 +116,11 @@ namespace Tests
             Assert.False(stats.GetProperty("GameStatTotal").GetProperty("isWinRace").GetBoolean());
             Assert.Equal(3, Int(stats, "GameStatTotal.starCount"));
             Assert.Equal(1, Int(stats, "GameStatTotal.levels3Stars"));
-            // Totals are recounted on each win, not added to: two wins, one 3-star run, one level with 2+ stars.
+            // Totals are recounted on each win, not added to: two wins, one 3-star run, one level with 1+ and 2+ stars, its best score (13.7 s) the mode's total.
             Assert.Equal(1, Int(stats, "GameStatTotal.runs3Stars"));
             Assert.Equal(1, Int(stats, "GameStatTotal.levels2Stars"));
+            Assert.Equal(1, Int(stats, "GameStatTotal.levelsMin1Stars"));
+            Assert.Equal(3863, Int(stats, "GameStatTotal.totalModeScore"));
             Assert.Equal(3, stats.GetProperty("LevelHistory").GetArrayLength());
             Assert.Contains("Achievement completed: AchievementBeatBronzeGhostBySeconds", output);
         }

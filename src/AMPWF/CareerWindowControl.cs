@@ -37,11 +37,16 @@ namespace AMPWF
         /// <summary>
         /// Starts on the regular view so the first Init builds its mission label there. The
         /// ChallengeModeScreenControl lives on its own GameObject kept across scene loads, so it
-        /// outlives this window.
+        /// outlives this window; a window created again uses the one already there.
         /// </summary>
         void Awake()
         {
             careerWindowView = regularCareerWindowView;
+            challengeModeScreenControl = FindObjectOfType<ChallengeModeScreenControl>();
+            if (challengeModeScreenControl != null)
+            {
+                return;
+            }
             var holder = new GameObject("ChallengeModeScreenControl");
             holder.AddComponent<ChallengeModeScreenControl>();
             DontDestroyOnLoad(holder);
@@ -349,7 +354,6 @@ namespace AMPWF
         /// </summary>
         public void GoldButton()
         {
-            AudioManager.Instance.Play(Sound.Button);
             AudioManager.Instance.Play(Sound.Button);
             MultiplayerState.singlePlayerGameAction = () =>
             {

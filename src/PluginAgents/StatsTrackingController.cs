@@ -190,7 +190,7 @@ namespace PluginAgents
                 {
                     if (!currentLevelData.wasFinished)
                     {
-                        LogEvent(ActivityEvent.TRIES_SKIPPED_LEVEL, new Dictionary<string, string>() { { "LevelIndex", (GameManager.Instance.LevelIndex + 1).ToString() }, { "TriesCount", currentLevelData.restartCounter.ToString() } });
+                        LogEvent(ActivityEvent.TRIES_SKIPPED_LEVEL, new Dictionary<string, string>() { { "LevelIndex", (GameManager.Instance.LevelIndex + 1).ToString() }, { "TriesCount", (currentLevelData.restartCounter + 1).ToString() } });
                         LogLevelFailProgress();
                     }
                     // The record is dropped when leaving the game scene, so the next level load
@@ -349,9 +349,9 @@ namespace PluginAgents
             }
             Dictionary<string, string> setTransaction = new Dictionary<string, string>() { { "menu", menuWindowName } };
             LogEvent(ActivityEvent.MORE_GAMES, setTransaction);
-            // MORE_GAMES is always sent with the menu name. On the end screen it is sent a second
-            // time with the level number.
-            EndScreenActivityWithLevel(ActivityEvent.MORE_GAMES);
+            // MORE_GAMES is always sent with the menu name. On the end screen
+            // END_SCREEN_MORE_GAMES_LEVEL is sent too, with the level number.
+            EndScreenActivityWithLevel(ActivityEvent.END_SCREEN_MORE_GAMES_LEVEL);
         }
 
         private void HandleInAppPurchuaseStoreKitStarted(string iapName)
@@ -501,12 +501,15 @@ namespace PluginAgents
             {
                 Debug.Log("Curr lvl Data = " + currentLevelData.levelName + ", " + currentLevelData.gameMode);
                 // Loading a different level or mode while the previous one was tracked counts as
-                // leaving it. The old level is reported as skipped before a new record replaces
-                // it.
+                // leaving it. The old level, if unfinished, is reported as skipped before a new
+                // record replaces it.
                 if ((Settings.GameSettings.Instance.levelSettings.LevelName != currentLevelData.levelName || Settings.GameSettings.Instance.levelSettings.GameMode != currentLevelData.gameMode) && Settings.GameSettings.Instance.levelSettings.GameplayType != GameplayType.Tutorial)
                 {
-                    LogEvent(ActivityEvent.TRIES_SKIPPED_LEVEL, new Dictionary<string, string>() { { "LevelIndex", (GameManager.Instance.LevelIndex + 1).ToString() }, { "triesCount", (currentLevelData.restartCounter + 1).ToString() } });
-                    LogLevelFailProgress();
+                    if (!currentLevelData.wasFinished)
+                    {
+                        LogEvent(ActivityEvent.TRIES_SKIPPED_LEVEL, new Dictionary<string, string>() { { "LevelIndex", (System.Array.IndexOf(LevelDataManager.Instance.GetLevelList(currentLevelData.gameMode), currentLevelData.levelName) + 1).ToString() }, { "triesCount", (currentLevelData.restartCounter + 1).ToString() } });
+                        LogLevelFailProgress();
+                    }
                 }
                 else
                 {

@@ -145,6 +145,7 @@ namespace Settings
 			this.gameMode = levelSettings.gameMode;
 			this.gameDifficulty = levelSettings.gameDifficulty;
 			this.singlePlayerChallengeType = levelSettings.singlePlayerChallengeType;
+			this.gameplayType = levelSettings.gameplayType;
 		}
 
 		/// <summary>

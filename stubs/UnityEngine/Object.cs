@@ -116,6 +116,11 @@ namespace UnityEngine
             EngineHost.objects.Add(this);
         }
 
+        public bool activeSelf
+        {
+            get { return selfActive; }
+        }
+
         public bool activeInHierarchy
         {
             get { return !destroyed && selfActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }

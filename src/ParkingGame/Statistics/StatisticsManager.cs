@@ -244,19 +244,19 @@ namespace ParkingGame.Statistics
 					statistics.GameStatTotal.runs1Star  += levelStat.StarCount1Runs;
 				}
 
-				// Reset before the Normal-difficulty loops below recount them from saved mode
-				// scores.
-				statistics.GameStatTotal.levels3Stars = 0;
-				statistics.GameStatTotal.levels2Stars = 0;
-				statistics.GameStatTotal.levelsMin1Stars = 0;
-				statistics.GameStatTotal.levelsGolden = 0;
-				statistics.GameStatTotal.totalModeScore = 0;
-				statistics.GameStatTotal.starCount = 0;
-
 				List<LevelScoreData> modeTypeScoresData = new List<LevelScoreData>();
 				// Distances, drift values and level star totals update only on Normal difficulty.
 				if (GameSettings.Instance.levelSettings.GameDifficulty == GameDifficulty.Normal)
 				{
+					// Reset before the loops below recount them from saved mode scores; on other
+					// difficulties they keep their values.
+					statistics.GameStatTotal.levels3Stars = 0;
+					statistics.GameStatTotal.levels2Stars = 0;
+					statistics.GameStatTotal.levelsMin1Stars = 0;
+					statistics.GameStatTotal.levelsGolden = 0;
+					statistics.GameStatTotal.totalModeScore = 0;
+					statistics.GameStatTotal.starCount = 0;
+
 					foreach (GameMode mode in Enum.GetValues(typeof(GameMode)))
 					{
 						modeTypeScoresData.AddRange(LevelScoreDataManager.Instance.LoadModeScores(mode, GameDifficulty.Normal, GameSettings.Instance.levelSettings.VehicleType));
