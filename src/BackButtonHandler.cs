@@ -179,18 +179,15 @@ public class BackButtonHandler : MonoBehaviour
                 }
                 else
                 {
-                    // This is fetched by pauseMenuName, so the toggle below acts on the pause
-                    // menu: open or opening closes it, closed or closing opens it.
-                    MenuWindow settingsMenu = MenuManager.Instance.GetMenu(this.pauseMenuName);
-
-                    if (settingsMenu != null && (settingsMenu.CurrentMenuState == MenuWindow.MenuState.Open
-                            || settingsMenu.CurrentMenuState == MenuWindow.MenuState.Opening))
+                    // The pause menu toggles: open or opening closes it, closed or closing opens it.
+                    if (pauseMenu != null && (pauseMenu.CurrentMenuState == MenuWindow.MenuState.Open
+                            || pauseMenu.CurrentMenuState == MenuWindow.MenuState.Opening))
                     {
                         this.actionText += "Close Pause Menu" + this.pauseMenuName;
                         MenuManager.Instance.CloseMenu(this.pauseMenuName);
                     }
-                    else if (settingsMenu != null && (settingsMenu.CurrentMenuState == MenuWindow.MenuState.Closed
-                            || settingsMenu.CurrentMenuState == MenuWindow.MenuState.Closing))
+                    else if (pauseMenu != null && (pauseMenu.CurrentMenuState == MenuWindow.MenuState.Closed
+                            || pauseMenu.CurrentMenuState == MenuWindow.MenuState.Closing))
                     {
                         this.actionText += " Cycle:" + MenuManager.Instance.WindowsInCycle
                             + " GameState:" + (GameManager.Instance == null ? "NULL" : GameManager.Instance.GameState.ToString())
@@ -263,10 +260,10 @@ public class BackButtonHandler : MonoBehaviour
                 }
                 else
                 {
-                    MenuWindow settingsMenu = MenuManager.Instance.GetMenu(this.pauseMenuName);
+                    MenuWindow pauseMenu = MenuManager.Instance.GetMenu(this.pauseMenuName);
                     // Only a fully Closed pause menu is opened; the menu key never closes it. The
                     // pause menu is expected to exist.
-                    if (settingsMenu.CurrentMenuState == MenuWindow.MenuState.Closed)
+                    if (pauseMenu.CurrentMenuState == MenuWindow.MenuState.Closed)
                     {
                         MenuManager.Instance.OpenMenu(this.pauseMenuName);
                     }
