@@ -15,17 +15,15 @@ namespace ParkingGame.Levels
 			// try to just reload current level if player asks to load level while already being on this level
 			if (GameManager.Instance != null && UnitySceneManager.CurrentSceneEquals(UnitySceneManager.GameSceneName) && levelName == UnitySceneManager.GameSceneName)
 			{
-				string loadedLevelSceneName;
-				// Scenery for the requested levelSettings, compared below with that of
-				// loadedLevelSettings.
-				GameConfiguration.GameConfigDataManager.Instance.Config.TryGetSceneryName(Settings.GameSettings.Instance.levelSettings.GameMode, Settings.GameSettings.Instance.levelSettings.LevelName, out loadedLevelSceneName);
+				string newLevelSceneName;
+				GameConfiguration.GameConfigDataManager.Instance.Config.TryGetSceneryName(Settings.GameSettings.Instance.levelSettings.GameMode, Settings.GameSettings.Instance.levelSettings.LevelName, out newLevelSceneName);
 
 				string oldLevelSceneName;
 				GameConfiguration.GameConfigDataManager.Instance.Config.TryGetSceneryName(Settings.GameSettings.Instance.loadedLevelSettings.GameMode, Settings.GameSettings.Instance.loadedLevelSettings.LevelName, out oldLevelSceneName);
 
 				// An empty or missing scenery name never counts as a match, so the code falls
 				// through to a full scene load.
-				if (!string.IsNullOrEmpty(loadedLevelSceneName) && loadedLevelSceneName == oldLevelSceneName)
+				if (!string.IsNullOrEmpty(newLevelSceneName) && newLevelSceneName == oldLevelSceneName)
 				{
 					GameManager.Instance.LoadLevel();
 
