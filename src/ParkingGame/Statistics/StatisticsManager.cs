@@ -173,7 +173,7 @@ namespace ParkingGame.Statistics
 
 		void HandleLevelFinished ()
 		{	
-			IScore levelScoreData = GameManager.Instance.Score;
+			IScore levelScore = GameManager.Instance.Score;
 
 			// Snapshot of Normal-difficulty entries for the current vehicle, whatever the current
 			// difficulty.
@@ -217,7 +217,7 @@ namespace ParkingGame.Statistics
 					statistics.currentCarStats.DistanceClean += vehicleStatMeter.distance + vehicleStatMeter.distanceReverse;
 				}
 
-				int starCount = levelScoreData.StarCount;
+				int starCount = levelScore.StarCount;
 				// Star counts outside 0 to 3 are not tallied.
 				if (starCount == 0)
 				{
@@ -313,10 +313,10 @@ namespace ParkingGame.Statistics
 
 			// History gets an entry for every finished run, win or fail.
 			LevelHistoryData levelHistory = new LevelHistoryData();
-			levelHistory.Score = levelScoreData.finalScore;
-			levelHistory.StarCount = levelScoreData.StarCount;
-			levelHistory.PlayedFirstTime = levelScoreData.isFirst;
-			levelHistory.WasHighscore = levelScoreData.isHighscore;
+			levelHistory.Score = levelScore.finalScore;
+			levelHistory.StarCount = levelScore.StarCount;
+			levelHistory.PlayedFirstTime = levelScore.isFirst;
+			levelHistory.WasHighscore = levelScore.isHighscore;
 			levelHistory.Vehicle = GameSettings.Instance.levelSettings.VehicleType;			
 			levelHistory.GameDifficulty = GameSettings.Instance.levelSettings.GameDifficulty;           
 			levelHistory.LevelName = GameSettings.Instance.levelSettings.LevelName;                           
