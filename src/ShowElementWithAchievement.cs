@@ -52,9 +52,9 @@ public class ShowElementWithAchievement : MonoBehaviour
 		SetState(CompletionCheck());
 	}
 
-	protected void SetState (bool inAppState)
+	protected void SetState (bool state)
 	{
-		if(inAppState)
+		if(state)
 		{
 			gameObject.SetActive(stateWithAchievement);
 		}

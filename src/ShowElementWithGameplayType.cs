@@ -23,11 +23,11 @@ public class ShowElementWithGameplayType : MonoBehaviour {
         SetObjectActive(gameplayType);
     }
 
-    void SetObjectActive(GameplayType gameMode) {
+    void SetObjectActive(GameplayType gameplayType) {
         bool show = false;
 
         foreach (GameplayType type in gameplayTypesEnabled) {
-            if (gameMode == type) {
+            if (gameplayType == type) {
                 show = true;
                 break;
             }
