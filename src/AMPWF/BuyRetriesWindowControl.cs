@@ -36,7 +36,7 @@ namespace AMPWF
 
             // Uses the same fallbacks as MainButton, so the amounts shown match those charged and
             // granted.
-            upgradeLabel.text = ((ConfigurationManager.amountRetriesPackPrice != -1) ? ConfigurationManager.amountRetriesPackPrice.ToString() : 10.ToString()) + "x RETRY";
+            upgradeLabel.text = ((ConfigurationManager.retriesPackAmount != -1) ? ConfigurationManager.retriesPackAmount.ToString() : 10.ToString()) + "x RETRY";
             costLabel.text = ((ConfigurationManager.retriesPackPrice != -1) ? ConfigurationManager.retriesPackPrice.ToString() : 500.ToString());
         }
 
@@ -46,7 +46,7 @@ namespace AMPWF
             // either way, and closing is left to the callbacks.
             if (AMPWFHandler.OnCanTakeCoins((ConfigurationManager.retriesPackPrice != -1) ? ConfigurationManager.retriesPackPrice : 500).Value)
             {
-                AMPWFStatistics.retries += (ConfigurationManager.amountRetriesPackPrice != -1) ? ConfigurationManager.amountRetriesPackPrice : 10;
+                AMPWFStatistics.retries += (ConfigurationManager.retriesPackAmount != -1) ? ConfigurationManager.retriesPackAmount : 10;
                 if (OnSuccessEvent != null)
                     OnSuccessEvent();
             }
