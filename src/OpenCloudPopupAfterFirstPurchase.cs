@@ -11,8 +11,7 @@ public class OpenCloudPopupAfterFirstPurchase : MonoBehaviour
 	private void Awake()
 	{
 		int wasDisplayed = PluginAgents.RemotePrefsAgent.GetInt(PrefNamesInt.WasCloudInfoDisplayed.ToString());
-		bool isInReview = false;
-		isInReview = PluginManager.IsInReview();
+		bool isInReview = PluginManager.IsInReview();
 		if (wasDisplayed == 0 && isInReview)
 		{
 			lastCurrencyCount = StoreManager.Instance.CurrencyCount;

@@ -305,7 +305,7 @@ namespace AMPWF
         /// </summary>
         private	IEnumerator AutorefreshBattlesCoroutine()
 	    {
-            yield return WaitForSecondsRealTime.Wait((float)MultiplayerSettings.timeToAutoRefresh);
+            yield return WaitForSecondsRealTime.Wait(MultiplayerSettings.timeToAutoRefresh);
             RefreshBattleScreen();
 	    }
 

@@ -186,7 +186,7 @@ namespace Settings
 			Array values = Enum.GetValues(typeof(T));
 			if (values.Length > 0)
 			{
-				return (T)((object)values.GetValue(0));
+				return (T)values.GetValue(0);
 			}
 			// Reached only for an enum with no members.
 			return default(T);
