@@ -289,26 +289,22 @@ namespace PluginAgents
 
         private void VideoAdFailedEvent(VideoAdRequest.VideoAdVariant videoAdVariant)
         {
-            Dictionary<string, string> setTransaction = CreateEventMenuContext();
-            LogEvent(ActivityEvent.VIDEO_AD_FAIL + "_" + videoAdVariant.ToString(), setTransaction);
+            LogEvent(ActivityEvent.VIDEO_AD_FAIL + "_" + videoAdVariant.ToString(), CreateEventMenuContext());
         }
 
         private void VideoAdCanceledEvent(VideoAdRequest.VideoAdVariant videoAdVariant)
         {
-            Dictionary<string, string> setTransaction = CreateEventMenuContext();
-            LogEvent(ActivityEvent.VIDEO_AD_CANCEL + "_" + videoAdVariant.ToString(), setTransaction);
+            LogEvent(ActivityEvent.VIDEO_AD_CANCEL + "_" + videoAdVariant.ToString(), CreateEventMenuContext());
         }
 
         private void VideoAdSuccessEvent(VideoAdRequest.VideoAdVariant videoAdVariant)
         {
-            Dictionary<string, string> setTransaction = CreateEventMenuContext();
-            LogEvent(ActivityEvent.VIDEO_AD_SUCCESS + "_" + videoAdVariant.ToString(), setTransaction);
+            LogEvent(ActivityEvent.VIDEO_AD_SUCCESS + "_" + videoAdVariant.ToString(), CreateEventMenuContext());
         }
 
         private void VideoAdRequestEvent(VideoAdRequest.VideoAdVariant videoAdVariant)
         {
-            Dictionary<string, string> setTransaction = CreateEventMenuContext();
-            LogEvent(ActivityEvent.VIDEO_AD_REQUESTED + "_" + videoAdVariant.ToString(), setTransaction);
+            LogEvent(ActivityEvent.VIDEO_AD_REQUESTED + "_" + videoAdVariant.ToString(), CreateEventMenuContext());
             // A crash-variant ad request also counts as an offer to continue the level.
             if (videoAdVariant == VideoAdRequest.VideoAdVariant.CRASH)
             {
@@ -320,23 +316,19 @@ namespace PluginAgents
         }
         private void AMPWFVideoAdRequestEvent(string variant)
         {
-            Dictionary<string, string> setTransaction = CreateEventMenuContext();
-            LogEvent(ActivityEvent.VIDEO_AD_REQUESTED + "_" + variant, setTransaction);
+            LogEvent(ActivityEvent.VIDEO_AD_REQUESTED + "_" + variant, CreateEventMenuContext());
         }
         private void AMPWFVideoAdSuccessEvent(string variant)
         {
-            Dictionary<string, string> setTransaction = CreateEventMenuContext();
-            LogEvent(ActivityEvent.VIDEO_AD_SUCCESS + "_" + variant, setTransaction);
+            LogEvent(ActivityEvent.VIDEO_AD_SUCCESS + "_" + variant, CreateEventMenuContext());
         }
         private void AMPWFVideoAdCanceledEvent(string variant)
         {
-            Dictionary<string, string> setTransaction = CreateEventMenuContext();
-            LogEvent(ActivityEvent.VIDEO_AD_CANCEL + "_" + variant, setTransaction);
+            LogEvent(ActivityEvent.VIDEO_AD_CANCEL + "_" + variant, CreateEventMenuContext());
         }
         private void AMPWFVideoAdFailedEvent(string variant)
         {
-            Dictionary<string, string> setTransaction = CreateEventMenuContext();
-            LogEvent(ActivityEvent.VIDEO_AD_FAIL + "_" + variant, setTransaction);
+            LogEvent(ActivityEvent.VIDEO_AD_FAIL + "_" + variant, CreateEventMenuContext());
         }
 
         private void HandleMoreGamesOpen()
@@ -347,8 +339,7 @@ namespace PluginAgents
             {
                 menuWindowName = menuWindow.name;
             }
-            Dictionary<string, string> setTransaction = new Dictionary<string, string>() { { "menu", menuWindowName } };
-            LogEvent(ActivityEvent.MORE_GAMES, setTransaction);
+            LogEvent(ActivityEvent.MORE_GAMES, new Dictionary<string, string>() { { "menu", menuWindowName } });
             // MORE_GAMES is always sent with the menu name. On the end screen
             // END_SCREEN_MORE_GAMES_LEVEL is sent too, with the level number.
             EndScreenActivityWithLevel(ActivityEvent.END_SCREEN_MORE_GAMES_LEVEL);
@@ -375,7 +366,7 @@ namespace PluginAgents
         /// </summary>
         private Dictionary<string, string> CreateEventMenuContext()
         {
-            Dictionary<string, string> setTransaction = new Dictionary<string, string>();
+            Dictionary<string, string> menuContext = new Dictionary<string, string>();
             string menuName = string.Empty;
             if (MenuManager.Instance.CurrentMenu != null && MenuManager.Instance.CurrentPopupMenu != null)
             {
@@ -396,15 +387,15 @@ namespace PluginAgents
             // "_Low" is stripped so that low-quality scene variants report under the same name as
             // the normal scene. The value is the scene name, an underscore, then the menu part, or
             // "NONE" when no menu or popup is open.
-            setTransaction["MenuWindow"] = UnitySceneManager.CurrentSceneName.Replace("_Low", string.Empty) + "_" + menuName;
-            return setTransaction;
+            menuContext["MenuWindow"] = UnitySceneManager.CurrentSceneName.Replace("_Low", string.Empty) + "_" + menuName;
+            return menuContext;
         }
 
         /// <summary>
         /// The unlock is attributed by the menu that is open: the level list counts as a video-ad
         /// unlock, and the end screen counts as a level skip.
         /// </summary>
-        private void HandleLevelUnlocked(GameMode arg1, GameDifficulty arg2, VehicleType arg3, int arg4)
+        private void HandleLevelUnlocked(GameMode gameMode, GameDifficulty gameDifficulty, VehicleType vehicleType, int levelIndex)
         {
             MenuWindow currentMenu = MenuManager.Instance.CurrentMenu;
             if (currentMenu != null)
@@ -429,11 +420,11 @@ namespace PluginAgents
             }
         }
 
-        private void HandleMenuOpened(MenuWindow menuName)
+        private void HandleMenuOpened(MenuWindow menuWindow)
         {
             // The mode menu opening inside the game scene is treated as a restart with a different
             // mode.
-            if (menuName.name == gameModeMenuName && UnitySceneManager.CurrentSceneEquals(UnitySceneManager.GameSceneName))
+            if (menuWindow.name == gameModeMenuName && UnitySceneManager.CurrentSceneEquals(UnitySceneManager.GameSceneName))
             {
                 LogEvent(ActivityEvent.RESTART_GAME_MODE_OPENED, levelData);
             }
@@ -467,7 +458,7 @@ namespace PluginAgents
                 tempLevelName = Settings.GameSettings.Instance.levelSettings.LevelName;
             }
             levelData = new Dictionary<string, string>() {
-            { gameModeMenuName, Settings.GameSettings.Instance.levelSettings.GameMode.ToString() },
+            { "GameMode", Settings.GameSettings.Instance.levelSettings.GameMode.ToString() },
             { "GameDifficulty", Settings.GameSettings.Instance.levelSettings.GameDifficulty.ToString() },
             { "Vehicle", Settings.GameSettings.Instance.levelSettings.VehicleType.ToString() },
             { "Level", tempLevelName }
@@ -580,7 +571,7 @@ namespace PluginAgents
                 // For example, index 3 of 10 is 0.3, which counts as the second quarter. Each
                 // bound is inclusive, so exactly 0.25 is the first quarter. The Count > 0 check
                 // keeps the division from running on an empty route.
-                float progress = ((float)WaypointManager.Instance.ActiveWaypointIndex) / ((float)WaypointManager.Instance.Count);
+                float progress = (float)WaypointManager.Instance.ActiveWaypointIndex / WaypointManager.Instance.Count;
                 ActivityEvent progressEvent;
                 if (progress <= 0.25f)
                 {
@@ -622,7 +613,7 @@ namespace PluginAgents
         /// </summary>
         private void LogEvent(string activityEvent, Dictionary<string, string> parameters)
         {
-            PluginManager.LogEvent(activityEvent.ToString(), parameters);
+            PluginManager.LogEvent(activityEvent, parameters);
         }
 
         void HandleMultiplayer_UpgradePopupShown()
@@ -655,8 +646,7 @@ namespace PluginAgents
 
         void LogGetBetterCarPopupEvent(ActivityEvent activityEvent, string car)
         {
-            var param = new Dictionary<string, string>() { { "CurrentVehicle", car } };
-            LogEvent(activityEvent, param);
+            LogEvent(activityEvent, new Dictionary<string, string>() { { "CurrentVehicle", car } });
         }
     }
 }
