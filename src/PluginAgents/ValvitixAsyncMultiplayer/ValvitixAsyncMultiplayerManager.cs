@@ -130,11 +130,9 @@ namespace PluginAgents.ValvitixAsyncMultiplayer
                 // Elapsed 41.234 plus penalty 2 gives 43.234, which rounds to 43.23 and a score of
                 // about 0.02313. Rounding before inverting keeps the score consistent with the
                 // two-decimal time text.
-                double t = GameManager.Instance.ElapsedTime + GameManager.Instance.PenaltyTime;
-                double tr = Math.Round(t, 2);
-                float tf = (float)tr;
-                score = 1.0f / tf;
-                scoreText = TextUtils.TimeFormater(tf);
+                float time = (float)Math.Round(GameManager.Instance.ElapsedTime + GameManager.Instance.PenaltyTime, 2);
+                score = 1.0f / time;
+                scoreText = TextUtils.TimeFormater(time);
             }
             else
             {
@@ -810,8 +808,7 @@ namespace PluginAgents.ValvitixAsyncMultiplayer
                 // A difficulty such as "GOLD CHALLENGE" becomes "GOLD". Replace is case-sensitive,
                 // while Enum.Parse below ignores case. Enum.Parse throws on a name that is not in
                 // the enum.
-                string difiiculty = difficulty.Replace(" CHALLENGE", string.Empty);
-                SinglePlayerChallangeType scoreType = (SinglePlayerChallangeType)Enum.Parse(typeof(SinglePlayerChallangeType), difiiculty, true);
+                SinglePlayerChallangeType scoreType = (SinglePlayerChallangeType)Enum.Parse(typeof(SinglePlayerChallangeType), difficulty.Replace(" CHALLENGE", string.Empty), true);
                 // Numeric strings parse to any integer, so this rejects values outside the enum.
                 if (Enum.IsDefined(typeof(SinglePlayerChallangeType), scoreType))
                 {
@@ -1005,9 +1002,9 @@ namespace PluginAgents.ValvitixAsyncMultiplayer
         {
             foreach (GameMode gameMode in Enum.GetValues(typeof (GameMode)))
             {
-                foreach (VehicleType avatarId in Enum.GetValues(typeof (VehicleType)))
+                foreach (VehicleType vehicleType in Enum.GetValues(typeof (VehicleType)))
                 {
-                    List<LevelScoreData> scoreList = LevelScoreDataManager.Instance.LoadModeScores(gameMode, GameDifficulty.Normal, avatarId);
+                    List<LevelScoreData> scoreList = LevelScoreDataManager.Instance.LoadModeScores(gameMode, GameDifficulty.Normal, vehicleType);
                     foreach (LevelScoreData lsd in scoreList)
                     {
                         if (lsd.StarCount > 0)
@@ -1022,22 +1019,22 @@ namespace PluginAgents.ValvitixAsyncMultiplayer
         private MultiplayerData SelectRandomMatchData()
         {
             MultiplayerData md = new MultiplayerData();
-            List<GameMode> matchData = Enum.GetValues(typeof(GameMode)).OfType<GameMode>().ToList();
+            List<GameMode> gameModes = Enum.GetValues(typeof(GameMode)).OfType<GameMode>().ToList();
             
             if (ValvitixAsyncMultiplayerData.ignoredGameModes != null && ValvitixAsyncMultiplayerData.ignoredGameModes.Length > 0)
             {
                 // Removal walks backwards so RemoveAt does not shift items that have not been
                 // visited yet.
-                for (int i = matchData.Count - 1; i >= 0 ; i--)
+                for (int i = gameModes.Count - 1; i >= 0 ; i--)
                 {
-                    if (ValvitixAsyncMultiplayerData.ignoredGameModes.Contains(matchData[i]))
-                        matchData.RemoveAt(i);
+                    if (ValvitixAsyncMultiplayerData.ignoredGameModes.Contains(gameModes[i]))
+                        gameModes.RemoveAt(i);
                 }
             }
             // Random.Range with int arguments excludes the maximum, so the index stays in
             // 0..Count-1.
-            int randomIndex = UnityEngine.Random.Range(0, matchData.Count);
-            md.gameMode = matchData[randomIndex];
+            int randomIndex = UnityEngine.Random.Range(0, gameModes.Count);
+            md.gameMode = gameModes[randomIndex];
 
             List<string> levels = LevelDataManager.Instance.GetLevelList(md.gameMode).ToList();
             if (ValvitixAsyncMultiplayerData.ignoredLevels != null && ValvitixAsyncMultiplayerData.ignoredLevels.Length > 0)
@@ -1071,22 +1068,21 @@ namespace PluginAgents.ValvitixAsyncMultiplayer
 
             foreach (AMPWF.Avatar avatar in avatars)
             {
-                AMPWF.Avatar a = avatar;
-                if (a != null)
+                if (avatar != null)
                 {
                     bool purchased = false;
                     // Avatars with no in-app id are free and count as purchased.
-                    if (string.IsNullOrEmpty(a.inappId))
+                    if (string.IsNullOrEmpty(avatar.inappId))
                     {
                         purchased = true;
                     }
-                    else if (StoreManager.Instance.InappDefined(a.inappId))
+                    else if (StoreManager.Instance.InappDefined(avatar.inappId))
                     {
-                        purchased = StoreManager.Instance.ItemOrDependenciesPurchaseCheck(a.inappId);
+                        purchased = StoreManager.Instance.ItemOrDependenciesPurchaseCheck(avatar.inappId);
                     }
                     else
                     {
-                        Debug.LogWarning("Inapp " + a.inappId + " is not defined!");
+                        Debug.LogWarning("Inapp " + avatar.inappId + " is not defined!");
                         if (UnityEngine.Random.Range(0, 100) > 50)
                             purchased = true;
                     }
@@ -1094,9 +1090,9 @@ namespace PluginAgents.ValvitixAsyncMultiplayer
                     int upgradeLevel = 1;
                     if (purchased)
                     {
-                        if (Enum.IsDefined(typeof(VehicleType), a.avatarId))
+                        if (Enum.IsDefined(typeof(VehicleType), avatar.avatarId))
                         {
-                            VehicleType vt = (VehicleType) Enum.Parse(typeof(VehicleType), a.avatarId);
+                            VehicleType vt = (VehicleType) Enum.Parse(typeof(VehicleType), avatar.avatarId);
                             GarageVehicleSerializableParameters param;
                             if (GarageConfigDataManager.Instance.Config.vehiclesParameters.TryGetValue(vt, out param))
                             {
